@@ -1,0 +1,9 @@
+/// <summary>
+/// Values count from 0 in declared order. Cash is the default.
+/// </summary>
+public enum LeaderboardTabs
+{
+    Cash,
+    XP,
+    Kills
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Values count from 0 in declared order. Video is the default.
+/// </summary>
+public enum OptionType
+{
+    Video,
+    Controls,
+    Audio
+}

@@ -1,0 +1,151 @@
+using System.Collections;
+using System.Collections.Generic;
+using System;
+using UnityEngine;
+using UnityScript.Lang;
+
+[Serializable]
+public class PlayerHealthBar : MonoBehaviour
+{
+    /// <summary>
+    /// The bar fades in when health drops more than 5 below its registered maximum. It fades out
+    /// once health is back within 5 of that maximum.
+    /// </summary>
+    public bool onScreen;
+    private float maxHP;
+    private Health health;
+    private Transform myTransform;
+    public GUITexture guiBar;
+    public GUITexture guiBG;
+    private float maxAlphaBar;
+    private float maxAlphaBG;
+    private float maxBarWidth;
+    private float timeLeft = 1.0f;
+    private float fadeDuration = 1.0f;
+    private Color normalBarColor = new Color(0.7843f, 0.0f, 0.0f, 1.0f);
+    private Color healingBarColor = new Color(0.0509f, 0.3882f, 0.0f, 1.0f);
+    private float duration = 0.5f;
+
+    public virtual void Awake()
+    {
+        myTransform = ((Transform)(GetComponent(typeof(Transform))));
+        guiBar = ((GUITexture)(( myTransform.Find("HealthBar") ) . GetComponent(typeof(GUITexture))));
+        guiBG = ((GUITexture)(( myTransform.Find("HealthBG") ) . GetComponent(typeof(GUITexture))));
+        // The authored alphas are saved before both textures are hidden, so the bar starts
+        // invisible.
+        maxAlphaBar = guiBar.color.a;
+        maxAlphaBG = guiBG.color.a;
+        int localAlpha = 0;
+		Color localColor = guiBar.color;
+        localColor.a = localAlpha;
+		guiBar.color = localColor;
+		localAlpha = 0;
+		localColor = guiBG.color;
+		localColor.a = localAlpha;
+		guiBG.color = localColor;
+        maxBarWidth = guiBar.pixelInset.width;
+        guiBar.color = new Color(normalBarColor.r, normalBarColor.g, normalBarColor.b, 0);
+    }
+
+    public virtual void Register(Health playerHealth)
+    {
+        health = playerHealth;
+        // The health value at registration becomes the maximum that every later ratio is measured
+        // against.
+        maxHP = health.health;
+        UpdateHealth(health.health);
+    }
+
+    public virtual void UpdateHealth(float newHp)
+    {
+        float ratio;
+        // The width is scaled by the health ratio and clamped to 0..128 px. With maxHP 100 and a
+        // 128 px bar, 50 HP gives 64 px.
+        float posScale = Mathf.Clamp(newHp / maxHP * maxBarWidth, 0f, 128f);
+        Rect localPixelInset = guiBar.pixelInset;
+		float localScale = localPixelInset.width = posScale;
+		Rect pixelInset = guiBar.pixelInset = localPixelInset;
+        if (health.beingHealed && !(newHp >= maxHP))
+        {
+            // While healing below the maximum, the bar color pulses between red and green.
+            // PingPong over 0.5 s completes a full swing each second.
+            ratio = Mathf.PingPong(Time.time, duration) / duration;
+            guiBar.color = Color.Lerp(normalBarColor, healingBarColor, ratio);
+        }
+        else
+        {
+            if (guiBar.color != normalBarColor)
+                guiBar.color = normalBarColor;
+        }
+        if (!(newHp < maxHP - 5))
+            StartCoroutine(FadeHP(false));
+        else
+        {
+            if (!onScreen)
+                StartCoroutine(FadeHP(true));
+        }
+    }
+
+    public virtual IEnumerator FadeHP(bool dir)
+    {
+        // A fade-out waits until the healing pulse has returned the bar to its normal color.
+        while (guiBar.color != normalBarColor && !dir)
+            yield return null;
+        onScreen = dir;
+        StartCoroutine(LerpAlpha(guiBG, onScreen));
+        StartCoroutine(LerpAlpha(guiBar, onScreen));
+    }
+
+    /// <summary>
+    /// Moves alpha between 0 and 0.5 over fadeDuration, then resets timeLeft to 1 for the next
+    /// fade. At timeLeft 0.5, a fade-in gives alpha 0.25.
+    /// </summary>
+    public virtual IEnumerator LerpAlpha(GUITexture guiElement, bool direction)
+    {
+        float alpha;
+        for (;;)
+        {
+            if (direction)
+            {
+                if (!(guiElement.color.a >= 0.5f))
+                {
+                    timeLeft -= Time.deltaTime;
+                    alpha = timeLeft / fadeDuration;
+					float localColor;
+					Color guiColor = guiElement.color;
+					float colorFloat = localColor = 0.5F - alpha / 2;
+					guiColor.a = localColor = colorFloat;
+					guiElement.color = guiColor;
+                }
+                else
+                {
+                    timeLeft = 1.0f;
+                    break;
+                }
+            }
+            else
+            {
+                if (!(guiElement.color.a <= 0))
+                {
+                    timeLeft -= Time.deltaTime;
+                    alpha = timeLeft / fadeDuration;
+					float localColor2;
+					Color guiColor2 = guiElement.color;
+					float colorFloat2 = localColor2 = alpha / 2;
+					guiColor2.a = localColor2 = colorFloat2;
+					guiElement.color = guiColor2;
+                }
+                else
+                {
+                    timeLeft = 1.0f;
+                    break;
+                }
+            }
+            yield return null;
+        }
+    }
+
+    public virtual void Main()
+    {
+    }
+}

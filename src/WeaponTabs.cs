@@ -1,0 +1,9 @@
+/// <summary>
+/// Values count from 0 in declared order. Primary is the default.
+/// </summary>
+public enum WeaponTabs
+{
+    Primary,
+    Secondary,
+    Equipment
+}

@@ -240,7 +240,6 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         fRect = (new UnityEngine.Rect(((float)0), ((float)0), ((float)UnityEngine.Screen.width), ((float)UnityEngine.Screen.height)));
         lRect = (new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2 - 75)), ((float)(UnityEngine.Screen.height / 2)), 200f, 0f));
         uRect = (new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2)), ((float)(UnityEngine.Screen.height / 2)), 658f, 0f));
-        System.Object None = UnityScript.Lang.UnityRuntimeServices.GetProperty(typeof(UnityEngine.Screen), "None");
         LoadOptions();
         resolutions = UnityEngine.Screen.resolutions;
     }

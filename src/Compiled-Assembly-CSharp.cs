@@ -306,6 +306,10 @@ public class BaseAI : MonoBehaviour {
 		
 		StartCoroutine_Auto(SlowUpdate());
 	}
+	public virtual void  RequestNewPosition (){
+		// Asks the manager for a fresh pathfinding target, as Init does once the zombie stands up.
+		zombieManager.Request(new ActionRequest(this,AIAction.PathfindingUpdate));
+	}
 	public virtual void  RefreshControl (){
 		if(PhotonNetwork.isMasterClient)
 			shouldSmooth = false;

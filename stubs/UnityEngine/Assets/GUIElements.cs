@@ -1,0 +1,57 @@
+// Stand-in for UnityEngine.GUIElement, GUITexture, GUIText and TextMesh (Unity 4): screen overlays
+// and 3D text as plain data; nothing is drawn.
+namespace UnityEngine
+{
+    public class GUIElement : Behaviour
+    {
+    }
+
+    public class GUITexture : GUIElement
+    {
+        public GUITexture()
+        {
+            color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
+        }
+
+        public Texture texture { get; set; }
+
+        public Color color { get; set; }
+
+        public Rect pixelInset { get; set; }
+    }
+
+    public class GUIText : GUIElement
+    {
+        public GUIText()
+        {
+            text = "";
+            color = new Color(1f, 1f, 1f, 1f);
+        }
+
+        public string text { get; set; }
+
+        public Color color { get; set; }
+
+        public Vector2 pixelOffset { get; set; }
+
+        public int fontSize { get; set; }
+    }
+
+    public class TextMesh : Component
+    {
+        public TextMesh()
+        {
+            text = "";
+            color = new Color(1f, 1f, 1f, 1f);
+            characterSize = 1f;
+        }
+
+        public string text { get; set; }
+
+        public Color color { get; set; }
+
+        public float characterSize { get; set; }
+
+        public int fontSize { get; set; }
+    }
+}

@@ -1,0 +1,113 @@
+// Stand-in for UnityEngine.Renderer, MeshRenderer and SkinnedMeshRenderer (Unity 4): nothing is
+// drawn; a renderer holds enabled and its materials. Reading `material`/`materials` gives this
+// renderer its own copy of a shared material on first access, as Unity does.
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        private Material[] m_Materials = new Material[0];
+        private bool[] m_Owned = new bool[0];
+
+        public Renderer()
+        {
+            enabled = true;
+            castShadows = true;
+            receiveShadows = true;
+        }
+
+        public bool enabled { get; set; }
+
+        public bool castShadows { get; set; }
+
+        public bool receiveShadows { get; set; }
+
+        public Material sharedMaterial
+        {
+            get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
+            set { SetSlot0(value, false); }
+        }
+
+        public Material[] sharedMaterials
+        {
+            get { return (Material[])m_Materials.Clone(); }
+            set { SetAll(value, false); }
+        }
+
+        /// <summary>This renderer's own material: the first read copies a shared one.</summary>
+        public Material material
+        {
+            get { return m_Materials.Length > 0 ? Instance(0) : null; }
+            set { SetSlot0(value, true); }
+        }
+
+        public Material[] materials
+        {
+            get
+            {
+                Material[] result = new Material[m_Materials.Length];
+                for (int i = 0; i < result.Length; i++)
+                {
+                    result[i] = Instance(i);
+                }
+                return result;
+            }
+            set { SetAll(value, true); }
+        }
+
+        private Material Instance(int i)
+        {
+            Material m = m_Materials[i];
+            if (m != null && !m_Owned[i])
+            {
+                Material copy = new Material(m);
+                copy.name = m.name + " (Instance)";
+                m_Materials[i] = copy;
+                m_Owned[i] = true;
+                return copy;
+            }
+            return m;
+        }
+
+        private void SetSlot0(Material value, bool owned)
+        {
+            if (m_Materials.Length == 0)
+            {
+                m_Materials = new Material[1];
+                m_Owned = new bool[1];
+            }
+            m_Materials[0] = value;
+            m_Owned[0] = owned;
+        }
+
+        private void SetAll(Material[] value, bool owned)
+        {
+            m_Materials = value != null ? (Material[])value.Clone() : new Material[0];
+            m_Owned = new bool[m_Materials.Length];
+            for (int i = 0; i < m_Owned.Length; i++)
+            {
+                m_Owned[i] = owned;
+            }
+        }
+
+        /// <summary>A clone shares the original's materials until it reads `material` itself.</summary>
+        protected internal override void OnCloned()
+        {
+            base.OnCloned();
+            m_Materials = (Material[])m_Materials.Clone();
+            m_Owned = new bool[m_Materials.Length];
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class SkinnedMeshRenderer : Renderer
+    {
+        public Mesh sharedMesh { get; set; }
+
+        public Transform[] bones { get; set; }
+
+        public bool updateWhenOffscreen { get; set; }
+    }
+}

@@ -111,8 +111,8 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         this.mapToPlay = System.String.Empty;
         this.deathmatchDescription = "Free for all. Player with the most kills wins.";
         this.teamDeathmatchDescription = "Teams combine skills against opposing team. Team with most kills wins.";
-        this.captureTheFlagDescription = "Teams defend and attack enemies com-center. Team with remaining com-center wins.";
-        this.searchAndDestroyDescription = "Teams must capture the enemies flag and return it back to base. First team with three captures wins.";
+        this.captureTheFlagDescription = "Teams must capture the enemies flag and return it back to base. First team with three captures wins.";
+        this.searchAndDestroyDescription = "Teams defend and attack enemies com-center. Team with remaining com-center wins.";
         this.lastManStandingDescription = "Free for all. Last man standing at the end of the round wins.";
         this.zombiesDescription = "No description";
         this.selStrings = new System.String[] {
@@ -367,6 +367,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         if (bestRoomName != System.String.Empty && bestRoomPlayers > 0 && mapToPlay != System.String.Empty)
         {
             Debug.Log(bestRoomName);
+            selectedServer = bestRoomName;
             StartCoroutine_Auto(StreamAndJoinRoom(bestRoomName));
             searching = false;
             Debug.Log((("Quickplay found ") + (bestRoomName)) + ("."));
@@ -435,6 +436,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
                 if (GUILayout.Button("Save and Continue", new UnityEngine.GUILayoutOption[] {}) == true)
                 {
                     roomName = ((PhotonNetwork.playerName) + ("'s Server"));
+                    PlayerPrefs.SetString("playerName", PhotonNetwork.playerName);
                     needName = false;
                 }
             }
@@ -900,6 +902,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
             if (gameRules._gameType == GameType.Zombies)
             {
                 displayLimit = ((("") + (UnityEngine.Mathf.Clamp(UnityScript.Lang.UnityBuiltins.parseInt(displayLimit), 1, 4))));
+                gameRules.playerLimit = UnityEngine.Mathf.Clamp(gameRules.playerLimit, 1, 4);
             }
         }
         else if (UnityScript.Lang.Extensions.get_length(displayLimit) == 0 && UnityEngine.GUI.GetNameOfFocusedControl() != "player limit")
@@ -956,12 +959,13 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         UnityEngine.GUILayout.EndHorizontal();
         UnityEngine.GUILayout.Space(10);
         selGridInt = UnityEngine.GUILayout.SelectionGrid(selGridInt, selStrings, 2, new UnityEngine.GUILayoutOption[] {});
-        if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(gameRules, "gameTypeInt"), selGridInt) == false)
+        if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator((int)gameRules._gameType, selGridInt) == false)
         {
             gameRules.GameTypeSet(selGridInt);
             if (gameRules._gameType == GameType.Zombies)
             {
                 displayLimit = ((("") + (UnityEngine.Mathf.Clamp(UnityScript.Lang.UnityBuiltins.parseInt(displayLimit), 1, 4))));
+                gameRules.playerLimit = UnityEngine.Mathf.Clamp(gameRules.playerLimit, 1, 4);
             }
         }
         UnityEngine.GUILayout.Space(10);
@@ -1570,7 +1574,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         if (download.error != null)
         {
             Debug.LogError(download.error);
-            this.displayErrors = download.error;
+            this.CreateError(download.error);
             yield break;
         }
         bundle = download.assetBundle;
@@ -1593,7 +1597,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
     public virtual System.Boolean CheckGameTypes(System.String g)
     {
         var truthy = true;
-        return (string.Equals(g, ("Deathmatch")) ? dmFilter == truthy : string.Equals(g, ("Team Deathmatch")) ? tdmFilter == truthy : string.Equals(g, ("Capture The Flag")) ? ctfFilter == truthy : string.Equals(g, ("Search And Destroy")) ? sdFilter == truthy : string.Equals(g, ("Last Man Standing")) ? lmsFilter == truthy : string.Equals(g, ("Zombies")) ? zombiesFilter == truthy : false);
+        return (string.Equals(g, ("Deathmatch")) ? dmFilter == truthy : string.Equals(g, ("TeamDeathmatch")) ? tdmFilter == truthy : string.Equals(g, ("CaptureTheFlag")) ? ctfFilter == truthy : string.Equals(g, ("SearchAndDestroy")) ? sdFilter == truthy : string.Equals(g, ("LastManStanding")) ? lmsFilter == truthy : string.Equals(g, ("Zombies")) ? zombiesFilter == truthy : false);
     }
     public virtual void  OnJoinedRoom()
     {
@@ -1615,7 +1619,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         searching = false;
         connecting = false;
         postProcessControl.Model(false);
-        this.displayErrors = (("Failed to create game ") + (roomName) + (". (Is there a server already hosted with that name?)"));
+        this.CreateError((("Failed to create game ") + (roomName) + (". (Is there a server already hosted with that name?)")));
     }
     public virtual void  DidntJoinRoom()
     {

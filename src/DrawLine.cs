@@ -70,6 +70,7 @@ public class DrawLine : UnityEngine.MonoBehaviour
                 GameObject.Destroy(laser);
                 UnityRuntimeServices.Update(lasers, laser);
             }
+            return;
         }
         // Only the client that owns the explosive checks the tripwire, so detection runs on one
         // machine.

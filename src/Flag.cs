@@ -100,6 +100,7 @@ public class Flag : MonoBehaviour {
 		// Clearing isPickedUp ends the ChasePosition loop on its next frame.
 		isPickedUp = false;
 		atBase = false;
+		myTransform.position = dPos;
 		// The collider stays off for 2.51 s after a drop, so the flag can't be picked up at once.
 		yield return new WaitForSeconds( 2.51f );
 		myTransform.collider.enabled = true;

@@ -100,6 +100,8 @@ public class GameSetup : MonoBehaviour {
         else
             gameRules.canAutoBalance = false;
         ApplyGameTypeChanges();
+        if (PhotonNetwork.isMasterClient && gameRules.canAutoBalance && gameRules.autoBalance)
+            StartCoroutine(gameRules.AutoBalanceUpdate());
         if (gameRules._gameType == GameType.Zombies)
             ZombiesAwake();
     }
@@ -221,6 +223,9 @@ public class GameSetup : MonoBehaviour {
         {
             PlayerNode newPlayer = new PlayerNode();
             newPlayer.name = name;
+            foreach (PhotonPlayer pp in PhotonNetwork.playerList)
+                if (pp.name == name)
+                    newPlayer.player = pp;
             for (int attempts = (int)attemptLimit; true; attempts--)
             {
                 if (GameObject.Find(name) != null || attempts <= 0)
@@ -271,6 +276,8 @@ public class GameSetup : MonoBehaviour {
         {
             Debug.Log("*************************************");
             gameRules.ContinueTimer();
+            if (gameRules.canAutoBalance && gameRules.autoBalance)
+                StartCoroutine(gameRules.AutoBalanceUpdate());
             photonView.RPC("AskForAllPlayers", PhotonTargets.All, true);
             if (gameRules._gameType == GameType.Zombies)
                 zombieManager.HostChanged();

@@ -220,7 +220,7 @@ public class Health : MonoBehaviour
 				}
 				else if (isPlayer || isAI)
 				{
-					scoreTracker.AddKill(hitName, team);
+					if (!hitByAI) scoreTracker.AddKill(hitName, team);
 					playerGUI.photonView.RPC("ChatKill", PhotonTargets.All, hitName, playerName);
 					if (isAI) agentControl.attackTarget = null;
 				}
@@ -466,7 +466,6 @@ public class Health : MonoBehaviour
 	public void Detonate(Vector3 dir, Transform t, float force, bool hitHead, bool explosion)
 	{
 		beingHealed = false;
-		playerGUI.lastDeathTimer = Time.time;
 		dead = true;
 		if (deathType == Death.None)
 		{
@@ -536,7 +535,6 @@ public class Health : MonoBehaviour
 		DisableAI(true);
 		if (PhotonNetwork.isMasterClient)
 		{
-			scoreTracker.AddDeath(playerName, team);
 			agentControl.Death();
 		}
 	}
@@ -563,7 +561,9 @@ public class Health : MonoBehaviour
 		playerWeapons.ClearWeapons();
 		//Disable character control script and renderers
 		DisableCharacter(true);
+		if (gameRules._gameType == GameType.Zombies && PhotonNetwork.isMasterClient) gameRules.CheckForAlivePlayers();
 		if (!photonView.isMine) return;
+		playerGUI.lastDeathTimer = Time.time;
 		returnToFirstPerson = false;
 		if (playerControl.firstPerson)
 		{
@@ -580,7 +580,6 @@ public class Health : MonoBehaviour
 		}
 		if (gameRules._gameType == GameType.Zombies)
 		{
-			if (PhotonNetwork.isMasterClient) gameRules.CheckForAlivePlayers();
 			GameObject lightCreation = new GameObject("DeadLight");
 			lightCreation.transform.position = myTransform.position + Vector3.up;
 			Light deadLight = lightCreation.AddComponent<Light>();

@@ -416,7 +416,7 @@ public class PlayerCamera  : MonoBehaviour
 						break;
 						}
 						//We've checked every known playerthat has a null or dead state. Exit!
-						if(targetCount == gameSetup.playerList.Length - totalDead) {
+						if(totalDead == gameSetup.playerList.Length) {
 							break;
 						}			
 						if(spectateTargetIndex + 1 >=  gameSetup.playerList.Length) {
@@ -789,7 +789,7 @@ public class PlayerCamera  : MonoBehaviour
 					return;
 					}
 					//We've checked every known playerthat has a null or dead state. Exit!
-					if(targetCount == gameSetup.playerList.Length - totalDead) {
+					if(totalDead == gameSetup.playerList.Length) {
 						break;
 					}			
 					if(spectateTargetIndex + 1 >=  gameSetup.playerList.Length) {
@@ -834,7 +834,7 @@ public class PlayerCamera  : MonoBehaviour
 					return;
 					}
 					//We've checked every known playerthat has a null or dead state. Exit!
-					if(targetCount == gameSetup.playerList.Length - totalDead) {
+					if(totalDead == gameSetup.playerList.Length) {
 						break;
 					}			
 					if(spectateTargetIndex + 1 >=  gameSetup.playerList.Length) {

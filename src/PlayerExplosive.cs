@@ -446,9 +446,9 @@ public class PlayerExplosive : MonoBehaviour
 		// target or its root, or the target is blocked.
 		if (Physics.Linecast(myTransform.position, tar.position, out hit, ~layerMask))
 		{
-			// An angle of 360 skips the angle test. Otherwise the angle is measured between the
-			// two position vectors, not from the explosive's facing.
-			if ((hit.collider.transform == tar || hit.collider.transform == tarTwo) && (angle == 360 || Vector3.Angle(myTransform.position, tar.position) < angle))
+			// An angle of 360 skips the angle test. Otherwise the angle is measured from the
+			// explosive's facing to the target.
+			if ((hit.collider.transform == tar || hit.collider.transform == tarTwo) && (angle == 360 || Vector3.Angle(myTransform.forward, tar.position - myTransform.position) < angle))
 			{
 				return true;
 			}

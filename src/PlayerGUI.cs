@@ -628,6 +628,8 @@ public class PlayerGUI : MonoBehaviour{
 				}
 				GUILayout.FlexibleSpace();
 				GUILayout.EndArea();
+				if(PhotonNetwork.isMasterClient)
+					serverKickWindowRect = GUILayout.Window(6, BindWindow(serverKickWindowRect), KickPlayersWindow, "Kick Players");
 			}
 			else if(weaponSelect){
 				if(PhotonNetwork.room!=null)
@@ -659,7 +661,7 @@ public class PlayerGUI : MonoBehaviour{
 						GUILayout.Label(GunManager.primaryWeapons[i].thisName);
 						// The entry matching the current loadout, compared by prefab name, is
 						// drawn with the locked style and cannot be chosen again.
-						if(GunManager.primaryWeapons[i].thisName == weapons[0].name)
+						if(weapons[0] && GunManager.primaryWeapons[i].thisName == weapons[0].name)
 							GUILayout.Button(new GUIContent(GunManager.primaryWeapons[i].icon, "" + i), skin.customStyles[23], GUILayout.Height(50), GUILayout.Width(205));
 						else if(GUILayout.Button(new GUIContent(GunManager.primaryWeapons[i].icon, "" + i), GUILayout.Height(50), GUILayout.Width(205))){
 							// changedSelection decides whether the zombie purchase button also
@@ -736,7 +738,7 @@ public class PlayerGUI : MonoBehaviour{
 						GUILayout.FlexibleSpace();
 						GUILayout.BeginVertical(skin.GetStyle("Box"));
 						GUILayout.Label(GunManager.secondaryWeapons[i].thisName);
-						if(GunManager.secondaryWeapons[i].thisName == weapons[1].name)
+						if(weapons[1] && GunManager.secondaryWeapons[i].thisName == weapons[1].name)
 							GUILayout.Button(new GUIContent(GunManager.secondaryWeapons[i].icon, "" + i), skin.customStyles[23], GUILayout.Height(50), GUILayout.Width(205));
 						else if(GUILayout.Button(new GUIContent(GunManager.secondaryWeapons[i].icon, "" + i), GUILayout.Height(50), GUILayout.Width(205))){
 							if(!changedSelection)changedSelection = true;
@@ -782,7 +784,7 @@ public class PlayerGUI : MonoBehaviour{
 						GUILayout.FlexibleSpace();
 						GUILayout.BeginVertical(skin.GetStyle("Box"));
 						GUILayout.Label(GunManager.equipment[i].thisName);
-						if(GunManager.equipment[i].thisName == weapons[2].name)
+						if(weapons[2] && GunManager.equipment[i].thisName == weapons[2].name)
 							GUILayout.Button(new GUIContent(GunManager.equipment[i].icon, "" + i), skin.customStyles[23], GUILayout.Height(50), GUILayout.Width(205));
 						else if(GUILayout.Button(new GUIContent(GunManager.equipment[i].icon, "" + i), GUILayout.Height(50), GUILayout.Width(205))){
 							if(!changedSelection)changedSelection = true;
@@ -850,6 +852,7 @@ public class PlayerGUI : MonoBehaviour{
 						pickTeam = false;
 						starting = false;
 						playerWeapons.SetWeapons(weapons, positionInArray);
+						playerControl.photonView.RPC("Spawn", PhotonTargets.AllBuffered);
 						postProcessControl.Model(false);
 						playerControl.myRigidbody.isKinematic = false;
 						playerCamera.cameraLock = false;
@@ -888,6 +891,7 @@ public class PlayerGUI : MonoBehaviour{
 						pickTeam = false;
 						starting = false;
 						playerWeapons.SetWeapons(weapons, positionInArray);
+						playerControl.photonView.RPC("Spawn", PhotonTargets.AllBuffered);
 						postProcessControl.Model(false);
 						playerControl.myRigidbody.isKinematic = false;
 						playerCamera.cameraLock = false;
@@ -1071,6 +1075,7 @@ public class PlayerGUI : MonoBehaviour{
 						else if(xhs>0){
 								CrosshairDown();
 						}
+						lastCrosshairChange = Time.time;
 					}
 					// An empty crosshair array leaves the current texture unchanged.
 					if(crosshair.Length > 0) crosshairTexture.texture = crosshair[xhs];
@@ -1256,9 +1261,9 @@ public class PlayerGUI : MonoBehaviour{
 		if(!playerWeapons.weapons[1].fullAmmo) i += (int)(GunManager.secondaryWeapons[playerWeapons.weapons[1].positionInArray].price / (playerWeapons.weapons[1].MaxAmmo() * 5f) * (playerWeapons.weapons[1].MaxAmmo() - playerWeapons.weapons[1].CurrentTotalAmmo()));
 		// Swapping secondaries adds a quarter of the held secondary's price.
 		if(GunManager.secondaryWeapons[playerWeapons.weapons[1].positionInArray].thisName != weapons[1].name) i += (int)(GunManager.secondaryWeapons[playerWeapons.weapons[1].positionInArray].price / 4f);
-		// The equipment term divides before multiplying, so it works out to price / MaxAmmo * 5 *
-		// missing. Example: price 100, MaxAmmo 2, 1 left gives 50 * 5 * 1 = 250.
-		if(!playerWeapons.weapons[2].fullAmmo) i += (int)(GunManager.equipment[playerWeapons.weapons[2].positionInArray].price / playerWeapons.weapons[2].MaxAmmo() * 5f * (playerWeapons.weapons[2].MaxAmmo() - playerWeapons.weapons[2].CurrentTotalAmmo()));
+		// Equipment also uses a divisor of 5. Example: price 100, MaxAmmo 2, 1 left gives
+		// 100 / 10 * 1 = 10.
+		if(!playerWeapons.weapons[2].fullAmmo) i += (int)(GunManager.equipment[playerWeapons.weapons[2].positionInArray].price / (playerWeapons.weapons[2].MaxAmmo() * 5f) * (playerWeapons.weapons[2].MaxAmmo() - playerWeapons.weapons[2].CurrentTotalAmmo()));
 		// Swapping equipment adds half of the held equipment's price. Each term is truncated to
 		// int on its own before it is summed.
 		if(GunManager.equipment[playerWeapons.weapons[2].positionInArray].thisName != weapons[2].name) i += (int)(GunManager.equipment[playerWeapons.weapons[2].positionInArray].price / 2f);
@@ -1299,6 +1304,7 @@ public class PlayerGUI : MonoBehaviour{
 		playerHud.roundCountdown = false;//stop drawing round countdown
 		ShowCrosshair();
 		playerWeapons.SetWeapons(weapons, positionInArray);
+		playerControl.photonView.RPC("Spawn", PhotonTargets.AllBuffered);
 		playerControl.myRigidbody.isKinematic = false;
 		playerCamera.cameraLock = false;
 		playerControl.canFire = true;
@@ -1728,8 +1734,7 @@ public class PlayerGUI : MonoBehaviour{
 		GUILayout.BeginHorizontal();
 		GUILayout.Label("Name", GUILayout.Width(200));
 		// The ctf and sd flags only become true after the matching scoreboard has been chosen once
-		// in FindGameTypeScoreboard, and they are never cleared. Rows show a value column only for
-		// ctf.
+		// in FindGameTypeScoreboard, and they are never cleared.
 		if(ctf)GUILayout.Label("Captures", GUILayout.Width(135));
 		else if (sd)GUILayout.Label("Com Damage", GUILayout.Width(135));
 		GUILayout.Label("Kills", GUILayout.Width(135));
@@ -1744,7 +1749,7 @@ public class PlayerGUI : MonoBehaviour{
 			}
 			GUILayout.BeginHorizontal();
 			GUILayout.Label("" + tempMsgList[i].name, GUILayout.Width(195));
-			if(ctf)GUILayout.Label("" + tempMsgList[i].objectivePoints, GUILayout.Width(135));
+			if(ctf || sd)GUILayout.Label("" + tempMsgList[i].objectivePoints, GUILayout.Width(135));
 			GUILayout.Label("" + tempMsgList[i].kills, GUILayout.Width(145));
 			GUILayout.Label("" + tempMsgList[i].deaths, GUILayout.Width(135));
 			string KD = ((float.Parse(tempMsgList[i].kills.ToString()) / (float.Parse(tempMsgList[i].deaths.ToString())))).ToString("N2");
@@ -1774,7 +1779,7 @@ public class PlayerGUI : MonoBehaviour{
 			}
 			GUILayout.BeginHorizontal();
 			GUILayout.Label("" + tempMsgList[i].name, GUILayout.Width(195));
-			if(ctf)GUILayout.Label("" + tempMsgList[i].objectivePoints, GUILayout.Width(135));
+			if(ctf || sd)GUILayout.Label("" + tempMsgList[i].objectivePoints, GUILayout.Width(135));
 			GUILayout.Label("" + tempMsgList[i].kills, GUILayout.Width(145));
 			GUILayout.Label("" + tempMsgList[i].deaths, GUILayout.Width(135));
 			string KD = ((float.Parse(tempMsgList[i].kills.ToString()) / (float.Parse(tempMsgList[i].deaths.ToString())))).ToString("N2");
@@ -2194,7 +2199,7 @@ public class PlayerGUI : MonoBehaviour{
 	
 	public IEnumerator EndRound(){
 		crosshairTexture.enabled = false;
-		if(playerWeapons.scoped)
+		if(playerWeapons && playerWeapons.scoped)
 			playerControl.FadeFromScope();
 		bloodGradiantTexture.enabled = false;
 		pickTeam = false;

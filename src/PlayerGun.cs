@@ -349,7 +349,6 @@ public class PlayerGun : MonoBehaviour
 				}
 				this.CenterCast();
 				this.clipSize--;
-				this.firstShot = false;
 				yield return new WaitForSeconds(this.fireDelay);
 			}
 			yield return new WaitForSeconds(this.fireDelay);
@@ -385,7 +384,6 @@ public class PlayerGun : MonoBehaviour
 					this.playerControl.firing = true;
 				}
 				this.CenterCast();
-				this.firstShot = false;
 			}
 			this.clipSize--;
 			yield return new WaitForSeconds(this.fireDelay);
@@ -824,6 +822,7 @@ public class PlayerGun : MonoBehaviour
 				}
 			}
 			this.photonView.RPC("NetworkLine",PhotonTargets.All,hitPoint);
+			this.firstShot = false;
 			this.playerCamera.Kick(this.kickBack);
 			if (isShotgun)
 			{

@@ -139,7 +139,7 @@ public class PlayerPickup : MonoBehaviour
 		weaponSlot = wS;
 		positionInArray = arrPos;
 		// clips must already be set by TellAmmo, or the prompt shows the old count.
-		helperText = "Press [F] to pick up " + GunManager.primaryWeapons[positionInArray].thisName + "\n" + clips + " clips";
+		helperText = "Press [F] to pick up " + (weaponSlot == 0 ? GunManager.primaryWeapons : weaponSlot == 1 ? GunManager.secondaryWeapons : GunManager.equipment)[positionInArray].thisName + "\n" + clips + " clips";
 		photonView.RPC ("DropWeaponInfo", PhotonTargets.OthersBuffered, new object[] {wS, arrPos});
 	}
 
@@ -155,7 +155,7 @@ public class PlayerPickup : MonoBehaviour
 	{
 		weaponSlot = wS;
 		positionInArray = arrPos;
-		helperText = "Press [F] to pick up " + GunManager.primaryWeapons[positionInArray].thisName + "\n" + clips + " clips";
+		helperText = "Press [F] to pick up " + (weaponSlot == 0 ? GunManager.primaryWeapons : weaponSlot == 1 ? GunManager.secondaryWeapons : GunManager.equipment)[positionInArray].thisName + "\n" + clips + " clips";
 	}
 
 	public virtual void PlayerUse (PlayerControl pC, PlayerWeapons pW, RaycastHit hit)

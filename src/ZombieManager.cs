@@ -130,7 +130,9 @@ public class ZombieManager : MonoBehaviour
                 else
                 {
                     GameObject newAttackTarget = FindTargetsInRangeOf((request.sender.transform).position, request.sender.visionRange);
-                    if (newAttackTarget != request.sender.attackTarget)
+                    if (newAttackTarget == null)
+                        request.sender.attackTarget = null;
+                    else if (newAttackTarget != request.sender.attackTarget.gameObject)
                         request.sender.SetAttackTarget(newAttackTarget);
                 }
             }

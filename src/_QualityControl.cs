@@ -77,7 +77,7 @@ public class _QualityControl : MonoBehaviour
             }
             CameraComponents c = new CameraComponents();
             cameras.Push((object)c);
-            GatherEffects(i, cams[i]);
+            GatherEffects(cameras.length - 1, cams[i]);
         }
         // Must run after the list is filled; the Enable methods only affect cameras already in the
         // list.
@@ -129,7 +129,7 @@ public class _QualityControl : MonoBehaviour
         int defaultShadowCascades = QualitySettings.shadowCascades;
         // Stored values replace the engine values read just above; with no stored values the
         // defaults are 40 and 4.
-        defaultShadowDist = PlayerPrefs.GetInt("shadowDistance", 40);
+        defaultShadowDist = (int)PlayerPrefs.GetFloat("shadowDist", 40);
         defaultShadowCascades = PlayerPrefs.GetInt("shadowCascades", 4);
         // The Enable calls also write the values back, so loading leaves every key saved.
         if (loadShadows == 0)

@@ -161,6 +161,23 @@ namespace UnityEngine
             {
                 Component.s_constructingFor = saved;
             }
+            // As Unity's serializer does for a script's public fields: arrays, lists and strings
+            // start empty rather than null.
+            if (c is MonoBehaviour)
+            {
+                foreach (FieldInfo f in componentType.GetFields(BindingFlags.Public | BindingFlags.Instance))
+                {
+                    Type t = f.FieldType;
+                    if (f.IsNotSerialized || f.IsInitOnly || f.GetValue(c) != null)
+                        continue;
+                    if (t.IsArray)
+                        f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+                    else if (t == typeof(string))
+                        f.SetValue(c, "");
+                    else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+                        f.SetValue(c, Activator.CreateInstance(t));
+                }
+            }
             c.m_gameObject = this;
             m_components.Add(c);
             Engine.ComponentAdded(c);

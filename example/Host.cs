@@ -1,0 +1,107 @@
+// The host's part (Unity's player and the web page around it), not the game: boots the one static
+// world the way the player would start the web build: screen, layers, the web folder, saved
+// preferences, the page, the levels and the Resources registry, then level 0.
+using System;
+using System.IO;
+using UnityEngine;
+
+public static class Host
+{
+    public const int ScreenWidth = 1024;
+    public const int ScreenHeight = 768;
+
+    // The name the page answers AskForName with.
+    public static string PlayerName { get; private set; }
+
+    public static void Boot(string playerName, string prefsFile)
+    {
+        Engine.Reset();
+        PlayerName = playerName;
+        Screen.SetResolution(ScreenWidth, ScreenHeight, false);
+        SetLayerNames();
+        WWW.root = FindWwwRoot();
+        if (WWW.root == null)
+        {
+            Debug.LogWarning("Host: no example/www folder found; web requests will fail");
+        }
+        PlayerPrefs.UseFile(prefsFile);
+        Web.Open(playerName);
+        Levels.RegisterAll();
+        Engine.Build(() =>
+        {
+            Assets.RegisterAll();
+            RegisterMenuAssetsIfMissing();
+        });
+        Engine.LoadLevelNow(0);
+    }
+
+    // Leaves Photon and writes the preferences, as closing the page would.
+    public static void Shutdown()
+    {
+        PhotonNetwork.Disconnect();
+        PlayerPrefs.Save();
+    }
+
+    // Unity's built-in layers plus the game's, by the numbers the scripts use.
+    static void SetLayerNames()
+    {
+        LayerMask.SetLayerName(0, "Default");
+        LayerMask.SetLayerName(1, "TransparentFX");
+        LayerMask.SetLayerName(2, "Ignore Raycast");
+        LayerMask.SetLayerName(4, "Water");
+        LayerMask.SetLayerName(8, "Player");
+        LayerMask.SetLayerName(10, "Ragdoll");
+        LayerMask.SetLayerName(11, "LocalPlayer");
+        LayerMask.SetLayerName(15, "Pickup");
+        LayerMask.SetLayerName(16, "OwnHealth");
+        LayerMask.SetLayerName(23, "FirstPerson");
+    }
+
+    // The example/www folder, searched upward from the executable, then from the current directory.
+    public static string FindWwwRoot()
+    {
+        foreach (string start in new string[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+        {
+            DirectoryInfo dir = new DirectoryInfo(start);
+            while (dir != null)
+            {
+                string candidate = Path.Combine(dir.FullName, "example", "www");
+                if (Directory.Exists(candidate))
+                {
+                    return candidate;
+                }
+                dir = dir.Parent;
+            }
+        }
+        return null;
+    }
+
+    // ---- TO FOLD INTO Assets.cs (EXB): what the menu level needs from Resources. Registers only
+    // names that Resources doesn't already have.
+    //   "Skin"      GUISkin with 50 custom styles (ButtonControl uses customStyles[3..49]).
+    //   "Loading/*" 8 blank Texture2D spinner frames (ButtonControl.Start: LoadAll("Loading")).
+    public static void RegisterMenuAssetsIfMissing()
+    {
+        if (Resources.Load("Skin", typeof(GUISkin)) == null)
+        {
+            GUISkin skin = new GUISkin();
+            skin.name = "Skin";
+            skin.customStyles = new GUIStyle[50];
+            for (int i = 0; i < skin.customStyles.Length; i++)
+            {
+                skin.customStyles[i] = new GUIStyle();
+                skin.customStyles[i].name = "custom" + i;
+            }
+            Resources.Register("Skin", skin);
+        }
+        if (Resources.LoadAll("Loading", typeof(Texture2D)).Length == 0)
+        {
+            for (int i = 1; i <= 8; i++)
+            {
+                Texture2D frame = new Texture2D(32, 32);
+                frame.name = "loading" + i;
+                Resources.Register("Loading/loading" + i, frame);
+            }
+        }
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using UnityEngine;
+
+// Drives the game from the start as a player does with the example's commands. A job test derives
+// from Play: each test boots a fresh world and leaves Photon at the end.
+public abstract class Play : IDisposable
+{
+    readonly string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+    Process second;
+
+    // Boots level 0 and runs to the menu; with a name, saves it at the new-player prompt.
+    protected void Boot(string name = "Tester1", bool saveName = true)
+    {
+        Host.Boot(name, prefs);
+        Run("seconds 15");
+        if (saveName)
+            Run("type \"new player name\" " + name, "click Save and Continue");
+    }
+
+    protected static void Run(params string[] lines)
+    {
+        foreach (string line in lines)
+            Commands.Run(line);
+    }
+
+    protected static bool Shows(string text)
+    {
+        return GUI.ScreenShows(text);
+    }
+
+    // Runs frames until the screen shows the text (or the simulated seconds run out).
+    protected static bool WaitFor(string text, float seconds = 30)
+    {
+        for (float t = 0; t < seconds && !Shows(text); t += Engine.deltaTime)
+            Engine.Frame();
+        return Shows(text);
+    }
+
+    // A second copy of the game (another player) on this process's relay, playing a script.
+    protected void StartSecond(string name, params string[] script)
+    {
+        string file = Path.Combine(Path.GetTempPath(), "script-" + Guid.NewGuid() + ".txt");
+        File.WriteAllLines(file, script);
+        string exe = Path.Combine(AppContext.BaseDirectory, "Example.dll");
+        var info = new ProcessStartInfo("dotnet", $"\"{exe}\" --name {name} --prefs \"{file}.prefs\" --script \"{file}\"")
+        {
+            RedirectStandardOutput = true,
+            RedirectStandardInput = true,
+            UseShellExecute = false,
+        };
+        second = Process.Start(info);
+        second.OutputDataReceived += (s, e) => { };
+        second.BeginOutputReadLine();
+        second.StandardInput.Close();
+    }
+
+    public void Dispose()
+    {
+        Host.Shutdown();
+        if (second != null && !second.HasExited)
+            second.Kill();
+        File.Delete(prefs);
+    }
+}

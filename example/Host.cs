@@ -55,6 +55,9 @@ public static class Host
         LayerMask.SetLayerName(15, "Pickup");
         LayerMask.SetLayerName(16, "OwnHealth");
         LayerMask.SetLayerName(23, "FirstPerson");
+        // The Input Manager's keys for the virtual buttons a player presses by key.
+        Input.SetButtonKey("Pause", KeyCode.O);
+        Input.SetButtonKey("Scoreboard", KeyCode.Tab);
     }
 
     // The example/www folder, searched upward from the executable, then from the current directory.

@@ -97,6 +97,8 @@ public static class Levels
         Add<PlayerUpgrades>(menu);
         // Serialized arrays are never null in Unity: empty until Start fills the spinner frames.
         control.loading = new Texture2D[0];
+        // The scene shows the server browser's filter panel.
+        control.filters = true;
         control.blackBG = Blank("BlackBG", 4, 4);
         control.red = Blank("Red", 4, 4);
         control.parkingGarageThumb = Blank("ParkingGarageThumb", 128, 72);

@@ -427,7 +427,13 @@ public static class MapLevel
         barrel.hp = 50f;
         barrel.fireParticles = fire;
         barrel.smokeParticles = smoke;
+        // The world bar over it (Health.displayHealthBar): HealthBarUp is the hp left, HealthBarDown the rest.
+        GameObject bar = Make("HealthBar", go.transform, new Vector3(0f, 1.6f, 0f));
+        Prefabs.Model("HealthBarUp", bar.transform, Vector3.zero, "HealthBarUp");
+        Prefabs.Model("HealthBarDown", bar.transform, Vector3.zero, "HealthBarDown");
+        Add<HealthBar>(bar);
         Health health = Add<Health>(go);
+        health.displayHealthBar = true;
         health.deathType = Death.Message;
         health.health = 50f;
         health.canRegen = false;

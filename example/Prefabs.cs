@@ -458,7 +458,7 @@ public static class Prefabs
         steps.leftFoot = leftFoot;
         steps.rightFoot = rightFoot;
         NetworkedObject net = Add<NetworkedObject>(root);
-        net.scripts = new MonoBehaviour[0];
+        net.scripts = new MonoBehaviour[] { steps }; // the owner plays the steps (and network-spawns the splashes)
         view.observed = net;
         Add<PlayerScore>(root);
         Sounds(root, Sound("Hurt1", 0.5f), Sound("Hurt2", 0.5f));

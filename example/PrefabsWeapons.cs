@@ -264,6 +264,13 @@ public static class PrefabsWeapons
         e.damage = 150f;
         e.radius = 6f;
         e.force = 10f;
+        // The tripwire: SetClaymore turns the root to Euler(-90, yaw, 0), so its front is local -y.
+        GameObject laser = Prefabs.Make("Laser", claymore.transform, Vector3.zero);
+        DrawLine wire = Prefabs.Add<DrawLine>(laser);
+        wire.from = laser.transform;
+        wire.to = Prefabs.Make("LaserEnd", laser.transform, new Vector3(0f, -6f, 0f)).transform;
+        wire.tracerMat = Prefabs.Mat("Laser");
+        wire.sendHitMessage = true;
         Resources.Register(claymore.name, claymore);
 
         GameObject round = Explosive("M79Grenade", ExplosiveType.Impact, blast);
@@ -302,7 +309,10 @@ public static class PrefabsWeapons
     {
         GameObject root = Prefabs.Root(name, Prefabs.LayerProjectile);
         Prefabs.Box(root, new Vector3(0f, 0.25f, 0f), new Vector3(0.6f, 0.5f, 0.4f));
-        Prefabs.Add<Rigidbody>(root).mass = 5f;
+        Rigidbody body = Prefabs.Add<Rigidbody>(root);
+        body.mass = 5f;
+        // The stand-in has no friction: drag brings the tossed box to rest where it lands.
+        body.drag = 4f;
         Prefabs.Model("Model", root.transform, Vector3.zero, name);
         Prefabs.Add<PhotonView>(root);
         GameObject area = Prefabs.Make("SupplyArea", root.transform, Vector3.zero);

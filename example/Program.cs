@@ -130,6 +130,11 @@ public static class Commands
                 case "point":
                     Point(rest);
                     break;
+                case "hover":
+                    // hover TEXT: the mouse over the GUI control matching TEXT (its tooltip shows); bare: away.
+                    GUI.Hover(rest.Length > 0 ? rest : null);
+                    Engine.RunFrames(2);
+                    break;
                 case "screen":
                     Console.Write(GUI.ScreenText());
                     Console.WriteLine("-- end of screen (level " + Application.loadedLevel + " " + Application.loadedLevelName + ", t=" + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + "s, Photon " + PhotonNetwork.connectionState + ")");
@@ -167,7 +172,8 @@ public static class Commands
     }
 
     // type FIELD TEXT: FIELD may be quoted ("new player name"); unquoted, the longest name or
-    // label of a text field on the screen that starts the line wins, else the first word.
+    // label of a text field (or slider) on the screen that starts the line wins, else the first
+    // word. A number typed at a slider sets its value.
     static void Type(string rest)
     {
         string field = null;
@@ -184,7 +190,7 @@ public static class Commands
             {
                 foreach (string key in new string[] { d.Name, d.LabelBefore })
                 {
-                    if (key != null && (d.Kind == "TextField" || d.Kind == "PasswordField" || d.Kind == "TextArea")
+                    if (key != null && (d.Kind == "TextField" || d.Kind == "PasswordField" || d.Kind == "TextArea" || d.Kind == "Slider")
                         && rest.StartsWith(key + " ", StringComparison.OrdinalIgnoreCase)
                         && (field == null || key.Length > field.Length))
                     {
@@ -199,7 +205,20 @@ public static class Commands
             }
             text = rest.Length > field.Length ? rest.Substring(field.Length + 1) : "";
         }
-        GUI.Type(field, text);
+        float value;
+        bool slider = false;
+        foreach (GUI.Drawn d in GUI.screen)
+        {
+            slider |= d.Kind == "Slider" && ((d.Name ?? d.LabelBefore ?? "").IndexOf(field, StringComparison.OrdinalIgnoreCase) >= 0);
+        }
+        if (slider && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+        {
+            GUI.SetSlider(field, value);
+        }
+        else
+        {
+            GUI.Type(field, text);
+        }
         RunUntilScreenChanges();
     }
 

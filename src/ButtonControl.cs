@@ -1497,10 +1497,6 @@ public class ButtonControl : UnityEngine.MonoBehaviour
                 {
                     return false;
                 }
-                else
-                {
-                    return true;
-                }
             }
             if (fullFilter)
             {
@@ -1522,12 +1518,8 @@ public class ButtonControl : UnityEngine.MonoBehaviour
                 {
                     return false;
                 }
-                else
-                {
-                    return true;
-                }
             }
-            return false;
+            return CheckGameTypes(g);
         }
     }
     public virtual System.Collections.IEnumerator StreamAndJoinRoom(System.String room)

@@ -447,8 +447,8 @@ public class PlayerExplosive : MonoBehaviour
 		if (Physics.Linecast(myTransform.position, tar.position, out hit, ~layerMask))
 		{
 			// An angle of 360 skips the angle test. Otherwise the angle is measured from the
-			// explosive's facing to the target.
-			if ((hit.collider.transform == tar || hit.collider.transform == tarTwo) && (angle == 360 || Vector3.Angle(myTransform.forward, tar.position - myTransform.position) < angle))
+			// explosive's facing (-up: SetClaymore turns it by Euler(-90, yaw, 0)) to the target.
+			if ((hit.collider.transform == tar || hit.collider.transform == tarTwo) && (angle == 360 || Vector3.Angle(-myTransform.up, tar.position - myTransform.position) < angle))
 			{
 				return true;
 			}

@@ -177,14 +177,18 @@ public class _QualityControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Turning shadows off forces distance 0 and a single cascade. Turning them on changes no
-    /// engine setting; it only records the choice and the given distance and cascades.
+    /// Turning shadows off forces distance 0 and a single cascade. Turning them on applies the
+    /// given distance and cascades (so saved values come back at LoadOptions) and records them.
     /// </summary>
     public static void EnableShadows(bool s, float d, int c)
     {
         int saveShadows = 0;
         if (s)
+        {
             saveShadows = 1;
+            QualitySettings.shadowDistance = d;
+            QualitySettings.shadowCascades = c;
+        }
         else
         {
             QualitySettings.shadowDistance = 0;

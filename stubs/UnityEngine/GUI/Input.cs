@@ -39,17 +39,26 @@ namespace UnityEngine
 
         public static bool GetButton(string buttonName)
         {
-            return s_Held.Contains("b:" + buttonName) || AxisValue(buttonName) != 0f;
+            return s_Held.Contains("b:" + buttonName) || ByKey(buttonName, s_Held) || AxisValue(buttonName) != 0f;
         }
 
         public static bool GetButtonDown(string buttonName)
         {
-            return s_Down.Contains("b:" + buttonName);
+            return s_Down.Contains("b:" + buttonName) || ByKey(buttonName, s_Down);
         }
 
         public static bool GetButtonUp(string buttonName)
         {
-            return s_Up.Contains("b:" + buttonName);
+            return s_Up.Contains("b:" + buttonName) || ByKey(buttonName, s_Up);
+        }
+
+        // The project's Input Manager: a virtual button also follows its positive key.
+        static readonly Dictionary<string, KeyCode> s_ButtonKeys = new Dictionary<string, KeyCode>();
+
+        static bool ByKey(string buttonName, HashSet<string> set)
+        {
+            KeyCode key;
+            return s_ButtonKeys.TryGetValue(buttonName, out key) && set.Contains(KeyId(key));
         }
 
         // A set axis value, else 1 while a button of that name is held (as for "Jump" or "Sprint").
@@ -145,6 +154,11 @@ namespace UnityEngine
         }
 
         // ---- what the host sets ----
+
+        public static void SetButtonKey(string name, KeyCode key)
+        {
+            s_ButtonKeys[name] = key;
+        }
 
         public static void SetButton(string name, bool down)
         {

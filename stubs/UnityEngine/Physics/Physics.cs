@@ -218,11 +218,12 @@ namespace UnityEngine
                     return false;
                 }
             }
-            if (tMax < 0f || enterAxis < 0)
+            // An origin on the box's surface, leaving it or running along it, does not hit it.
+            if (tMax < 0f || enterAxis < 0 || tMin < 0f)
             {
                 return false;
             }
-            tEnter = tMin < 0f ? 0f : tMin;
+            tEnter = tMin;
             float sign = (enterAxis == 0 ? direction.x : enterAxis == 1 ? direction.y : direction.z) > 0f ? -1f : 1f;
             normal = enterAxis == 0 ? new Vector3(sign, 0f, 0f) : enterAxis == 1 ? new Vector3(0f, sign, 0f) : new Vector3(0f, 0f, sign);
             return true;

@@ -62,5 +62,7 @@ public abstract class Play : IDisposable
         if (second != null && !second.HasExited)
             second.Kill();
         File.Delete(prefs);
+        // The relay drops the players that left on its own threads: give it a moment before the next test.
+        System.Threading.Thread.Sleep(200);
     }
 }

@@ -129,6 +129,7 @@ public static class PhotonNetwork
         hello.w.Write(localPlayer.name);
         hello.w.Write(PhotonNetwork.gameVersion);
         connection.Send(hello.ToFrame());
+        awaitingReply = true;
     }
 
     static void FailToConnect()
@@ -354,6 +355,7 @@ public static class PhotonNetwork
         }
         m.Value(propsToListInLobby);
         connection.Send(m.ToFrame());
+        awaitingReply = true;
     }
 
     // Joins a room by name (OnJoinedRoom); a full, closed or missing room gives
@@ -368,6 +370,7 @@ public static class PhotonNetwork
         PhotonMessage m = new PhotonMessage(PhotonOp.JoinRoom);
         m.w.Write(roomName ?? "");
         connection.Send(m.ToFrame());
+        awaitingReply = true;
     }
 
     // Leaves the room: the networked objects here are removed, OnLeftRoom follows on the next frame.
@@ -1260,8 +1263,16 @@ public static class PhotonNetwork
         Engine.FrameStarting += OnFrameStarting;
     }
 
+    // Set while the relay's answer to a connect, create or join is due. It comes over loopback within
+    // milliseconds, but simulated frames may run faster than that, so a frame waits for it a little.
+    static bool awaitingReply;
+
     static void OnFrameStarting()
     {
+        for (int i = 0; awaitingReply && connection != null && connection.incoming.IsEmpty && i < 2000; i++)
+        {
+            Thread.Sleep(1);
+        }
         if (sceneIdsDirty)
         {
             AssignSceneViewIDs();
@@ -1364,6 +1375,7 @@ public static class PhotonNetwork
         switch (op)
         {
             case PhotonOp.Welcome:
+                awaitingReply = false;
                 state = ConnectionState.Connected;
                 if (localPlayer.customProperties.Count > 0)
                 {
@@ -1388,13 +1400,16 @@ public static class PhotonNetwork
                 break;
             }
             case PhotonOp.Joined:
+                awaitingReply = false;
                 Joined(r);
                 break;
             case PhotonOp.CreateFailed:
+                awaitingReply = false;
                 Debug.LogWarning("CreateRoom failed: " + r.ReadString());
                 Broadcast("OnPhotonCreateGameFailed");
                 break;
             case PhotonOp.JoinFailed:
+                awaitingReply = false;
                 Debug.LogWarning("JoinRoom failed: " + r.ReadString());
                 Broadcast("OnPhotonJoinRoomFailed");
                 break;

@@ -1,0 +1,117 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class Issue10Tests : Play
+{
+    static readonly string[] Create = { "point ServerBrowser", "down mouse0", "up mouse0", "click Create Server", "type \"round time\" 1" };
+
+    // Hosts a room of the given type (the grid's text) on MarketAlley with a one-minute round.
+    void Host(string type, string team = "Marines")
+    {
+        Boot();
+        Run(Create);
+        Run("type \"Game Name:\" " + type.Replace(" ", ""), "click " + type, "click Create", "seconds 10", "click " + team, "seconds 3", "click Spawn", "seconds 2");
+    }
+
+    static string Timer()
+    {
+        return GUI.screen.Select(d => d.Text).FirstOrDefault(t => t != null && System.Text.RegularExpressions.Regex.IsMatch(t, @"^\d\d:\d\d$"));
+    }
+
+    // Runs frames (paced, for the other copy's sake) until done or the real seconds pass.
+    static bool WaitReal(System.Func<bool> done, double seconds = 60)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!done() && clock.Elapsed.TotalSeconds < seconds)
+        {
+            Engine.Frame();
+            System.Threading.Thread.Sleep(1);
+        }
+        return done();
+    }
+
+    static PlayerControl Me()
+    {
+        return Object.FindObjectsOfType(typeof(PlayerControl)).Cast<PlayerControl>().First(p => p.photonView.isMine);
+    }
+
+    // Walks the local player onto a named object (from a step away, so the trigger is entered anew).
+    static void GoTo(string name)
+    {
+        Vector3 at = GameObject.Find(name).transform.position;
+        Me().transform.position = at + new Vector3(0f, 0f, 3f);
+        Run("frames 3");
+        Me().transform.position = at;
+        Run("frames 3");
+    }
+
+    [Fact]
+    public void TheRoundTimerGoesOnWithTheNextMasterAndTheRoundEndsIntoTheNextMap()
+    {
+        Boot();
+        StartSecond("Tester2", "seconds 15", "type \"new player name\" Tester2", "click Save and Continue",
+            Create[0], Create[1], Create[2], Create[3], Create[4], "click Team Deathmatch", "click Create", "seconds 10",
+            "click Marines", "seconds 3", "click Spawn", "wait Tester1 100000", "quit");
+        Run("point ServerBrowser", "down mouse0", "up mouse0");
+        Assert.True(WaitReal(() => Shows("Tester2's Server")));
+        Run("click Tester2's Server", "click Join Server");
+        // the host leaves as soon as it sees this player come in: this one is master and the timer goes on
+        Assert.True(WaitReal(() => Application.loadedLevel == 2 && PhotonNetwork.room != null && PhotonNetwork.room.playerCount == 1));
+        Assert.True(PhotonNetwork.isMasterClient);
+        Assert.True(WaitFor("Auto Assign", 80));
+        Run("click Insurgents", "seconds 3", "click Spawn", "seconds 2");
+        string before = Timer();
+        Run("seconds 3");
+        Assert.NotEqual(before, Timer());
+        int losses = AchievementManager.tdmLoss;
+        Assert.True(WaitFor("Tie Game", 70));
+        Assert.Equal(losses + 1, AchievementManager.tdmLoss);
+        Assert.True(WaitFor("Auto Assign", 15));
+        Assert.Equal(2, Application.loadedLevel);
+    }
+
+    [Fact]
+    public void CapturingTheEnemyFlagThreeTimesWinsCaptureTheFlag()
+    {
+        Host("Capture the Flag");
+        Flag enemy = GameObject.Find("InsurgentFlag").GetComponent<Flag>();
+        Vector3 home = enemy.transform.position;
+        for (int i = 0; i < 3; i++)
+        {
+            GoTo("InsurgentFlag");
+            Assert.True(Me().hasFlag && Shows("Tester1 has stolen the Insurgent's Flag!"));
+            if (i == 0)
+            {
+                // the carrier dies: the flag drops where he fell
+                Me().transform.position = new Vector3(4f, 0f, 10f);
+                Run("frames 3");
+                Me().health.ApplyDamage(500f, Me().transform, "Tester1", 0f, false);
+                Run("seconds 1");
+                Assert.True(Shows("has dropped the Insurgent's Flag!"));
+                Assert.True(Vector3.Distance(enemy.transform.position, new Vector3(4f, 0f, 10f)) < 2f);
+                Run("seconds 8", "click Spawn", "seconds 2");
+                GoTo("InsurgentFlag");
+            }
+            GoTo("MarineFlag");
+            Assert.True(Shows("Tester1 has captured the Insurgent's Flag!") || i == 2);
+            Assert.Equal(home, enemy.transform.position);
+            Run("seconds 3");
+        }
+        Assert.True(WaitFor("Marines Win", 2));
+        Assert.Equal(3, ((ScoreTracker)Object.FindObjectOfType(typeof(ScoreTracker))).totalMarineObjectivePoints);
+    }
+
+    [Fact]
+    public void PlantingTheBombDestroysTheEnemyComCentreAndWinsSearchAndDestroy()
+    {
+        Host("Search and Destroy");
+        Vector3 com = GameObject.Find("InsurgentComCenter").transform.position;
+        Me().transform.position = com - new Vector3(0f, 0f, 2.5f);
+        Me().transform.LookAt(new Vector3(com.x, Me().transform.position.y, com.z));
+        Run("frames 3", "down Use", "seconds 8", "up Use");
+        Assert.True(Shows("Tester1 has armed the Insurgent's Communication Center!"));
+        Assert.True(WaitFor("Marines Win", 32));
+    }
+
+}

@@ -1,0 +1,202 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Issue 11: footsteps, ragdolls, hit indicators, health bars, end-game camera, networked objects,
+// effects, and the pieces no level places.
+public class Issue11Tests : Play
+{
+    // Boots, creates a game on the map of the given button and spawns as a marine.
+    void Spawn(string map = "MarketAlley")
+    {
+        Boot();
+        Run("point ServerBrowser", "down mouse0", "up mouse0", "seconds 1", "click Create Server", "seconds 1",
+            "click " + map, "click Create", "seconds 10", "click Marines", "seconds 3", "click Spawn", "seconds 3");
+    }
+
+    static T Mine<T>() where T : Component
+    {
+        return Object.FindObjectsOfType(typeof(PlayerControl)).Cast<PlayerControl>().First(c => c.GetComponent<PhotonView>().isMine).GetComponent<T>();
+    }
+
+    static int Count(string name)
+    {
+        return Engine.Objects.Count(o => o.name == name);
+    }
+
+    [Fact]
+    public void FootstepSplashesOnWaterAndPlaysOnlyTheStepOnDirt()
+    {
+        Spawn("LA River");
+        PlayerFootsteps steps = Mine<PlayerFootsteps>();
+        steps.transform.position = new Vector3(-15f, 0.05f, 0f);
+        Run("seconds 0.5");
+        steps.SendMessage("Footstep", 1); // the walk clip's animation event
+        Run("frames 2");
+        Assert.Equal(1, Count("particle_water(Clone)"));
+        Assert.InRange(steps.audioSource.pitch, 0.6f, 0.65f);
+        Assert.True(steps.audioSource.isPlaying);
+        steps.transform.position = new Vector3(10f, 0.05f, 10f);
+        Run("seconds 0.5");
+        steps.SendMessage("Footstep", 0);
+        Run("frames 2");
+        Assert.Equal(1, Count("particle_water(Clone)"));
+    }
+
+    [Fact]
+    public void ExplosionDeathScattersLimbsAndTheRagdollGoesAfterItsTime()
+    {
+        Spawn();
+        Health health = Mine<Health>();
+        Run("seconds 3");
+        Random.seed = 3;
+        health.ApplyExplosionDamage(500f, health.transform, "Tester1", 10f);
+        Run("frames 2");
+        Ragdoll ragdoll = (Ragdoll)Object.FindObjectOfType(typeof(Ragdoll));
+        Assert.Contains(Engine.Objects, o => (o.name == "DeadHand" || o.name == "DeadLeg") && o.transform.parent == null && o.renderer.enabled);
+        Assert.Same(ragdoll.GetComponent<DestroyOverTime>().camFollow, ((PlayerCamera)Object.FindObjectOfType(typeof(PlayerCamera))).target);
+        ragdoll.ExplodeHead();
+        Run("frames 1");
+        Assert.Equal(Vector3.zero, ragdoll.head.localScale);
+        Assert.True(Engine.Objects.First(o => o.name == ragdoll.headToSpawn.name + "(Clone)").rigidbody.velocity.y > 0f);
+        Run("seconds 11");
+        Assert.False(ragdoll);
+    }
+
+    [Fact]
+    public void HitsShowIndicatorAndBarsAndTheRoundEndsFacingTheWinner()
+    {
+        Boot();
+        Run("point ServerBrowser", "down mouse0", "up mouse0", "seconds 1", "click Create Server", "seconds 1",
+            "click Team Deathmatch", "type \"round time\" 1", "click Create", "seconds 10", "click Marines", "seconds 3", "click Spawn", "seconds 3");
+        Health me = Mine<Health>();
+        Transform barrel = GameObject.Find("ExplodingBarrel").transform;
+        me.ApplyDamage(40f, barrel, "ExplodingBarrel", 1f, false);
+        barrel.GetComponent<Health>().ApplyDamage(5f, me.transform, "Tester1", 1f, false);
+        Run("seconds 1.5");
+        HitIndicator arrow = (HitIndicator)Object.FindObjectOfType(typeof(HitIndicator));
+        Assert.InRange(arrow.life, 0.4f, 0.6f);
+        Assert.Equal(0.8f, barrel.Find("HealthBar/HealthBarUp").localScale.x, 3);
+        Assert.Equal(0.2f, barrel.Find("HealthBar/HealthBarDown").localScale.x, 3);
+        PlayerHealthBar bar = GameObject.Find("PlayerHealthBar").GetComponent<PlayerHealthBar>();
+        Assert.True(bar.onScreen);
+        Assert.Equal(0.5f, bar.guiBG.color.a, 1);
+        Assert.Equal(76.8f, bar.guiBar.pixelInset.width, 1);
+        me.beingHealed = true; // standing in a health supply box
+        Run("seconds 0.3");
+        Assert.True(bar.guiBar.color.g > 0f);
+        Assert.True(WaitFor("Tie Game", 70));
+        Assert.False(arrow);
+        Transform cam = Camera.main.transform;
+        Assert.Equal(me.transform.position + Vector3.up * 2.4f + me.transform.forward * 3.5f, cam.position);
+    }
+
+    [Fact]
+    public void MenuBlursLoadoutPreviewSpinsAndShotsLeaveImpactsMarksAndSounds()
+    {
+        Boot();
+        Run("point QuickPlay", "down mouse0", "up mouse0", "frames 2");
+        Assert.Equal(35f, ((PostProcessControl)Object.FindObjectOfType(typeof(PostProcessControl))).vignetting.blur);
+        Run("wait Create Server 30", "click Create Server", "seconds 1", "click Create", "seconds 10", "click Marines", "seconds 3");
+        Preview preview = (Preview)Object.FindObjectOfType(typeof(Preview));
+        Transform model = (preview.marine.activeSelf ? preview.marine : preview.marine2).transform;
+        Assert.NotNull(preview.currentWeaponPreivew);
+        float y = model.localEulerAngles.y;
+        Run("mouse 600 400", "axis Mouse X 1", "down Fire1", "frames 3", "up Fire1", "axis Mouse X 0");
+        Assert.Equal((y - 20f + 360f) % 360f, model.localEulerAngles.y, 1);
+        Run("click Spawn", "seconds 3", "down Fire1", "frames 2", "up Fire1", "frames 1");
+        GameObject impact = Engine.Objects.First(o => o.name == "particle_concrete(Clone)");
+        Assert.All(impact.GetComponent<ParticleImpact>().particles, p => Assert.True(((ParticleEmitter)p).particleCount > 0));
+        Assert.InRange(Engine.Objects.First(o => o.name == "One shot audio").audio.pitch, 0.94f, 1.06f);
+        Assert.Equal(1, Count("BulletMark(Clone)"));
+        Run("seconds 2.5");
+        Assert.False(impact);
+        Assert.Equal(1, Count("BulletMark(Clone)"));
+    }
+
+    [Fact]
+    public void UnplacedPiecesSkidmarksHotSpotsSwayAndCroppedTexture()
+    {
+        Boot(saveName: false);
+        GameObject skid = new GameObject("Skidmarks");
+        skid.AddComponent<MeshRenderer>();
+        skid.AddComponent<MeshFilter>();
+        Skidmarks marks = skid.AddComponent<Skidmarks>();
+        int first = marks.AddSkidMark(Vector3.zero, Vector3.up, 2f, 0.5f, -1);
+        Assert.Equal(1, marks.AddSkidMark(new Vector3(0f, 0f, 1f), Vector3.up, 0.5f, 0.5f, first));
+        Assert.Equal(-1, marks.AddSkidMark(Vector3.one, Vector3.up, -1f, 0.5f, 1));
+        Run("frames 1");
+        Mesh mesh = skid.GetComponent<MeshFilter>().mesh;
+        Assert.Equal(new Vector3(-0.25f, 0.02f, 1f), mesh.vertices[2]);
+        Assert.Equal(new[] { 1f, 1f, 0.5f, 0.5f }, mesh.colors.Select(c => c.a));
+
+        for (int i = 0; i < 2; i++)
+            new GameObject("Spot" + i).AddComponent<HotSpot>().transform.position = new Vector3(i * 10f, 2f, 5f);
+        GameObject.Find("Spot1").transform.eulerAngles = new Vector3(0f, 90f, 0f);
+        Transform cam = new GameObject("ADCamera").AddComponent<ADCamera>().transform;
+        Run("frames 1", "click Hot Spot 1", "frames 3");
+        Assert.False(Shows("Hot Spot 1"));
+        Run("seconds 1");
+        Assert.True(Shows("Hot Spot 1"));
+        Assert.Equal(new Vector3(10f, 2f, 5f), cam.position);
+        Assert.Equal(90f, cam.eulerAngles.y, 1);
+
+        GameObject hang = new GameObject("Hanging");
+        hang.AddComponent<Rigidbody>().isKinematic = true;
+        SwayLight sway = hang.AddComponent<SwayLight>();
+        sway.frequency = 0.5f;
+        sway.lightR = new GameObject("Lamp").AddComponent<Rigidbody>();
+        sway.lightR.useGravity = false;
+        Vector3 sum = Vector3.zero;
+        for (int i = 0; i < 40; i++)
+        {
+            Vector3 v = sway.lightR.velocity;
+            Run("seconds 0.5");
+            sum += Vector3.Max(sway.lightR.velocity - v, Vector3.zero);
+        }
+        Assert.True(sum.x > 0f && sum.y > 0f && sum.z > 0f);
+
+        Texture2D atlas = new Texture2D(64, 64);
+        atlas.SetPixel(20, 10, Color.red);
+        GameObject panel = new GameObject("Panel");
+        panel.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { mainTexture = atlas };
+        panel.AddComponent<SpecularFlash>();
+        UVs uvs = panel.AddComponent<UVs>();
+        uvs.x = 16.7f; uvs.y = 8f; uvs.width = 16; uvs.height = 8;
+        Run("frames 1");
+        Texture2D cropped = (Texture2D)panel.renderer.sharedMaterial.mainTexture;
+        Assert.Equal(16, cropped.width);
+        Assert.Equal(Color.red, cropped.GetPixel(4, 2));
+    }
+
+    class Guns : MonoBehaviour
+    {
+        public int shots;
+        void Settings() { }
+        void DoFireStuff() { shots++; }
+    }
+
+    [Fact]
+    public void SentryGunInZombiesTurnsToTheNearestZombieInRangeAndFires()
+    {
+        Boot();
+        Run("point ServerBrowser", "down mouse0", "up mouse0", "seconds 1", "click Create Server", "seconds 1",
+            "click Zombies", "click Create", "seconds 10", "click Marines", "seconds 3", "click Spawn", "seconds 10");
+        BaseAI zombie = (BaseAI)Object.FindObjectOfType(typeof(BaseAI));
+        GameObject sentry = new GameObject("Sentry");
+        Guns guns = sentry.AddComponent<Guns>();
+        PlayerSentryGun gun = sentry.AddComponent<PlayerSentryGun>();
+        gun.rotateBone = new GameObject("Bone").transform;
+        gun.rotateBone.parent = sentry.transform;
+        foreach (BaseAI z in Object.FindObjectsOfType(typeof(BaseAI)))
+            z.transform.position = new Vector3(200f, 0f, 200f);
+        zombie.transform.position = new Vector3(100f, 0f, 100f);
+        sentry.transform.position = zombie.transform.position + new Vector3(10f, 0f, 0f);
+        Run("frames 1");
+        Assert.Same(zombie.transform, gun.target);
+        Run("seconds 2");
+        Assert.True(guns.shots > 0);
+        Vector3 to = zombie.transform.position - sentry.transform.position;
+        Assert.InRange(Vector3.Angle(gun.rotateBone.forward, new Vector3(to.x, 0f, to.z)), 0f, 10f);
+    }
+}

@@ -52,11 +52,13 @@ public class ZombieManager : MonoBehaviour
         light.shadowStrength = 0.75f;
         light.shadows = LightShadows.None;
         (light.transform).eulerAngles = new Vector3(40f, 165f, 0f);
+        // Made on every client, and kept, so a new host's HostChanged can queue requests before calling here.
+        if (eventQueue == null)
+            eventQueue = new System.Collections.Generic.Queue<ActionRequest>();
         if (!(PhotonNetwork.isMasterClient))
         {
             return;
         }
-        eventQueue = new System.Collections.Generic.Queue<ActionRequest>();
         StartCoroutine_Auto(WaveManager());
         StartCoroutine_Auto(ActionManager());
         pathfindingWaypoints = ((ZombiePathfindingWaypoint[])(UnityEngine.Object.FindObjectsOfType(typeof(ZombiePathfindingWaypoint))));

@@ -11,7 +11,7 @@ public class Issue10Tests : Play
     {
         Boot();
         Run(Create);
-        Run("type \"Game Name:\" " + type.Replace(" ", ""), "click " + type, "click Create", "seconds 10", "click " + team, "seconds 3", "click Spawn", "seconds 2");
+        Run("type \"Game Name:\" I10" + type.Replace(" ", ""), "click " + type, "click Create", "seconds 10", "click " + team, "seconds 3", "click Spawn", "seconds 2");
     }
 
     static string Timer()
@@ -114,4 +114,39 @@ public class Issue10Tests : Play
         Assert.True(WaitFor("Marines Win", 32));
     }
 
+    [Fact]
+    public void LastManStandingWaitsForTwoPlayersCountsDownAndTheLastOneAliveWins()
+    {
+        Host("Last Man Standing");
+        Assert.True(Shows("Waiting for more players..."));
+        StartSecond("Tester2", "seconds 15", "type \"new player name\" Tester2", "click Save and Continue",
+            Create[0], Create[1], Create[2], "wait I10LastManStanding 60", "click I10LastManStanding", "click Join Server", "wait Auto Assign 600",
+            "click Insurgents", "wait Clear Weapons 600", "seconds 5", "click Spawn", "seconds 3", "click Spawn", "wait never-shown 100000");
+        Assert.True(WaitReal(() => PhotonNetwork.room.playerCount == 2, 90));
+        Assert.True(WaitReal(() => Shows("Round starting in... ")));
+        PlayerWeapons weapons = Me().GetComponent<PlayerWeapons>();
+        Assert.True(weapons.weapons[0] == null);
+        Assert.True(WaitReal(() => weapons.weapons[0] != null, 30));
+        Assert.False(Shows("Round starting in... "));
+        // the host dies: no respawn, one player is left and wins
+        Run("seconds 3");
+        Me().health.ApplyDamage(1000f, Me().transform, "Tester1", 0f, false);
+        Assert.True(WaitReal(() => Shows("Tester2 Wins"), 10));
+    }
+
+    [Fact]
+    public void ZombiesPayTheirKillerAndTheRoundEndsWhenEveryPlayerIsDead()
+    {
+        Host("Zombies");
+        Run("seconds 20");
+        Health[] zombies = Object.FindObjectsOfType(typeof(BaseAI)).Cast<BaseAI>().Select(z => z.GetComponent<Health>()).ToArray();
+        Assert.NotEmpty(zombies);
+        int money = ScoreTracker.localMoney;
+        Health z0 = zombies.First(z => !z.dead);
+        z0.ApplyDamage(1000f, Me().transform, "Tester1", 0f, false);
+        Run("seconds 1");
+        Assert.Equal(money + 50, ScoreTracker.localMoney);
+        Me().health.ApplyDamage(1000f, z0.transform, "Zombie", 0f, true);
+        Assert.True(WaitFor("Game Over", 5));
+    }
 }

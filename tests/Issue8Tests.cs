@@ -39,15 +39,41 @@ public class Issue8Tests : Play
         StartSecond("Tester2", "seconds 15", "type \"new player name\" Tester2", "click Save and Continue", "point QuickPlay",
             "down mouse0", "up mouse0", "seconds 12", "click Insurgents (0)", "seconds 2", "click Spawn (1)", "seconds 2", "click Spawn", "seconds 2",
             "axis Vertical -1", "seconds 0.3", "axis Vertical 0", "seconds 100000");
-        for (int i = 0; i < 3000; i++)
+        PlayerControl enemy = null;
+        WaitReal(() => (enemy = Object.FindObjectsOfType(typeof(PlayerControl)).Cast<PlayerControl>().FirstOrDefault(p => !p.photonView.isMine && p.team == 2 && p.transform.position.z > 20 && p.transform.position.z < 41f)) != null);
+        return enemy;
+    }
+
+    // Runs frames, about as fast as the other copy's real time, until the condition holds.
+    static bool WaitReal(System.Func<bool> done, double seconds = 60)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!done() && clock.Elapsed.TotalSeconds < seconds)
         {
-            PlayerControl enemy = Object.FindObjectsOfType(typeof(PlayerControl)).Cast<PlayerControl>().FirstOrDefault(p => !p.photonView.isMine && p.team == 2 && p.transform.position.z > 20 && p.transform.position.z < 41f);
-            if (enemy != null)
-                return enemy;
             Engine.Frame();
             System.Threading.Thread.Sleep(10);
         }
-        return null;
+        return done();
+    }
+
+    [Fact]
+    public void FragCookedInHandKillsTheNearEnemyForTheThrower()
+    {
+        SpawnWith(0);
+        PlayerControl enemy = EnemyJoins();
+        Run("seconds 2");
+        PlayerControl me = Me();
+        me.transform.position = enemy.transform.position - new Vector3(0, 0, 7);
+        Run("down Three", "up Three", "seconds 1", "down Fire1", "frames 2");
+        Assert.Contains(Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>(), a => a.clip != null && a.clip.name == "GrenadePin" && a.isPlaying);
+        Run("seconds 2.6", "up Fire1", "frames 8");
+        PlayerExplosive frag = Thrown(ExplosiveType.Timed);
+        Assert.True(frag.rigidbody.velocity.z > 10);
+        Assert.False(enemy.GetComponent<Health>().dead);
+        Run("seconds 0.5");
+        Assert.False(frag);
+        Assert.True(WaitReal(() => enemy.GetComponent<Health>().dead && PhotonNetwork.player.customProperties["kills"] is int));
+        Assert.Equal(1, PhotonNetwork.player.customProperties["kills"]);
     }
 
     [Fact]
@@ -108,6 +134,30 @@ public class Issue8Tests : Play
         claymore.StartCoroutine(claymore.Detonate(0));
         Run("frames 3");
         Assert.True(barrel.health < 25);
+    }
+
+    // The laser is drawn beside the enemy, then the armed claymore is slid across so the line meets it.
+    [Fact]
+    public void ClaymoreGoesOffWhenItsLaserMeetsAnEnemy()
+    {
+        SpawnWith(3);
+        PlayerControl enemy = EnemyJoins();
+        Run("seconds 2");
+        PlayerControl me = Me();
+        me.transform.position = enemy.transform.position + new Vector3(1.5f, 0, -5);
+        Run("down Three", "up Three", "seconds 1", "down Fire1", "frames 3", "up Fire1", "seconds 0.5");
+        me.transform.position += new Vector3(5, 0, -3);
+        PlayerExplosive claymore = Thrown(ExplosiveType.Motion);
+        claymore.transform.position = enemy.transform.position + new Vector3(1.5f, 0.1f, -3);
+        claymore.rigidbody.velocity = Vector3.zero;
+        Run("seconds 3");
+        Assert.Equal(1, claymore.laserArray.length);
+        Run("seconds 0.5");
+        Assert.True(claymore);
+        claymore.transform.position += new Vector3(enemy.transform.position.x - claymore.transform.position.x, 0, 0);
+        Run("seconds 0.5");
+        Assert.False(claymore);
+        Assert.True(WaitReal(() => enemy.GetComponent<Health>().health < 100));
     }
 
     [Fact]

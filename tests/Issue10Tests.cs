@@ -60,7 +60,11 @@ public class Issue10Tests : Play
         Assert.True(WaitReal(() => Application.loadedLevel == 2 && PhotonNetwork.room != null && PhotonNetwork.room.playerCount == 1));
         Assert.True(PhotonNetwork.isMasterClient);
         Assert.True(WaitFor("Auto Assign", 80));
-        Run("click Insurgents", "seconds 3", "click Spawn", "seconds 2");
+        Run("click Insurgents");
+        // the Spawn button counts down first ("Spawn (2)")
+        for (int i = 0; i < 600 && !Shows("XP:"); i++)
+            Run(Shows("Spawn (") ? "frames 1" : "click Spawn");
+        Run("seconds 2");
         string before = Timer();
         Run("seconds 3");
         Assert.NotEqual(before, Timer());

@@ -30,7 +30,6 @@ public static class Host
         Engine.Build(() =>
         {
             Assets.RegisterAll();
-            RegisterMenuAssetsIfMissing();
         });
         Engine.LoadLevelNow(0);
     }
@@ -77,34 +76,5 @@ public static class Host
             }
         }
         return null;
-    }
-
-    // ---- TO FOLD INTO Assets.cs (EXB): what the menu level needs from Resources. Registers only
-    // names that Resources doesn't already have.
-    //   "Skin"      GUISkin with 50 custom styles (ButtonControl uses customStyles[3..49]).
-    //   "Loading/*" 8 blank Texture2D spinner frames (ButtonControl.Start: LoadAll("Loading")).
-    public static void RegisterMenuAssetsIfMissing()
-    {
-        if (Resources.Load("Skin", typeof(GUISkin)) == null)
-        {
-            GUISkin skin = new GUISkin();
-            skin.name = "Skin";
-            skin.customStyles = new GUIStyle[50];
-            for (int i = 0; i < skin.customStyles.Length; i++)
-            {
-                skin.customStyles[i] = new GUIStyle();
-                skin.customStyles[i].name = "custom" + i;
-            }
-            Resources.Register("Skin", skin);
-        }
-        if (Resources.LoadAll("Loading", typeof(Texture2D)).Length == 0)
-        {
-            for (int i = 1; i <= 8; i++)
-            {
-                Texture2D frame = new Texture2D(32, 32);
-                frame.name = "loading" + i;
-                Resources.Register("Loading/loading" + i, frame);
-            }
-        }
     }
 }

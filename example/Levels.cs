@@ -93,10 +93,8 @@ public static class Levels
         // Last, so that everything above is there when its scripts wake.
         GameObject menu = Make("MenuButtons", null, Vector3.zero);
         ButtonControl control = Add<ButtonControl>(menu);
-        Add<CheckForPlayerName>(menu).photonName = "";
+        Add<CheckForPlayerName>(menu);
         Add<PlayerUpgrades>(menu);
-        // Serialized arrays are never null in Unity: empty until Start fills the spinner frames.
-        control.loading = new Texture2D[0];
         // The scene shows the server browser's filter panel.
         control.filters = true;
         control.blackBG = Blank("BlackBG", 4, 4);

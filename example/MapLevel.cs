@@ -341,6 +341,7 @@ public static class MapLevel
         BoxCollider box = Prefabs.Box(go, new Vector3(0f, 1f, 0f), new Vector3(1f, 2f, 1f));
         box.isTrigger = true;
         Add<PhotonView>(go);
+        Add<MeshRenderer>(go); // the flag's own renderer tells it when it is on screen
         Transform pole = Prefabs.Model("Pole", go.transform, new Vector3(0f, 1f, 0f), name + "Pole").transform;
         Prefabs.Model("Cloth", pole, new Vector3(0.3f, 0.7f, 0f), name + "Cloth");
         Transform marker = Make("GUIPosition", go.transform, new Vector3(0f, 2.5f, 0f)).transform;
@@ -367,6 +368,7 @@ public static class MapLevel
         Add<PhotonView>(go);
         Add<AudioSource>(go).clip = Prefabs.Sound("BombBeep", 1f);
         Make("Center", go.transform, new Vector3(0f, 3.5f, 0f));
+        Add<MeshRenderer>(go); // the objective's own renderer tells it when it is on screen
         MeshRenderer intact = Prefabs.Model("Model", go.transform, Vector3.zero, name);
         MeshRenderer destroyed = Prefabs.Model("DestroyedModel", go.transform, Vector3.zero, name + "Destroyed");
         Light light = Add<Light>(Make("Light", go.transform, new Vector3(0f, 3f, 0f)));

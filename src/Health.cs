@@ -746,6 +746,7 @@ public class Health : MonoBehaviour
 	public void SetHP(float hp)
 	{
 		if (explodingBarrel) explodingBarrel.UpdateHP(hp);
+		if (hp < health) lastShotTime = Time.time;
 		health = hp;
 		if (displayHealthBar) healthBar.UpdateHealthValues(hp);
 		if (photonView.isMine && guiHealthBar) guiHealthBar.UpdateHealth(hp);

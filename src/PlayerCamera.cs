@@ -393,9 +393,9 @@ public class PlayerCamera  : MonoBehaviour
 				}				
 				if(Input.GetButtonDown("Fire1")) {
 					Debug.Log("Follow +");
-					// Fire1 steps to the next player in the list, wrapping to 0. Dead players are
-					// skipped until a living one is found, until every non-null entry has been
-					// passed, or until a name has no object in the scene.
+					// Fire1 steps to the next player in the list, wrapping to 0. Dead players and
+					// names with no object in the scene (a spectator's own entry) are skipped
+					// until a living one is found or every entry has been passed.
 					if(spectateTargetIndex + 1 >=  gameSetup.playerList.Length) {
 						spectateTargetIndex = 0;
 					} else {
@@ -411,9 +411,7 @@ public class PlayerCamera  : MonoBehaviour
 								totalDead ++;
 							} 
 						} else {
-						// A name with no object in the scene ends the search. The following Find
-						// then fails and the target stays unchanged.
-						break;
+						totalDead ++;
 						}
 						//We've checked every known playerthat has a null or dead state. Exit!
 						if(totalDead == gameSetup.playerList.Length) {
@@ -784,9 +782,7 @@ public class PlayerCamera  : MonoBehaviour
 						} 
 					} else {
 						Debug.Log("OutInWhile");
-					// Unlike the same search in LateUpdate, this returns out of Decide, so Reset
-					// is skipped when a player is missing.
-					return;
+					totalDead ++;
 					}
 					//We've checked every known playerthat has a null or dead state. Exit!
 					if(totalDead == gameSetup.playerList.Length) {
@@ -831,7 +827,7 @@ public class PlayerCamera  : MonoBehaviour
 						} 
 					} else {
 						Debug.Log("OutInWhile");
-					return;
+					totalDead ++;
 					}
 					//We've checked every known playerthat has a null or dead state. Exit!
 					if(totalDead == gameSetup.playerList.Length) {

@@ -59,9 +59,10 @@ public class ZombieManager : MonoBehaviour
         {
             return;
         }
+        // Found before ActionManager's first pass, which runs at once and may already serve a new host's queue.
+        pathfindingWaypoints = ((ZombiePathfindingWaypoint[])(UnityEngine.Object.FindObjectsOfType(typeof(ZombiePathfindingWaypoint))));
         StartCoroutine_Auto(WaveManager());
         StartCoroutine_Auto(ActionManager());
-        pathfindingWaypoints = ((ZombiePathfindingWaypoint[])(UnityEngine.Object.FindObjectsOfType(typeof(ZombiePathfindingWaypoint))));
     }
 
     public virtual Spawnpoint GetSpawnPoint()

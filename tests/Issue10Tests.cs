@@ -7,11 +7,13 @@ public class Issue10Tests : Play
     static readonly string[] Create = { "point ServerBrowser", "down mouse0", "up mouse0", "click Create Server", "type \"round time\" 1" };
 
     // Hosts a room of the given type (the grid's text) on MarketAlley with a one-minute round.
-    void Host(string type, string team = "Marines")
+    void Host(string type, params string[] pick)
     {
         Boot();
         Run(Create);
-        Run("type \"Game Name:\" I10" + type.Replace(" ", ""), "click " + type, "click Create", "seconds 10", "click " + team, "seconds 3", "click Spawn", "seconds 2");
+        Run("type \"Game Name:\" I10" + type.Replace(" ", ""), "click " + type, "click Create", "seconds 10", "click Marines");
+        Run(pick);
+        Run("seconds 3", "click Spawn", "seconds 2");
     }
 
     static string Timer()
@@ -44,6 +46,15 @@ public class Issue10Tests : Play
         Run("frames 3");
         Me().transform.position = at;
         Run("frames 3");
+    }
+
+    // Switches team from the pause menu and spawns once the Spawn button's countdown is over.
+    static void SwitchTeam()
+    {
+        Run("key O", "frames 1", "click Switch Team", "frames 1");
+        for (int i = 0; i < 900 && !Shows("XP:"); i++)
+            Run(Shows("Spawn (") ? "frames 1" : "click Spawn");
+        Run("seconds 1");
     }
 
     [Fact]
@@ -107,15 +118,54 @@ public class Issue10Tests : Play
     }
 
     [Fact]
+    public void TouchingYourOwnDroppedFlagReturnsIt()
+    {
+        Host("Capture the Flag");
+        Flag flag = GameObject.Find("InsurgentFlag").GetComponent<Flag>();
+        Vector3 home = flag.transform.position;
+        GoTo("InsurgentFlag");
+        Me().transform.position = new Vector3(4f, 0f, 10f);
+        Run("frames 3");
+        Me().health.ApplyDamage(500f, Me().transform, "Tester1", 0f, false);
+        Run("seconds 8", "click Spawn", "seconds 2");
+        SwitchTeam();
+        Assert.True(Me().team == 2 && !flag.atBase, Me().team + " " + flag.atBase + GUI.ScreenText());
+        GoTo("InsurgentFlag");
+        Assert.True(Shows("Tester1 has returned the Insurgent's Flag!"), GUI.ScreenText());
+        Assert.True(flag.atBase && flag.transform.position == home);
+    }
+
+    [Fact]
     public void PlantingTheBombDestroysTheEnemyComCentreAndWinsSearchAndDestroy()
     {
         Host("Search and Destroy");
         Vector3 com = GameObject.Find("InsurgentComCenter").transform.position;
         Me().transform.position = com - new Vector3(0f, 0f, 2.5f);
         Me().transform.LookAt(new Vector3(com.x, Me().transform.position.y, com.z));
-        Run("frames 3", "down Use", "seconds 8", "up Use");
+        Run("frames 3");
+        Assert.True(Shows("ComEnemy"), GUI.ScreenText()); // its marker, now that it is in view
+        Run("down Use", "seconds 8", "up Use");
         Assert.True(Shows("Tester1 has armed the Insurgent's Communication Center!"));
         Assert.True(WaitFor("Marines Win", 32));
+    }
+
+    [Fact]
+    public void ADefenderHoldingUseAtThePlantedComDisarmsIt()
+    {
+        Host("Search and Destroy");
+        Vector3 com = GameObject.Find("InsurgentComCenter").transform.position;
+        Me().transform.position = com - new Vector3(0f, 0f, 2.5f);
+        Run("frames 3", "down Use", "seconds 6", "up Use");
+        Assert.True(Shows("Tester1 has armed the Insurgent's Communication Center!"));
+        // switch to the defenders and hold Use at the armed com
+        SwitchTeam();
+        Assert.Equal(2, Me().team);
+        Me().transform.position = com - new Vector3(0f, 0f, 2.5f);
+        Run("frames 3", "down Use", "seconds 2");
+        Assert.True(GameObject.Find("InteractionBar").GetComponent<GUITexture>().pixelInset.width > 10f);
+        Run("seconds 4", "up Use");
+        Assert.True(Shows("Tester1 has disarmed the Insurgent's Communication Center!"), GUI.ScreenText());
+        Assert.False(WaitFor("Marines Win", 25)); // the bomb no longer goes off
     }
 
     [Fact]
@@ -152,5 +202,59 @@ public class Issue10Tests : Play
         Assert.Equal(money + 50, ScoreTracker.localMoney);
         Me().health.ApplyDamage(1000f, z0.transform, "Zombie", 0f, true);
         Assert.True(WaitFor("Game Over", 5));
+    }
+
+    [Fact]
+    public void WhenTheZombiesHostLeavesTheNextPlayerRunsTheZombies()
+    {
+        Boot();
+        StartSecond("Tester2", "seconds 15", "type \"new player name\" Tester2", "click Save and Continue", Create[0], Create[1], Create[2], Create[3],
+            "type \"Game Name:\" I10ZombieHost", "click Zombies", "click Create", "seconds 10", "wait Tester1 100000", "quit");
+        Run("point ServerBrowser", "down mouse0", "up mouse0");
+        Assert.True(WaitReal(() => Shows("I10ZombieHost")));
+        Run("click I10ZombieHost", "click Join Server");
+        Assert.True(WaitReal(() => Shows("Auto Assign")));
+        // the host leaves as soon as it sees this player come in
+        Run("click Marines");
+        Assert.True(WaitReal(() => PhotonNetwork.room.playerCount == 1), GUI.ScreenText());
+        Assert.True(PhotonNetwork.isMasterClient);
+        BaseAI[] adopted = Zombies();
+        Assert.NotEmpty(adopted);
+        Vector3 at = adopted[0].transform.position;
+        Run("seconds 3");
+        // this copy now spawns the next zombies and moves the ones it took over
+        Assert.True(Zombies().Length > adopted.Length);
+        Assert.NotEqual(at, adopted[0].transform.position);
+    }
+
+    static BaseAI[] Zombies()
+    {
+        return Object.FindObjectsOfType(typeof(BaseAI)).Cast<BaseAI>().Where(z => !z.GetComponent<Health>().dead).ToArray();
+    }
+
+    [Fact]
+    public void AClearedZombieWaveBringsTheNextAndMoneyBuysAmmo()
+    {
+        Host("Zombies", "seconds 1", "click Equipment", "click Smoke Grenade");
+        Run("down Three", "frames 2", "up Three", "seconds 1", "down Fire1", "frames 30", "up Fire1");
+        // the wave's 15 zombies are shot down as they come
+        int money = ScoreTracker.localMoney + 750;
+        for (int i = 0; i < 40 && ScoreTracker.localMoney < money; i++)
+        {
+            foreach (BaseAI z in Zombies())
+                z.GetComponent<Health>().ApplyDamage(1000f, Me().transform, "Tester1", 0f, false);
+            Run("seconds 0.5");
+        }
+        Assert.Equal(money, ScoreTracker.localMoney);
+        Run("key O", "frames 1", "click Weapon Select", "frames 1");
+        Assert.True(Shows("Purchase Ammo ($30)"), GUI.ScreenText());
+        Run("click Purchase Ammo ($30)", "frames 2");
+        Assert.Equal(money - 30, ScoreTracker.localMoney);
+        Assert.True(Me().GetComponent<PlayerWeapons>().weapons[2].fullAmmo);
+        // the wave is cleared: the next one starts within the manager's 5 s check
+        Assert.Empty(Zombies());
+        for (int i = 0; i < 400 && Zombies().Length == 0; i++)
+            Run("frames 1");
+        Assert.NotEmpty(Zombies());
     }
 }

@@ -28,6 +28,8 @@ public class Issue11Tests : Play
     public void FootstepSplashesOnWaterAndPlaysOnlyTheStepOnDirt()
     {
         Spawn("LA River");
+        // The map's TextureStreamer swapped its renderers' 512 px textures for LA_RiverTextures_<q>'s 64 px ones.
+        Assert.All(((TextureStreamer)Object.FindObjectOfType(typeof(TextureStreamer))).texturesToStream, r => Assert.Equal(64, r.sharedMaterial.mainTexture.width));
         PlayerFootsteps steps = Mine<PlayerFootsteps>();
         steps.transform.position = new Vector3(-15f, 0.05f, 0f);
         Run("seconds 0.5");
@@ -61,6 +63,47 @@ public class Issue11Tests : Play
         Assert.True(Engine.Objects.First(o => o.name == ragdoll.headToSpawn.name + "(Clone)").rigidbody.velocity.y > 0f);
         Run("seconds 11");
         Assert.False(ragdoll);
+    }
+
+    // Runs frames until the condition holds (the other copy of the game answers in real time).
+    static bool Until(System.Func<bool> done, double realSeconds = 60)
+    {
+        var watch = System.Diagnostics.Stopwatch.StartNew();
+        while (!done() && watch.Elapsed.TotalSeconds < realSeconds)
+            Run("frames 1");
+        return done();
+    }
+
+    [Fact]
+    public void RemoteAvatarZombiesAndSmokeFollowTheirOwnerWithListedScriptsOff()
+    {
+        Boot(); // this copy hosts the relay; Tester2 hosts a Zombies game, waits to list Tester1, throws smoke, walks in circles
+        StartSecond("Tester2", "wait Save and Continue 600", "type \"new player name\" Tester2", "click Save and Continue",
+            "point ServerBrowser", "down mouse0", "up mouse0", "wait Create Server 600", "click Create Server", "wait Zombies 600",
+            "click Zombies", "click Create", "wait Marines 600", "click Marines", "wait Current Loadout: 600", "click Equipment",
+            "click Smoke Grenade", "seconds 3", "click Spawn", "seconds 1", "down Scoreboard", "wait Tester1 100000", "up Scoreboard",
+            "down Three", "up Three", "seconds 1", "down Fire1", "frames 3", "up Fire1", "axis Vertical 1", "axis Mouse X 0.3", "seconds 100000");
+        Run("point ServerBrowser", "down mouse0", "up mouse0");
+        Assert.True(Until(() => Shows("Tester2's Server")));
+        Run("click Tester2's Server", "seconds 1", "click Join Server");
+        Assert.True(Until(() => Shows("Marines")));
+        Run("click Marines");
+        PlayerExplosive smoke = null;
+        Assert.True(Until(() => (smoke = Object.FindObjectsOfType(typeof(PlayerExplosive)).Cast<PlayerExplosive>().FirstOrDefault(e => e._explosiveType == ExplosiveType.Smoke)) != null));
+        Vector3 from = smoke.transform.position;
+        Assert.False(smoke.photonView.isMine);
+        Assert.True(Until(() => !smoke || new Vector2(smoke.transform.position.x - from.x, smoke.transform.position.z - from.z).magnitude > 0.5f));
+        Assert.True(smoke);
+        GameObject other = GameObject.Find("Tester2");
+        Assert.False(other.GetComponent<PhotonView>().isMine);
+        Assert.False(other.GetComponent<PlayerFootsteps>().enabled);
+        Vector3 before = other.transform.position;
+        Quaternion turn = other.transform.rotation;
+        Assert.True(Until(() => Vector3.Distance(before, other.transform.position) > 0.5f && Quaternion.Angle(turn, other.transform.rotation) > 5f));
+        BaseAI zombie = (BaseAI)Object.FindObjectOfType(typeof(BaseAI));
+        Assert.False(zombie.GetComponent<PhotonView>().isMine);
+        before = zombie.transform.position;
+        Assert.True(Until(() => Vector3.Distance(before, zombie.transform.position) > 0.5f));
     }
 
     [Fact]

@@ -25,14 +25,14 @@ public class Issue7Tests : Play
     }
 
     // A second player (Tester2) quick-plays into this server as an insurgent, spawns and stands still.
-    PlayerControl JoinSecond()
+    PlayerControl JoinSecond(params string[] then)
     {
-        StartSecond("Tester2", "seconds 15", "type \"new player name\" Tester2", "click Save and Continue", "point QuickPlay",
-            "down mouse0", "up mouse0", "wait Insurgents 3000", "click Insurgents", "seconds 5", "click Spawn", "seconds 100000");
+        StartSecond("Tester2", new[] { "seconds 15", "type \"new player name\" Tester2", "click Save and Continue", "point QuickPlay",
+            "down mouse0", "up mouse0", "wait Insurgents 3000", "click Insurgents", "seconds 5", "click Spawn" }.Concat(then).Append("seconds 100000").ToArray());
         PlayerControl other = null;
         Assert.True(Until(() => (other = Object.FindObjectsOfType(typeof(PlayerControl)).Cast<PlayerControl>().FirstOrDefault(p => !p.photonView.isMine && !p.health.dead && p.name == "Tester2")) != null));
-        for (int i = 0; i < 300; i++)
-            Run("frames 1");
+        Assert.True(then.Length == 0 || Until(() => Mathf.Abs(other.transform.position.z - GameObject.Find("InsurgentSpawn1").transform.position.z) > 2));
+        Until(() => false, 1); // lets the other copy settle (real time) before anyone aims at it
         return other;
     }
 
@@ -46,12 +46,12 @@ public class Issue7Tests : Play
     }
 
     // Turns the view so the centre ray goes through the point (the mouse look, set at once).
-    static void Aim(Vector3 point)
+    static void Aim(Vector3 point, bool fromTarget = false)
     {
         PlayerCamera pc = Me.playerCamera;
         for (int i = 0; i < 4; i++)
         {
-            Vector3 d = point - Camera.main.transform.position;
+            Vector3 d = point - (fromTarget ? pc.target : Camera.main.transform).position;
             pc.mouseX = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg;
             pc.mouseY = -Mathf.Asin(d.y / d.magnitude) * Mathf.Rad2Deg;
             Run("frames 20");
@@ -61,10 +61,10 @@ public class Issue7Tests : Play
     static PlayerControl Me => Object.FindObjectsOfType(typeof(PlayerControl)).Cast<PlayerControl>().First(p => p.photonView.isMine);
 
     // Both players spawned; this one stands `dist` in front of the other and looks at its chest.
-    PlayerControl Duel(float dist)
+    PlayerControl Duel(float dist, params string[] then)
     {
         HostAndSpawn();
-        PlayerControl other = JoinSecond();
+        PlayerControl other = JoinSecond(then);
         Me.transform.position = other.transform.position + (other.transform.position.z > 0 ? -dist : dist) * Vector3.forward;
         Aim(other.GetComponentsInChildren<Transform>().First(t => t.name == "Bip01 Spine1").collider.bounds.center);
         return other;
@@ -92,11 +92,75 @@ public class Issue7Tests : Play
     }
 
     [Fact]
+    public void ShootingHitsTheOtherPlayerThenReloadSwitchAndAim()
+    {
+        PlayerControl other = Duel(8);
+        PlayerGun gun = Gun;
+        Assert.Equal(FireMode.Auto, gun.fireMode);
+        Run("down Fire1", "frames 3", "up Fire1", "seconds 0.5");
+        Assert.True(other.health.health < 100);
+        Assert.True(Shows("29/4"));
+        Run("down Reload", "up Reload", "seconds 4");
+        Assert.True(Shows("30/3"));
+        Run("down Fire2", "seconds 2");
+        Assert.InRange(Camera.main.fieldOfView, gun.scopePower - 2, gun.scopePower + 2);
+        Run("up Fire2", "down Two", "up Two", "seconds 2");
+        Assert.Equal(1, Me.GetComponent<PlayerWeapons>().selectedWeapon);
+    }
+
+    [Fact]
     public void MeleeDoesSeventyWithinReach()
     {
         PlayerControl other = Duel(2);
         Run("down Melee", "up Melee", "seconds 1");
         Assert.Equal(30f, other.health.health);
+    }
+
+    [Fact]
+    public void DroppedWeaponShowsItsPromptAndUseSwapsItIn()
+    {
+        // The victim first walks off its spawn point (whose trigger would stand in the Use ray).
+        PlayerControl other = Duel(8, "axis Vertical -1", "seconds 0.5", "axis Vertical 0");
+        Run("down Fire1");
+        Assert.True(Until(() => other.health.dead, 30));
+        Run("up Fire1");
+        PlayerPickup drop = null;
+        Assert.True(Until(() => (drop = Object.FindObjectsOfType(typeof(PlayerPickup)).Cast<PlayerPickup>().FirstOrDefault(p => p.use == Use.PickUp && p.helperText.Contains("clips"))) != null));
+        Run("seconds 2");
+        Vector3 at = drop.transform.position;
+        // Crouched, the view turned 60° down at once, the player steps so the centre ray (through the
+        // camera's target) meets the weapon's top well within its reach (2 past the camera's distance).
+        PlayerCamera pc = Me.playerCamera;
+        Run("down Crouch", "up Crouch", "seconds 0.5");
+        Vector3 top = drop.collider.bounds.center + 0.1f * Vector3.up, t = pc.target.position;
+        Vector3 want = top - Quaternion.Euler(0, pc.mouseX, 0) * Vector3.forward * ((t.y - top.y) / Mathf.Tan(60 * Mathf.Deg2Rad));
+        Me.transform.position += new Vector3(want.x - t.x, 0, want.z - t.z);
+        pc.mouseY = 60;
+        Run("frames 20");
+        Assert.True(Shows("Press [F] to pick up M4A1") && Shows("4 clips"));
+        Run("down Use", "up Use", "seconds 1");
+        Assert.False(drop);
+        Assert.True(Shows("30/4"));
+    }
+
+    [Fact]
+    public void SpectatorFliesInsideTheBoundsFollowsTheLivingPlayerAndPauses()
+    {
+        Boot();
+        Run("point ServerBrowser", "down mouse0", "up mouse0", "frames 5", "click Create Server", "click Create", "seconds 5",
+            "click Spectate", "seconds 1");
+        PlayerCamera pc = Camera.main.GetComponent<PlayerCamera>();
+        Vector3 start = pc.transform.position;
+        Run("axis Vertical 1", "seconds 0.5");
+        Assert.True(Vector3.Distance(pc.transform.position, start) > 1);
+        Run("axis Vertical -1", "axis Sprint 1", "seconds 10", "axis Vertical 0", "axis Sprint 0");
+        Assert.Equal(pc.spectateBoundsMinZ, pc.transform.position.z, 2);
+        // The spectator's own list entry has no body: the first Fire1 passes it to the living player.
+        PlayerControl other = JoinSecond();
+        Run("down Fire1", "up Fire1", "frames 5");
+        Assert.Equal(other.head, pc.target);
+        Run("down o", "up o", "frames 5"); // the Pause button's key
+        Assert.True(Shows("Marines") && !pc.spectate);
     }
 
     [Fact]

@@ -1,12 +1,35 @@
 // Stand-in for UnityEngine.Renderer, MeshRenderer and SkinnedMeshRenderer (Unity 4): nothing is
 // drawn; a renderer holds enabled and its materials. Reading `material`/`materials` gives this
-// renderer its own copy of a shared material on first access, as Unity does.
+// renderer its own copy of a shared material on first access, as Unity does. Once a frame a renderer
+// whose position enters or leaves the main camera's view sends OnBecameVisible/OnBecameInvisible.
 namespace UnityEngine
 {
     public class Renderer : Component
     {
         private Material[] m_Materials = new Material[0];
         private bool[] m_Owned = new bool[0];
+        private bool m_Visible;
+
+        static Renderer()
+        {
+            Engine.FrameStarting += SendVisibility;
+        }
+
+        // In view: in front of the main camera between its clip planes, inside the viewport.
+        private static void SendVisibility()
+        {
+            Camera cam = Camera.main;
+            foreach (Renderer r in Object.FindObjectsOfType(typeof(Renderer)))
+            {
+                Vector3 v = cam != null ? cam.WorldToViewportPoint(r.transform.position) : Vector3.zero;
+                bool visible = cam != null && r.enabled && v.z > cam.nearClipPlane && v.z < cam.farClipPlane && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f;
+                if (visible != r.m_Visible)
+                {
+                    r.m_Visible = visible;
+                    r.SendMessage(visible ? "OnBecameVisible" : "OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
+                }
+            }
+        }
 
         public Renderer()
         {

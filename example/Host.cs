@@ -18,7 +18,7 @@ public static class Host
         Engine.Reset();
         PlayerName = playerName;
         Screen.SetResolution(ScreenWidth, ScreenHeight, false);
-        SetLayerNames();
+        SetButtonKeys();
         WWW.root = FindWwwRoot();
         if (WWW.root == null)
         {
@@ -41,20 +41,9 @@ public static class Host
         PlayerPrefs.Save();
     }
 
-    // Unity's built-in layers plus the game's, by the numbers the scripts use.
-    static void SetLayerNames()
+    // The Input Manager's keys for the virtual buttons a player presses by key.
+    static void SetButtonKeys()
     {
-        LayerMask.SetLayerName(0, "Default");
-        LayerMask.SetLayerName(1, "TransparentFX");
-        LayerMask.SetLayerName(2, "Ignore Raycast");
-        LayerMask.SetLayerName(4, "Water");
-        LayerMask.SetLayerName(8, "Player");
-        LayerMask.SetLayerName(10, "Ragdoll");
-        LayerMask.SetLayerName(11, "LocalPlayer");
-        LayerMask.SetLayerName(15, "Pickup");
-        LayerMask.SetLayerName(16, "OwnHealth");
-        LayerMask.SetLayerName(23, "FirstPerson");
-        // The Input Manager's keys for the virtual buttons a player presses by key.
         Input.SetButtonKey("Pause", KeyCode.O);
         Input.SetButtonKey("Scoreboard", KeyCode.Tab);
     }

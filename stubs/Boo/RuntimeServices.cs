@@ -345,21 +345,6 @@ namespace Boo.Lang.Runtime
             return (float)Coerce(value, typeof(float));
         }
 
-        public static double UnboxDouble(object value)
-        {
-            return (double)Coerce(value, typeof(double));
-        }
-
-        public static bool UnboxBoolean(object value)
-        {
-            return (bool)Coerce(value, typeof(bool));
-        }
-
-        public static string UnboxString(object value)
-        {
-            return (string)Coerce(value, typeof(string));
-        }
-
         /// <summary>
         /// Truth value of anything: null false, bool itself, numbers non-zero, strings non-empty, an
         /// object with an implicit bool conversion (a Unity object: alive) by that, else true.

@@ -25,16 +25,6 @@ public class BulletMarkManager : MonoBehaviour
         added = 0;
     }
 
-    /// <summary>The marks kept now, oldest first (already destroyed ones are left out).</summary>
-    public static GameObject[] Marks
-    {
-        get
-        {
-            Prune();
-            return marks.ToArray();
-        }
-    }
-
     /// <summary>
     /// Keeps a new mark, destroying the oldest ones past maxMarks, and returns the extra push
     /// distance for it: successive marks step through maxMarks distinct depths.

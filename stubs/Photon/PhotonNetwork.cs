@@ -60,12 +60,6 @@ public static class PhotonNetwork
         get { return state == ConnectionState.Connected; }
     }
 
-    // Connected and not in a room: the room list is kept up to date.
-    public static bool insideLobby
-    {
-        get { return connected && currentRoom == null; }
-    }
-
     // Connects to the relay at PHOTON_SERVER (host:port, default 127.0.0.1:5055); when none answers
     // on a loopback address, starts one in this process and connects to it. Players only meet
     // players of the same version.
@@ -268,25 +262,6 @@ public static class PhotonNetwork
                 return new PhotonPlayer[] { localPlayer };
             }
             return new List<PhotonPlayer>(players.Values).ToArray();
-        }
-    }
-
-    public static PhotonPlayer[] otherPlayers
-    {
-        get
-        {
-            List<PhotonPlayer> others = new List<PhotonPlayer>();
-            if (currentRoom != null)
-            {
-                foreach (PhotonPlayer p in players.Values)
-                {
-                    if (!p.isLocal)
-                    {
-                        others.Add(p);
-                    }
-                }
-            }
-            return others.ToArray();
         }
     }
 
@@ -591,15 +566,6 @@ public static class PhotonNetwork
         m.Value(ids.ToArray());
         connection.Send(m.ToFrame());
         DestroyLocally(targetGo);
-    }
-
-    public static void Destroy(PhotonView targetView)
-    {
-        if (targetView == null)
-        {
-            return;
-        }
-        Destroy(targetView.gameObject);
     }
 
     // Removes every object the player instantiated, here and on every client, with the player's

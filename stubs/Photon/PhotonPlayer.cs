@@ -32,11 +32,6 @@ public class PhotonPlayer
         get { return local; }
     }
 
-    public bool isMasterClient
-    {
-        get { return PhotonNetwork.room != null && PhotonNetwork.masterClient == this; }
-    }
-
     // The player's properties as last set here or heard from the relay (a live table).
     public Hashtable customProperties
     {

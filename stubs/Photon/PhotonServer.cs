@@ -56,29 +56,6 @@ public static class PhotonServer
     static readonly List<ServerRoom> rooms = new List<ServerRoom>();
     static int port;
 
-    public static bool isRunning
-    {
-        get
-        {
-            lock (gate)
-            {
-                return listener != null;
-            }
-        }
-    }
-
-    // The port listened on (0 when stopped).
-    public static int Port
-    {
-        get
-        {
-            lock (gate)
-            {
-                return listener != null ? port : 0;
-            }
-        }
-    }
-
     // Starts listening on 127.0.0.1:port (0 picks a free port); returns the port. Throws a
     // SocketException when the port is taken.
     public static int Start(int port)
@@ -104,49 +81,6 @@ public static class PhotonServer
             acceptThread = t;
             t.Start();
             return port;
-        }
-    }
-
-    // Stops listening and drops every client (they see the connection end).
-    public static void Stop()
-    {
-        List<Peer> dropped;
-        lock (gate)
-        {
-            if (listener != null)
-            {
-                try
-                {
-                    listener.Stop();
-                }
-                catch (Exception)
-                {
-                }
-            }
-            listener = null;
-            acceptThread = null;
-            port = 0;
-            dropped = new List<Peer>(peers);
-            peers.Clear();
-            rooms.Clear();
-        }
-        foreach (Peer p in dropped)
-        {
-            p.socket.Close();
-        }
-    }
-
-    // Names and player counts of the rooms now open on the relay (for hosts and tests).
-    public static string[] RoomNames()
-    {
-        lock (gate)
-        {
-            List<string> names = new List<string>();
-            foreach (ServerRoom r in rooms)
-            {
-                names.Add(r.name);
-            }
-            return names.ToArray();
         }
     }
 

@@ -77,11 +77,6 @@ public class PhotonStream
         get { return writing; }
     }
 
-    public bool isReading
-    {
-        get { return !writing; }
-    }
-
     public int Count
     {
         get { return data.Count; }

@@ -87,15 +87,6 @@ public class PhotonView : MonoBehaviour
         return component.GetComponent(typeof(PhotonView)) as PhotonView;
     }
 
-    public static PhotonView Get(GameObject gameObj)
-    {
-        if (gameObj == null)
-        {
-            return null;
-        }
-        return gameObj.GetComponent(typeof(PhotonView)) as PhotonView;
-    }
-
     // The live view with this id, or null.
     public static PhotonView Find(int viewID)
     {

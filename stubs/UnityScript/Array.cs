@@ -16,20 +16,6 @@ namespace UnityScript.Lang
             items = new List<object>();
         }
 
-        public Array(params object[] values)
-        {
-            items = new List<object>(values ?? System.Array.Empty<object>());
-        }
-
-        public Array(IEnumerable values)
-        {
-            items = new List<object>();
-            foreach (object value in values)
-            {
-                items.Add(value);
-            }
-        }
-
         public int length
         {
             get { return items.Count; }
@@ -73,18 +59,6 @@ namespace UnityScript.Lang
             return items.Count;
         }
 
-        /// <summary>Removes and returns the last value (null when empty).</summary>
-        public object Pop()
-        {
-            if (items.Count == 0)
-            {
-                return null;
-            }
-            object last = items[items.Count - 1];
-            items.RemoveAt(items.Count - 1);
-            return last;
-        }
-
         /// <summary>Removes and returns the first value (null when empty).</summary>
         public object Shift()
         {
@@ -95,13 +69,6 @@ namespace UnityScript.Lang
             object first = items[0];
             items.RemoveAt(0);
             return first;
-        }
-
-        /// <summary>Inserts values at the front and returns the new length.</summary>
-        public int Unshift(params object[] values)
-        {
-            items.InsertRange(0, values);
-            return items.Count;
         }
 
         public void RemoveAt(int index)

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Animation (Unity 4): holds the named AnimationStates the host's prefabs
-// list (AddClip / AddState) and plays them in simulated time: Play, CrossFade, Blend, Stop,
+// list (AddClip / AddState) and plays them in simulated time: Play, CrossFade, Stop,
 // queued playback and layers. Playing states advance by Time.deltaTime at the end of every frame
 // (while the component is enabled on an active object); a Once state stops and rewinds at its end.
 using System;
@@ -24,27 +24,10 @@ namespace UnityEngine
 
         public WrapMode wrapMode { get; set; }
 
-        public bool animatePhysics { get; set; }
-
         /// <summary>The state with that name, or null when there is none (as Unity).</summary>
         public AnimationState this[string name]
         {
             get { return Find(name); }
-        }
-
-        public bool isPlaying
-        {
-            get
-            {
-                foreach (AnimationState s in m_States)
-                {
-                    if (s.enabled)
-                    {
-                        return true;
-                    }
-                }
-                return false;
-            }
         }
 
         // ---- clips and states ----
@@ -75,39 +58,6 @@ namespace UnityEngine
                 clip = state.clip;
             }
             return state;
-        }
-
-        public void RemoveClip(string clipName)
-        {
-            AnimationState s = Find(clipName);
-            if (s != null)
-            {
-                m_States.Remove(s);
-            }
-        }
-
-        public void RemoveClip(AnimationClip clip)
-        {
-            m_States.RemoveAll(s => s.clip == clip);
-        }
-
-        public AnimationClip GetClip(string name)
-        {
-            AnimationState s = Find(name);
-            return s != null ? s.clip : null;
-        }
-
-        public int GetClipCount()
-        {
-            int n = 0;
-            foreach (AnimationState s in m_States)
-            {
-                if (!s.queuedClone)
-                {
-                    n++;
-                }
-            }
-            return n;
         }
 
         public IEnumerator GetEnumerator()
@@ -170,76 +120,6 @@ namespace UnityEngine
             }
         }
 
-        public void Blend(string animation)
-        {
-            Blend(animation, 1f, 0.3f);
-        }
-
-        public void Blend(string animation, float targetWeight)
-        {
-            Blend(animation, targetWeight, 0.3f);
-        }
-
-        /// <summary>Fades the state's weight to targetWeight without touching the other states.</summary>
-        public void Blend(string animation, float targetWeight, float fadeLength)
-        {
-            AnimationState s = FindForPlay(animation);
-            if (s == null)
-            {
-                return;
-            }
-            if (!s.enabled)
-            {
-                s.time = 0f;
-                s.weight = 0f;
-                s.enabled = true;
-            }
-            FadeTo(s, targetWeight, fadeLength, false);
-        }
-
-        public AnimationState PlayQueued(string animation)
-        {
-            return Queue(animation, 0f, QueueMode.CompleteOthers, PlayMode.StopSameLayer);
-        }
-
-        public AnimationState PlayQueued(string animation, QueueMode queue)
-        {
-            return Queue(animation, 0f, queue, PlayMode.StopSameLayer);
-        }
-
-        public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode)
-        {
-            return Queue(animation, 0f, queue, mode);
-        }
-
-        public AnimationState CrossFadeQueued(string animation)
-        {
-            return Queue(animation, 0.3f, QueueMode.CompleteOthers, PlayMode.StopSameLayer);
-        }
-
-        public AnimationState CrossFadeQueued(string animation, float fadeLength)
-        {
-            return Queue(animation, fadeLength, QueueMode.CompleteOthers, PlayMode.StopSameLayer);
-        }
-
-        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue)
-        {
-            return Queue(animation, fadeLength, queue, PlayMode.StopSameLayer);
-        }
-
-        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode)
-        {
-            return Queue(animation, fadeLength, queue, mode);
-        }
-
-        public void Stop()
-        {
-            foreach (AnimationState s in m_States.ToArray())
-            {
-                StopState(s);
-            }
-        }
-
         public void Stop(string name)
         {
             AnimationState s = Find(name);
@@ -247,34 +127,6 @@ namespace UnityEngine
             {
                 StopState(s);
             }
-        }
-
-        public void Rewind()
-        {
-            foreach (AnimationState s in m_States)
-            {
-                s.time = 0f;
-            }
-        }
-
-        public void Rewind(string name)
-        {
-            AnimationState s = Find(name);
-            if (s != null)
-            {
-                s.time = 0f;
-            }
-        }
-
-        /// <summary>Would apply the current pose; there are no curves here, so nothing changes.</summary>
-        public void Sample()
-        {
-        }
-
-        public bool IsPlaying(string name)
-        {
-            AnimationState s = Find(name);
-            return s != null && s.enabled;
         }
 
         /// <summary>Keeps the playing states of the layer in step: from now on they share the
@@ -380,32 +232,6 @@ namespace UnityEngine
             {
                 m_States.Remove(s);
             }
-        }
-
-        private AnimationState Queue(string animation, float fadeLength, QueueMode queue, PlayMode mode)
-        {
-            AnimationState original = FindForPlay(animation);
-            if (original == null)
-            {
-                return null;
-            }
-            AnimationState c = original.Copy(this);
-            c.name = original.name + " - Queued Clone";
-            c.queuedClone = true;
-            c.StopAndRewind();
-            c.queuedPlayMode = mode;
-            c.queuedFade = fadeLength;
-            m_States.Add(c);
-            if (queue == QueueMode.PlayNow || !LayerBusy(c))
-            {
-                StartState(c, mode, fadeLength);
-            }
-            else
-            {
-                c.waiting = true;
-                Track();
-            }
-            return c;
         }
 
         private bool LayerBusy(AnimationState except)

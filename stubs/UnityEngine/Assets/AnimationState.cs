@@ -65,12 +65,6 @@ namespace UnityEngine
 
         public float speed { get; set; }
 
-        public float normalizedSpeed
-        {
-            get { return length > 0f ? speed / length : 0f; }
-            set { speed = value * length; }
-        }
-
         public float length
         {
             get { return m_Clip != null ? m_Clip.length : 0f; }
@@ -81,8 +75,6 @@ namespace UnityEngine
         public int layer { get; set; }
 
         public WrapMode wrapMode { get; set; }
-
-        public AnimationBlendMode blendMode { get; set; }
 
         /// <summary>The transforms this state is limited to (recorded only).</summary>
         internal List<Transform> mixingTransforms
@@ -101,11 +93,6 @@ namespace UnityEngine
             {
                 m_Mixing.Add(mix);
             }
-        }
-
-        public void RemoveMixingTransform(Transform mix)
-        {
-            m_Mixing.Remove(mix);
         }
 
         /// <summary>The wrap mode in effect: the state's own, else the Animation's, else Once.</summary>

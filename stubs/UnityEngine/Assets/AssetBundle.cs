@@ -25,30 +25,9 @@ namespace UnityEngine
 
         public bool isTextureBundle { get; private set; }
 
-        public bool isStreamedSceneAssetBundle
-        {
-            get { return !isTextureBundle; }
-        }
-
-        /// <summary>The level a scene bundle carries (its name).</summary>
-        public string levelName
-        {
-            get { return isTextureBundle ? null : name; }
-        }
-
-        public Object mainAsset
-        {
-            get { return null; }
-        }
-
         public bool Contains(string name)
         {
             return !m_Unloaded && isTextureBundle && !string.IsNullOrEmpty(name);
-        }
-
-        public Object Load(string name)
-        {
-            return Load(name, typeof(Object));
         }
 
         public Object Load(string name, Type type)
@@ -70,28 +49,6 @@ namespace UnityEngine
                 m_Textures[name] = t;
             }
             return t;
-        }
-
-        /// <summary>The textures handed out so far.</summary>
-        public Object[] LoadAll()
-        {
-            return LoadAll(typeof(Object));
-        }
-
-        public Object[] LoadAll(Type type)
-        {
-            List<Object> result = new List<Object>();
-            if (!m_Unloaded)
-            {
-                foreach (Texture2D t in m_Textures.Values)
-                {
-                    if (t != null && (type == null || type.IsInstanceOfType(t)))
-                    {
-                        result.Add(t);
-                    }
-                }
-            }
-            return result.ToArray();
         }
 
         /// <summary>Frees the bundle; with true, the textures it handed out are destroyed too.</summary>

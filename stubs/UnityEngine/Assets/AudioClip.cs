@@ -33,25 +33,5 @@ namespace UnityEngine
         {
             get { return m_Length; }
         }
-
-        public int samples
-        {
-            get { return (int)System.Math.Round(m_Length * m_Frequency); }
-        }
-
-        public int channels
-        {
-            get { return m_Channels; }
-        }
-
-        public int frequency
-        {
-            get { return m_Frequency; }
-        }
-
-        public bool isReadyToPlay
-        {
-            get { return true; }
-        }
     }
 }

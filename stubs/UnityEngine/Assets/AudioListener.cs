@@ -18,12 +18,6 @@ namespace UnityEngine
             set { s_Volume = value; }
         }
 
-        public static bool pause
-        {
-            get { return s_Pause; }
-            set { s_Pause = value; }
-        }
-
         internal static void ResetState()
         {
             s_Volume = 1f;

@@ -43,8 +43,6 @@ namespace UnityEngine
 
         public bool loop { get; set; }
 
-        public bool mute { get; set; }
-
         public bool playOnAwake { get; set; }
 
         public float minDistance { get; set; }
@@ -53,8 +51,6 @@ namespace UnityEngine
 
         public int priority { get; set; }
 
-        public bool ignoreListenerVolume { get; set; }
-
         /// <summary>True while the clip is playing (not paused), or a one-shot is still sounding.</summary>
         public bool isPlaying
         {
@@ -62,21 +58,6 @@ namespace UnityEngine
             {
                 Sync();
                 return (m_Playing && !m_Paused) || Time.time < m_OneShotEnd;
-            }
-        }
-
-        /// <summary>The play position in seconds.</summary>
-        public float time
-        {
-            get
-            {
-                Sync();
-                return m_Position < 0f ? 0f : m_Position;
-            }
-            set
-            {
-                Sync();
-                m_Position = value;
             }
         }
 
@@ -103,25 +84,6 @@ namespace UnityEngine
             m_Paused = false;
             m_Position = -(float)delay / 44100f;
             m_LastTime = Time.time;
-        }
-
-        public void PlayOneShot(AudioClip clip)
-        {
-            PlayOneShot(clip, 1f);
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            if (clip == null)
-            {
-                return;
-            }
-            float p = m_Pitch == 0f ? 1f : System.Math.Abs(m_Pitch);
-            float end = Time.time + clip.length / p;
-            if (end > m_OneShotEnd)
-            {
-                m_OneShotEnd = end;
-            }
         }
 
         public void Stop()

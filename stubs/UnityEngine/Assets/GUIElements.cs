@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.GUIElement, GUITexture, GUIText and TextMesh (Unity 4): screen overlays
+// Stand-in for UnityEngine.GUIElement, GUITexture and TextMesh (Unity 4): screen overlays
 // and 3D text as plain data; nothing is drawn.
 namespace UnityEngine
 {
@@ -20,23 +20,6 @@ namespace UnityEngine
         public Rect pixelInset { get; set; }
     }
 
-    public class GUIText : GUIElement
-    {
-        public GUIText()
-        {
-            text = "";
-            color = new Color(1f, 1f, 1f, 1f);
-        }
-
-        public string text { get; set; }
-
-        public Color color { get; set; }
-
-        public Vector2 pixelOffset { get; set; }
-
-        public int fontSize { get; set; }
-    }
-
     public class TextMesh : Component
     {
         public TextMesh()
@@ -51,7 +34,5 @@ namespace UnityEngine
         public Color color { get; set; }
 
         public float characterSize { get; set; }
-
-        public int fontSize { get; set; }
     }
 }

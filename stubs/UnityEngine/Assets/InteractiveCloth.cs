@@ -16,21 +16,13 @@ namespace UnityEngine
 
         public bool enabled { get; set; }
 
-        public Mesh mesh { get; set; }
-
         public float bendingStiffness { get; set; }
 
         public float stretchingStiffness { get; set; }
 
         public float damping { get; set; }
 
-        public float thickness { get; set; }
-
         public bool useGravity { get; set; }
-
-        public Vector3 externalAcceleration { get; set; }
-
-        public Vector3 randomAcceleration { get; set; }
 
         public float density { get; set; }
     }

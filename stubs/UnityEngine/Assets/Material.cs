@@ -39,28 +39,6 @@ namespace UnityEngine
             m_Vectors = new Dictionary<string, Vector4>(source.m_Vectors);
         }
 
-        /// <summary>A material from shader source text; the shader takes the quoted name after
-        /// "Shader" when there is one.</summary>
-        public Material(string contents)
-            : this(Shader.Find(ShaderNameOf(contents)))
-        {
-        }
-
-        private static string ShaderNameOf(string contents)
-        {
-            if (contents != null)
-            {
-                int i = contents.IndexOf("Shader", System.StringComparison.Ordinal);
-                int q1 = i >= 0 ? contents.IndexOf('"', i) : -1;
-                int q2 = q1 >= 0 ? contents.IndexOf('"', q1 + 1) : -1;
-                if (q2 > q1)
-                {
-                    return contents.Substring(q1 + 1, q2 - q1 - 1);
-                }
-            }
-            return "Custom";
-        }
-
         public Shader shader { get; set; }
 
         public int renderQueue { get; set; }
@@ -75,24 +53,6 @@ namespace UnityEngine
         {
             get { return GetTexture("_MainTex"); }
             set { SetTexture("_MainTex", value); }
-        }
-
-        public Vector2 mainTextureOffset
-        {
-            get { return GetTextureOffset("_MainTex"); }
-            set { SetTextureOffset("_MainTex", value); }
-        }
-
-        public Vector2 mainTextureScale
-        {
-            get { return GetTextureScale("_MainTex"); }
-            set { SetTextureScale("_MainTex", value); }
-        }
-
-        public bool HasProperty(string propertyName)
-        {
-            return m_Colors.ContainsKey(propertyName) || m_Textures.ContainsKey(propertyName)
-                || m_Floats.ContainsKey(propertyName) || m_Vectors.ContainsKey(propertyName);
         }
 
         public void SetColor(string propertyName, Color color)
@@ -115,64 +75,6 @@ namespace UnityEngine
         {
             Texture t;
             return m_Textures.TryGetValue(propertyName, out t) ? t : null;
-        }
-
-        public void SetTextureOffset(string propertyName, Vector2 offset)
-        {
-            m_Offsets[propertyName] = offset;
-        }
-
-        public Vector2 GetTextureOffset(string propertyName)
-        {
-            Vector2 v;
-            return m_Offsets.TryGetValue(propertyName, out v) ? v : new Vector2(0f, 0f);
-        }
-
-        public void SetTextureScale(string propertyName, Vector2 scale)
-        {
-            m_Scales[propertyName] = scale;
-        }
-
-        public Vector2 GetTextureScale(string propertyName)
-        {
-            Vector2 v;
-            return m_Scales.TryGetValue(propertyName, out v) ? v : new Vector2(1f, 1f);
-        }
-
-        public void SetFloat(string propertyName, float value)
-        {
-            m_Floats[propertyName] = value;
-        }
-
-        public float GetFloat(string propertyName)
-        {
-            float f;
-            return m_Floats.TryGetValue(propertyName, out f) ? f : 0f;
-        }
-
-        public void SetVector(string propertyName, Vector4 vector)
-        {
-            m_Vectors[propertyName] = vector;
-        }
-
-        public Vector4 GetVector(string propertyName)
-        {
-            Vector4 v;
-            return m_Vectors.TryGetValue(propertyName, out v) ? v : new Vector4(0f, 0f, 0f, 0f);
-        }
-
-        public void CopyPropertiesFromMaterial(Material mat)
-        {
-            if (mat == null)
-            {
-                return;
-            }
-            m_Colors = new Dictionary<string, Color>(mat.m_Colors);
-            m_Textures = new Dictionary<string, Texture>(mat.m_Textures);
-            m_Offsets = new Dictionary<string, Vector2>(mat.m_Offsets);
-            m_Scales = new Dictionary<string, Vector2>(mat.m_Scales);
-            m_Floats = new Dictionary<string, float>(mat.m_Floats);
-            m_Vectors = new Dictionary<string, Vector4>(mat.m_Vectors);
         }
     }
 }

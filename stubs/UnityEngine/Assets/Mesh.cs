@@ -68,12 +68,6 @@ namespace UnityEngine
             set { m_Uv = Copy(value); }
         }
 
-        public Vector2[] uv2
-        {
-            get { return Copy(m_Uv2); }
-            set { m_Uv2 = Copy(value); }
-        }
-
         public Color[] colors
         {
             get { return Copy(m_Colors); }
@@ -103,11 +97,6 @@ namespace UnityEngine
                 }
                 m_Triangles = t;
             }
-        }
-
-        public int vertexCount
-        {
-            get { return m_Vertices.Length; }
         }
 
         public Bounds bounds
@@ -143,27 +132,6 @@ namespace UnityEngine
                 max = new Vector3(Math.Max(max.x, v.x), Math.Max(max.y, v.y), Math.Max(max.z, v.z));
             }
             m_Bounds = new Bounds((min + max) * 0.5f, max - min);
-        }
-
-        /// <summary>Each vertex normal is the normalized sum of the normals of the triangles using it.</summary>
-        public void RecalculateNormals()
-        {
-            Vector3[] n = new Vector3[m_Vertices.Length];
-            for (int i = 0; i + 2 < m_Triangles.Length; i += 3)
-            {
-                int a = m_Triangles[i];
-                int b = m_Triangles[i + 1];
-                int c = m_Triangles[i + 2];
-                Vector3 face = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
-                n[a] += face;
-                n[b] += face;
-                n[c] += face;
-            }
-            for (int i = 0; i < n.Length; i++)
-            {
-                n[i] = n[i].normalized;
-            }
-            m_Normals = n;
         }
     }
 

@@ -53,12 +53,6 @@ namespace UnityEngine
 
         public float maxEmission { get; set; }
 
-        public Vector3 worldVelocity { get; set; }
-
-        public Vector3 localVelocity { get; set; }
-
-        public Vector3 rndVelocity { get; set; }
-
         public bool useWorldSpace { get; set; }
 
         public int particleCount
@@ -84,13 +78,6 @@ namespace UnityEngine
         {
             Sync();
             AddBatch(Time.time, count);
-        }
-
-        public void ClearParticles()
-        {
-            Sync();
-            m_Batches.Clear();
-            m_Carry = 0f;
         }
 
         private void AddBatch(float bornAt, int count)

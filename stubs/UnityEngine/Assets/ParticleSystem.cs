@@ -90,50 +90,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isPaused
-        {
-            get { return m_Paused; }
-        }
-
-        public bool isStopped
-        {
-            get { return !isPlaying && !m_Paused; }
-        }
-
-        /// <summary>Seconds into the current run (wrapping at duration when looping).</summary>
-        public float time
-        {
-            get
-            {
-                Sync();
-                if (!m_Playing)
-                {
-                    return 0f;
-                }
-                float t = m_Sim - m_EmitStart;
-                if (loop && duration > 0f)
-                {
-                    return t % duration;
-                }
-                return Math.Min(t, duration);
-            }
-        }
-
-        public int particleCount
-        {
-            get
-            {
-                Sync();
-                return LiveCount();
-            }
-        }
-
-        public bool IsAlive()
-        {
-            Sync();
-            return (m_Playing && m_Sim < EmitEnd) || LiveCount() > 0;
-        }
-
         private int LiveCount()
         {
             double n = 0;
@@ -222,23 +178,6 @@ namespace UnityEngine
             if (withChildren)
             {
                 ForChildren(p => p.Pause(false));
-            }
-        }
-
-        public void Clear()
-        {
-            Clear(true);
-        }
-
-        public void Clear(bool withChildren)
-        {
-            Sync();
-            m_Bursts.Clear();
-            m_Spans.Clear();
-            m_ClearedBefore = m_Sim;
-            if (withChildren)
-            {
-                ForChildren(p => p.Clear(false));
             }
         }
 

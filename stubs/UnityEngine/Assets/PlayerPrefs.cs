@@ -87,25 +87,6 @@ namespace UnityEngine
             return key != null && s_Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
         }
 
-        public static bool HasKey(string key)
-        {
-            return key != null && s_Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            if (key != null && s_Values.Remove(key))
-            {
-                Write();
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            s_Values.Clear();
-            Write();
-        }
-
         public static void Save()
         {
             Write();

@@ -50,31 +50,11 @@ namespace UnityEngine
             set { SetSlot0(value, false); }
         }
 
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])m_Materials.Clone(); }
-            set { SetAll(value, false); }
-        }
-
         /// <summary>This renderer's own material: the first read copies a shared one.</summary>
         public Material material
         {
             get { return m_Materials.Length > 0 ? Instance(0) : null; }
             set { SetSlot0(value, true); }
-        }
-
-        public Material[] materials
-        {
-            get
-            {
-                Material[] result = new Material[m_Materials.Length];
-                for (int i = 0; i < result.Length; i++)
-                {
-                    result[i] = Instance(i);
-                }
-                return result;
-            }
-            set { SetAll(value, true); }
         }
 
         private Material Instance(int i)
@@ -102,16 +82,6 @@ namespace UnityEngine
             m_Owned[0] = owned;
         }
 
-        private void SetAll(Material[] value, bool owned)
-        {
-            m_Materials = value != null ? (Material[])value.Clone() : new Material[0];
-            m_Owned = new bool[m_Materials.Length];
-            for (int i = 0; i < m_Owned.Length; i++)
-            {
-                m_Owned[i] = owned;
-            }
-        }
-
         /// <summary>A clone shares the original's materials until it reads `material` itself.</summary>
         protected internal override void OnCloned()
         {
@@ -127,10 +97,5 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh { get; set; }
-
-        public Transform[] bones { get; set; }
-
-        public bool updateWhenOffscreen { get; set; }
     }
 }

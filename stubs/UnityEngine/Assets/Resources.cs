@@ -68,11 +68,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object[] LoadAll(string path)
-        {
-            return LoadAll(path, typeof(Object));
-        }
-
         /// <summary>Every asset of the type registered at the path or anywhere under it.</summary>
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
@@ -87,12 +82,6 @@ namespace UnityEngine
                 }
             }
             return found.ToArray();
-        }
-
-        /// <summary>Nothing is held in memory apart from the registry itself, so there is nothing
-        /// to unload.</summary>
-        public static void UnloadUnusedAssets()
-        {
         }
 
         private static bool Fits(Object asset, Type type)

@@ -33,10 +33,5 @@ namespace UnityEngine
             }
             return shader;
         }
-
-        public bool isSupported
-        {
-            get { return true; }
-        }
     }
 }

@@ -28,8 +28,6 @@ namespace UnityEngine
 
         public TextureWrapMode wrapMode { get; set; }
 
-        public FilterMode filterMode { get; set; }
-
         public int anisoLevel { get; set; }
     }
 
@@ -37,13 +35,6 @@ namespace UnityEngine
     {
         Repeat = 0,
         Clamp = 1
-    }
-
-    public enum FilterMode
-    {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2
     }
 
     public enum TextureFormat
@@ -164,22 +155,6 @@ namespace UnityEngine
             p[y * m_W + x] = color;
         }
 
-        public Color[] GetPixels()
-        {
-            return GetPixels(0);
-        }
-
-        public Color[] GetPixels(int miplevel)
-        {
-            CheckMip(miplevel);
-            return (Color[])Pixels.Clone();
-        }
-
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            return GetPixels(x, y, blockWidth, blockHeight, 0);
-        }
-
         /// <summary>The block of pixels, row by row from the bottom; the block must lie inside the
         /// texture.</summary>
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight, int miplevel)
@@ -195,19 +170,9 @@ namespace UnityEngine
             return result;
         }
 
-        public void SetPixels(Color[] colors)
-        {
-            SetPixels(colors, 0);
-        }
-
         public void SetPixels(Color[] colors, int miplevel)
         {
             SetPixels(0, 0, m_W, m_H, colors, miplevel);
-        }
-
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            SetPixels(x, y, blockWidth, blockHeight, colors, 0);
         }
 
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors, int miplevel)
@@ -231,16 +196,6 @@ namespace UnityEngine
             {
                 throw new ArgumentException("Texture rectangle is out of bounds (" + x + "+" + w + ">" + m_W + " or " + y + "+" + h + ">" + m_H + ")");
             }
-        }
-
-        public void Apply()
-        {
-            Apply(true, false);
-        }
-
-        public void Apply(bool updateMipmaps)
-        {
-            Apply(updateMipmaps, false);
         }
 
         /// <summary>Nothing to upload; makeNoLongerReadable drops the pixels, later reads throw.</summary>
@@ -268,20 +223,10 @@ namespace UnityEngine
 
         private bool m_Created;
 
-        public bool IsCreated()
-        {
-            return m_Created;
-        }
-
         public bool Create()
         {
             m_Created = true;
             return true;
-        }
-
-        public void Release()
-        {
-            m_Created = false;
         }
     }
 }

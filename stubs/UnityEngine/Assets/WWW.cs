@@ -20,7 +20,6 @@ namespace UnityEngine
         private string m_Error;
         private AssetBundle m_Bundle;
         private bool m_BundleMade;
-        private Texture2D m_Texture;
 
         public WWW(string url)
         {
@@ -43,11 +42,6 @@ namespace UnityEngine
             }
         }
 
-        public string url
-        {
-            get { return m_Url; }
-        }
-
         public bool isDone
         {
             get { return true; }
@@ -58,20 +52,10 @@ namespace UnityEngine
             get { return 1f; }
         }
 
-        public float uploadProgress
-        {
-            get { return 1f; }
-        }
-
         /// <summary>Null when the request succeeded.</summary>
         public string error
         {
             get { return m_Error; }
-        }
-
-        public byte[] bytes
-        {
-            get { return (byte[])m_Bytes.Clone(); }
         }
 
         /// <summary>The body as UTF-8 text (a leading byte-order mark dropped).</summary>
@@ -81,28 +65,6 @@ namespace UnityEngine
             {
                 int start = m_Bytes.Length >= 3 && m_Bytes[0] == 0xEF && m_Bytes[1] == 0xBB && m_Bytes[2] == 0xBF ? 3 : 0;
                 return Encoding.UTF8.GetString(m_Bytes, start, m_Bytes.Length - start);
-            }
-        }
-
-        /// <summary>A blank texture named after the file (sized from a PNG header when the body is
-        /// a PNG, else 8x8).</summary>
-        public Texture2D texture
-        {
-            get
-            {
-                if (m_Texture == null)
-                {
-                    int w = 8;
-                    int h = 8;
-                    if (m_Bytes.Length >= 24 && m_Bytes[0] == 0x89 && m_Bytes[1] == (byte)'P' && m_Bytes[2] == (byte)'N' && m_Bytes[3] == (byte)'G')
-                    {
-                        w = ReadBigEndian(16);
-                        h = ReadBigEndian(20);
-                    }
-                    m_Texture = new Texture2D(w, h);
-                    m_Texture.name = m_File != null ? Path.GetFileNameWithoutExtension(m_File) : "";
-                }
-                return m_Texture;
             }
         }
 
@@ -130,11 +92,6 @@ namespace UnityEngine
         public void Dispose()
         {
             m_Bytes = new byte[0];
-        }
-
-        private int ReadBigEndian(int at)
-        {
-            return (m_Bytes[at] << 24) | (m_Bytes[at + 1] << 16) | (m_Bytes[at + 2] << 8) | m_Bytes[at + 3];
         }
 
         /// <summary>The existing local file the URL stands for, or null.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WrapMode, AnimationBlendMode, PlayMode and QueueMode (Unity 4): the enums
+// Stand-in for UnityEngine.WrapMode and PlayMode (Unity 4): the enums
 // the Animation stand-in uses.
 namespace UnityEngine
 {
@@ -12,21 +12,9 @@ namespace UnityEngine
         ClampForever = 8
     }
 
-    public enum AnimationBlendMode
-    {
-        Blend = 0,
-        Additive = 1
-    }
-
     public enum PlayMode
     {
         StopSameLayer = 0,
         StopAll = 4
-    }
-
-    public enum QueueMode
-    {
-        CompleteOthers = 0,
-        PlayNow = 2
     }
 }

@@ -6,16 +6,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXEditor,
-        OSXPlayer,
-        WindowsPlayer,
-        OSXWebPlayer,
-        WindowsWebPlayer,
-        WindowsEditor,
-        LinuxPlayer
-    }
 
     public class Application
     {
@@ -35,11 +25,6 @@ namespace UnityEngine
             get { return s_loadedLevelName; }
         }
 
-        public static int levelCount
-        {
-            get { return Engine.LevelCount; }
-        }
-
         public static bool isEditor
         {
             get { return false; }
@@ -48,21 +33,6 @@ namespace UnityEngine
         public static bool isPlaying
         {
             get { return true; }
-        }
-
-        public static bool isWebPlayer
-        {
-            get { return true; }
-        }
-
-        public static RuntimePlatform platform
-        {
-            get { return RuntimePlatform.WindowsWebPlayer; }
-        }
-
-        public static string dataPath
-        {
-            get { return ""; }
         }
 
         public static void LoadLevel(int index)
@@ -79,16 +49,6 @@ namespace UnityEngine
                 return;
             }
             Engine.RequestLevel(index);
-        }
-
-        public static bool CanStreamedLevelBeLoaded(int index)
-        {
-            return Engine.LevelName(index) != null;
-        }
-
-        public static bool CanStreamedLevelBeLoaded(string name)
-        {
-            return Engine.LevelIndex(name) >= 0;
         }
 
         public static void ExternalCall(string functionName, params object[] args)
@@ -110,21 +70,6 @@ namespace UnityEngine
             }
             sb.Append(")");
             Debug.Log(sb.ToString());
-        }
-
-        public static void ExternalEval(string script)
-        {
-            Debug.Log("ExternalEval " + script);
-        }
-
-        public static void OpenURL(string url)
-        {
-            Debug.Log("OpenURL " + url);
-        }
-
-        public static void Quit()
-        {
-            Debug.Log("Application.Quit");
         }
     }
 }

@@ -52,20 +52,9 @@ namespace UnityEngine
             set { m_gameObject.tag = value; }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return m_gameObject.CompareTag(tag);
-        }
-
         public Collider collider { get { return m_gameObject.collider; } }
         public Rigidbody rigidbody { get { return m_gameObject.rigidbody; } }
         public Renderer renderer { get { return m_gameObject.renderer; } }
-        public Camera camera { get { return m_gameObject.camera; } }
-        public Light light { get { return m_gameObject.light; } }
-        public AudioSource audio { get { return m_gameObject.audio; } }
-        public Animation animation { get { return m_gameObject.animation; } }
-        public ParticleEmitter particleEmitter { get { return m_gameObject.particleEmitter; } }
-        public GUITexture guiTexture { get { return m_gameObject.guiTexture; } }
 
         public Component GetComponent(Type type)
         {
@@ -75,21 +64,6 @@ namespace UnityEngine
         public T GetComponent<T>() where T : Component
         {
             return m_gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(string type)
-        {
-            return m_gameObject.GetComponent(type);
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return m_gameObject.GetComponents(type);
-        }
-
-        public T[] GetComponents<T>() where T : Component
-        {
-            return m_gameObject.GetComponents<T>();
         }
 
         public Component GetComponentInChildren(Type type)
@@ -107,24 +81,9 @@ namespace UnityEngine
             return m_gameObject.GetComponentsInChildren(type, false);
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            return m_gameObject.GetComponentsInChildren(type, includeInactive);
-        }
-
         public T[] GetComponentsInChildren<T>() where T : Component
         {
             return m_gameObject.GetComponentsInChildren<T>(false);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
-        {
-            return m_gameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public void SendMessage(string methodName)
-        {
-            m_gameObject.SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         }
 
         public void SendMessage(string methodName, object value)
@@ -132,49 +91,14 @@ namespace UnityEngine
             m_gameObject.SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         }
 
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            m_gameObject.SendMessage(methodName, value, options);
-        }
-
         public void SendMessage(string methodName, SendMessageOptions options)
         {
             m_gameObject.SendMessage(methodName, null, options);
         }
 
-        public void SendMessageUpwards(string methodName)
-        {
-            m_gameObject.SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessageUpwards(string methodName, object value)
-        {
-            m_gameObject.SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            m_gameObject.SendMessageUpwards(methodName, value, options);
-        }
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options)
-        {
-            m_gameObject.SendMessageUpwards(methodName, null, options);
-        }
-
         public void BroadcastMessage(string methodName)
         {
             m_gameObject.BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            m_gameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            m_gameObject.BroadcastMessage(methodName, parameter, options);
         }
 
         public void BroadcastMessage(string methodName, SendMessageOptions options)

@@ -234,40 +234,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string methodName, float delay, float repeat)
-        {
-            var e = new InvokeEntry();
-            e.owner = owner;
-            e.name = methodName;
-            e.time = Time.s_time + delay;
-            e.repeat = repeat;
-            s_invokes.Add(e);
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string methodName)
-        {
-            foreach (InvokeEntry e in s_invokes)
-            {
-                if (ReferenceEquals(e.owner, owner) && (methodName == null || e.name == methodName))
-                {
-                    e.cancelled = true;
-                }
-            }
-            s_invokes.RemoveAll(e => e.cancelled);
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            foreach (InvokeEntry e in s_invokes)
-            {
-                if (!e.cancelled && ReferenceEquals(e.owner, owner) && (methodName == null || e.name == methodName))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         static void RunInvokes()
         {
             if (s_invokes.Count == 0)

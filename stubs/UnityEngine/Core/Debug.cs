@@ -41,17 +41,7 @@ namespace UnityEngine
             Write("Warning", message);
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            Write("Warning", message);
-        }
-
         public static void LogError(object message)
-        {
-            Write("Error", message);
-        }
-
-        public static void LogError(object message, Object context)
         {
             Write("Error", message);
         }
@@ -144,31 +134,7 @@ namespace UnityEngine
             return t.FullName + "." + name;
         }
 
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
-
         public static void DrawLine(Vector3 start, Vector3 end, Color color)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration)
-        {
-        }
-
-        public static void Break()
         {
         }
     }

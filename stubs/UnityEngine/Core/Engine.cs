@@ -697,20 +697,6 @@ namespace UnityEngine
             s_dirty = true;
         }
 
-        // ---------------------------------------------------------------- lookups
-
-        internal static IEnumerable<GameObject> SceneObjects()
-        {
-            for (int i = 0; i < s_objects.Count; i++)
-            {
-                GameObject g = s_objects[i];
-                if (!g.m_destroyed && !g.m_asset)
-                {
-                    yield return g;
-                }
-            }
-        }
-
         internal static GameObject FindGameObject(string name)
         {
             if (name == null)
@@ -802,21 +788,6 @@ namespace UnityEngine
             return array;
         }
 
-        // ---------------------------------------------------------------- levels (for Application)
-
-        internal static int LevelCount
-        {
-            get
-            {
-                int count = 0;
-                foreach (int index in s_levels.Keys)
-                {
-                    count = Math.Max(count, index + 1);
-                }
-                return count;
-            }
-        }
-
         internal static int LevelIndex(string name)
         {
             foreach (Level level in s_levels.Values)
@@ -827,12 +798,6 @@ namespace UnityEngine
                 }
             }
             return -1;
-        }
-
-        internal static string LevelName(int index)
-        {
-            Level level;
-            return s_levels.TryGetValue(index, out level) ? level.name : null;
         }
 
         internal static void RequestLevel(int index)

@@ -53,11 +53,6 @@ namespace UnityEngine
             set { m_tag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return m_tag == tag;
-        }
-
         public bool activeSelf
         {
             get { return m_activeSelf; }
@@ -235,13 +230,6 @@ namespace UnityEngine
             return MakeArray(type, list);
         }
 
-        public T[] GetComponents<T>() where T : Component
-        {
-            var list = new List<Component>();
-            Collect(typeof(T), list);
-            return ToTyped<T>(list);
-        }
-
         public Component GetComponentInChildren(Type type)
         {
             foreach (GameObject g in Subtree())
@@ -263,11 +251,6 @@ namespace UnityEngine
             return (T)GetComponentInChildren(typeof(T));
         }
 
-        public Component[] GetComponentsInChildren(Type type)
-        {
-            return GetComponentsInChildren(type, false);
-        }
-
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
             var list = new List<Component>();
@@ -279,11 +262,6 @@ namespace UnityEngine
                 }
             }
             return MakeArray(type, list);
-        }
-
-        public T[] GetComponentsInChildren<T>() where T : Component
-        {
-            return GetComponentsInChildren<T>(false);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
@@ -324,25 +302,11 @@ namespace UnityEngine
         public Rigidbody rigidbody { get { return (Rigidbody)GetComponent(typeof(Rigidbody)); } }
         public Renderer renderer { get { return (Renderer)GetComponent(typeof(Renderer)); } }
         public Camera camera { get { return (Camera)GetComponent(typeof(Camera)); } }
-        public Light light { get { return (Light)GetComponent(typeof(Light)); } }
         public AudioSource audio { get { return (AudioSource)GetComponent(typeof(AudioSource)); } }
-        public Animation animation { get { return (Animation)GetComponent(typeof(Animation)); } }
-        public ParticleEmitter particleEmitter { get { return (ParticleEmitter)GetComponent(typeof(ParticleEmitter)); } }
-        public GUITexture guiTexture { get { return (GUITexture)GetComponent(typeof(GUITexture)); } }
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
 
         public void SendMessage(string methodName, object value)
         {
             SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
         }
 
         // Calls the method on every MonoBehaviour of this object (enabled or not) that has it;
@@ -371,55 +335,6 @@ namespace UnityEngine
             return received;
         }
 
-        public void SendMessageUpwards(string methodName)
-        {
-            SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessageUpwards(string methodName, object value)
-        {
-            SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options)
-        {
-            SendMessageUpwards(methodName, null, options);
-        }
-
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            if (activeInHierarchy)
-            {
-                for (Transform t = m_transform; !ReferenceEquals(t, null); t = t.m_parent)
-                {
-                    if (t.m_gameObject.Deliver(methodName, value))
-                    {
-                        received = true;
-                    }
-                }
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            BroadcastMessage(methodName, null, options);
-        }
-
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
             bool received = false;
@@ -440,36 +355,6 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             return Engine.FindGameObject(name);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject g in Engine.SceneObjects())
-            {
-                if (g.m_tag == tag && g.activeInHierarchy)
-                {
-                    return g;
-                }
-            }
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            foreach (GameObject g in Engine.SceneObjects())
-            {
-                if (g.m_tag == tag && g.activeInHierarchy)
-                {
-                    list.Add(g);
-                }
-            }
-            return list.ToArray();
         }
     }
 }

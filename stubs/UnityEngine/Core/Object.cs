@@ -141,11 +141,6 @@ namespace UnityEngine
             Engine.DestroyNow(obj);
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Instantiate(original, false, Vector3.zero, Quaternion.identity);
-        }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return Cloner.Instantiate(original, true, position, rotation);

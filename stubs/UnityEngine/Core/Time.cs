@@ -44,31 +44,15 @@ namespace UnityEngine
             get { return s_inFixedStep ? s_fixedDeltaTime : s_deltaTime; }
         }
 
-        public static float smoothDeltaTime
-        {
-            get { return deltaTime; }
-        }
-
         public static float fixedDeltaTime
         {
             get { return s_fixedDeltaTime; }
             set { s_fixedDeltaTime = value > 0.0001f ? value : 0.0001f; }
         }
 
-        public static float timeScale
-        {
-            get { return s_timeScale; }
-            set { s_timeScale = value < 0f ? 0f : value; }
-        }
-
         public static int frameCount
         {
             get { return s_frameCount; }
-        }
-
-        public static float realtimeSinceStartup
-        {
-            get { return (float)s_unscaledTime; }
         }
     }
 }

@@ -98,20 +98,6 @@ namespace UnityEngine
             set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
         }
 
-        public Matrix4x4 localToWorldMatrix
-        {
-            get
-            {
-                Matrix4x4 local = Matrix4x4.TRS(m_localPosition, m_localRotation, m_localScale);
-                return ReferenceEquals(m_parent, null) ? local : m_parent.localToWorldMatrix * local;
-            }
-        }
-
-        public Matrix4x4 worldToLocalMatrix
-        {
-            get { return localToWorldMatrix.inverse; }
-        }
-
         // Setting keeps the world position, rotation and (as far as it can) scale.
         public Transform parent
         {
@@ -161,16 +147,6 @@ namespace UnityEngine
                 }
                 return t;
             }
-        }
-
-        public int childCount
-        {
-            get { return m_children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return m_children[index];
         }
 
         // A child by name, or a path "a/b" down the children (inactive ones too).
@@ -253,11 +229,6 @@ namespace UnityEngine
             LookAt(target.position, Vector3.up);
         }
 
-        public void LookAt(Transform target, Vector3 worldUp)
-        {
-            LookAt(target.position, worldUp);
-        }
-
         public void LookAt(Vector3 worldPosition)
         {
             LookAt(worldPosition, Vector3.up);
@@ -289,85 +260,6 @@ namespace UnityEngine
             {
                 rotation = q * rotation;
             }
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-        }
-
-        public void Rotate(Vector3 axis, float angle)
-        {
-            Rotate(axis, angle, Space.Self);
-        }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            Quaternion q = AxisAngle(axis, angle);
-            if (relativeTo == Space.Self)
-            {
-                m_localRotation = m_localRotation * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
-        }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = AxisAngle(axis, angle);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
-        static Quaternion AxisAngle(Vector3 axis, float angle)
-        {
-            float length = (float)Math.Sqrt(axis.x * axis.x + axis.y * axis.y + axis.z * axis.z);
-            if (length == 0f)
-            {
-                return Quaternion.identity;
-            }
-            double half = angle * Math.PI / 360.0;
-            float s = (float)Math.Sin(half) / length;
-            return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            if (relativeTo == Space.Self)
-            {
-                position = position + TransformDirection(translation);
-            }
-            else
-            {
-                position = position + translation;
-            }
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z), Space.Self);
-        }
-
-        public void Translate(float x, float y, float z, Space relativeTo)
-        {
-            Translate(new Vector3(x, y, z), relativeTo);
-        }
-
-        public void Translate(Vector3 translation, Transform relativeTo)
-        {
-            position = position + (relativeTo == null ? translation : relativeTo.TransformDirection(translation));
         }
     }
 }

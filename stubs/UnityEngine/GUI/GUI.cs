@@ -37,18 +37,6 @@ namespace UnityEngine
             set { s_Color = value; }
         }
 
-        public static Color backgroundColor
-        {
-            get { return s_BackgroundColor; }
-            set { s_BackgroundColor = value; }
-        }
-
-        public static Color contentColor
-        {
-            get { return s_ContentColor; }
-            set { s_ContentColor = value; }
-        }
-
         public static int depth { get; set; }
 
         public static bool enabled { get; set; } = true;
@@ -76,12 +64,6 @@ namespace UnityEngine
             set { s_Skin = value; }
         }
 
-        // The id of the window given keyboard focus last (-1: none).
-        public static int focusedWindow
-        {
-            get { return s_FocusedWindow; }
-        }
-
         // ---- focus ----
 
         public static void SetNextControlName(string name)
@@ -99,30 +81,13 @@ namespace UnityEngine
             s_Focused = name;
         }
 
-        public static void FocusWindow(int windowID)
-        {
-            s_FocusedWindow = windowID;
-        }
-
         public static void BringWindowToFront(int windowID)
-        {
-        }
-
-        public static void BringWindowToBack(int windowID)
         {
         }
 
         public static void UnfocusWindow()
         {
             s_FocusedWindow = -1;
-        }
-
-        public static void DragWindow()
-        {
-        }
-
-        public static void DragWindow(Rect position)
-        {
         }
 
         // ---- labels, boxes, textures ----
@@ -190,11 +155,6 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture image)
         {
             DrawTexture(position, image, ScaleMode.StretchToFill, true, 0f);
-        }
-
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode)
-        {
-            DrawTexture(position, image, scaleMode, true, 0f);
         }
 
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend)
@@ -310,36 +270,6 @@ namespace UnityEngine
         {
             Drawn d = Record("Toggle", content, style, position, value ? "on" : "off");
             return TakeClick(d) ? !value : value;
-        }
-
-        public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount)
-        {
-            return SelectionGrid(position, selected, Contents(texts), xCount, skin.button);
-        }
-
-        public static int SelectionGrid(Rect position, int selected, Texture[] images, int xCount)
-        {
-            return SelectionGrid(position, selected, Contents(images), xCount, skin.button);
-        }
-
-        public static int SelectionGrid(Rect position, int selected, GUIContent[] content, int xCount)
-        {
-            return SelectionGrid(position, selected, content, xCount, skin.button);
-        }
-
-        public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount, GUIStyle style)
-        {
-            return SelectionGrid(position, selected, Contents(texts), xCount, style);
-        }
-
-        public static int SelectionGrid(Rect position, int selected, Texture[] images, int xCount, GUIStyle style)
-        {
-            return SelectionGrid(position, selected, Contents(images), xCount, style);
-        }
-
-        public static int SelectionGrid(Rect position, int selected, GUIContent[] contents, int xCount, GUIStyle style)
-        {
-            return DoCells("Grid", position, selected, contents, xCount, style);
         }
 
         public static int Toolbar(Rect position, int selected, string[] texts)
@@ -509,28 +439,6 @@ namespace UnityEngine
             return text;
         }
 
-        // ---- sliders ----
-
-        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
-        {
-            return DoSlider(position, value, leftValue, rightValue, skin.horizontalSlider);
-        }
-
-        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb)
-        {
-            return DoSlider(position, value, leftValue, rightValue, slider);
-        }
-
-        public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue)
-        {
-            return DoSlider(position, value, topValue, bottomValue, skin.verticalSlider);
-        }
-
-        public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue, GUIStyle slider, GUIStyle thumb)
-        {
-            return DoSlider(position, value, topValue, bottomValue, slider);
-        }
-
         // Records the slider ("value (min..max)"); a pending GUI.SetSlider for it gives its value,
         // kept within the slider's range.
         internal static float DoSlider(Rect position, float value, float start, float end, GUIStyle style)
@@ -558,42 +466,7 @@ namespace UnityEngine
             PushClip(position.x, position.y, null);
         }
 
-        public static void BeginGroup(Rect position, string text)
-        {
-            BeginGroup(position, new GUIContent(text), GUIStyle.none);
-        }
-
-        public static void BeginGroup(Rect position, GUIStyle style)
-        {
-            BeginGroup(position, GUIContent.none, style);
-        }
-
-        public static void BeginGroup(Rect position, GUIContent content, GUIStyle style)
-        {
-            if (content != null && content.Shown.Length > 0)
-            {
-                Record("Box", content, style, position, null);
-            }
-            PushClip(position.x, position.y, null);
-        }
-
         public static void EndGroup()
-        {
-            PopClip();
-        }
-
-        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)
-        {
-            PushClip(position.x, position.y, null);
-            return scrollPosition;
-        }
-
-        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical)
-        {
-            return BeginScrollView(position, scrollPosition, viewRect);
-        }
-
-        public static void EndScrollView()
         {
             PopClip();
         }

@@ -27,16 +27,6 @@ namespace UnityEngine
         {
         }
 
-        public GUIContent(string text, Texture image)
-            : this(text, image, "")
-        {
-        }
-
-        public GUIContent(string text, string tooltip)
-            : this(text, null, tooltip)
-        {
-        }
-
         public GUIContent(Texture image, string tooltip)
             : this("", image, tooltip)
         {
@@ -47,11 +37,6 @@ namespace UnityEngine
             this.text = text ?? "";
             this.image = image;
             this.tooltip = tooltip ?? "";
-        }
-
-        public GUIContent(GUIContent src)
-            : this(src.text, src.image, src.tooltip)
-        {
         }
 
         // The text shown for the control on the recorded screen: its text, or else its image's name.

@@ -36,16 +36,6 @@ namespace UnityEngine
             return new GUILayoutOption(GUILayoutOption.Kind.MaxHeight, maxHeight);
         }
 
-        public static GUILayoutOption ExpandWidth(bool expand)
-        {
-            return new GUILayoutOption(GUILayoutOption.Kind.ExpandWidth, expand ? 1f : 0f);
-        }
-
-        public static GUILayoutOption ExpandHeight(bool expand)
-        {
-            return new GUILayoutOption(GUILayoutOption.Kind.ExpandHeight, expand ? 1f : 0f);
-        }
-
         // ---- layout helpers ----
 
         static Rect Layout(GUIContent content, GUIStyle style, GUILayoutOption[] options)
@@ -264,17 +254,6 @@ namespace UnityEngine
             return GUI.DoSlider(r, value, leftValue, rightValue, slider);
         }
 
-        public static float VerticalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options)
-        {
-            return VerticalSlider(value, leftValue, rightValue, GUI.skin.verticalSlider, GUI.skin.verticalSliderThumb, options);
-        }
-
-        public static float VerticalSlider(float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb, params GUILayoutOption[] options)
-        {
-            Rect r = GUILayoutUtility.Place(12f, 100f, false, options);
-            return GUI.DoSlider(r, value, leftValue, rightValue, slider);
-        }
-
         // ---- grids and toolbars ----
         public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options)
         {
@@ -286,19 +265,11 @@ namespace UnityEngine
             GUIContent[] c = GUI.Contents(texts);
             return DoCells("Toolbar", selected, c, c.Length, GUI.skin.button, options);
         }
-        public static int SelectionGrid(int selected, string[] texts, int xCount, GUIStyle style, params GUILayoutOption[] options)
-        {
-            return DoCells("Grid", selected, GUI.Contents(texts), xCount, style, options);
-        }
 
         public static int Toolbar(int selected, string[] texts, GUIStyle style, params GUILayoutOption[] options)
         {
             GUIContent[] c = GUI.Contents(texts);
             return DoCells("Toolbar", selected, c, c.Length, style, options);
-        }
-        public static int SelectionGrid(int selected, Texture[] images, int xCount, params GUILayoutOption[] options)
-        {
-            return DoCells("Grid", selected, GUI.Contents(images), xCount, GUI.skin.button, options);
         }
 
         public static int Toolbar(int selected, Texture[] images, params GUILayoutOption[] options)
@@ -306,29 +277,17 @@ namespace UnityEngine
             GUIContent[] c = GUI.Contents(images);
             return DoCells("Toolbar", selected, c, c.Length, GUI.skin.button, options);
         }
-        public static int SelectionGrid(int selected, Texture[] images, int xCount, GUIStyle style, params GUILayoutOption[] options)
-        {
-            return DoCells("Grid", selected, GUI.Contents(images), xCount, style, options);
-        }
 
         public static int Toolbar(int selected, Texture[] images, GUIStyle style, params GUILayoutOption[] options)
         {
             GUIContent[] c = GUI.Contents(images);
             return DoCells("Toolbar", selected, c, c.Length, style, options);
         }
-        public static int SelectionGrid(int selected, GUIContent[] content, int xCount, params GUILayoutOption[] options)
-        {
-            return DoCells("Grid", selected, content, xCount, GUI.skin.button, options);
-        }
 
         public static int Toolbar(int selected, GUIContent[] content, params GUILayoutOption[] options)
         {
             GUIContent[] c = content;
             return DoCells("Toolbar", selected, c, c.Length, GUI.skin.button, options);
-        }
-        public static int SelectionGrid(int selected, GUIContent[] content, int xCount, GUIStyle style, params GUILayoutOption[] options)
-        {
-            return DoCells("Grid", selected, content, xCount, style, options);
         }
 
         public static int Toolbar(int selected, GUIContent[] content, GUIStyle style, params GUILayoutOption[] options)
@@ -365,22 +324,6 @@ namespace UnityEngine
             GUILayoutUtility.BeginGroup(true, options);
         }
 
-        public static void BeginHorizontal(string text, GUIStyle style, params GUILayoutOption[] options)
-        {
-            BeginHorizontal(new GUIContent(text), style, options);
-        }
-
-        public static void BeginHorizontal(Texture image, GUIStyle style, params GUILayoutOption[] options)
-        {
-            BeginHorizontal(new GUIContent(image), style, options);
-        }
-
-        public static void BeginHorizontal(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
-        {
-            GroupBox(content, style);
-            GUILayoutUtility.BeginGroup(true, options);
-        }
-
         public static void EndHorizontal()
         {
             GUILayoutUtility.EndGroup();
@@ -396,34 +339,9 @@ namespace UnityEngine
             GUILayoutUtility.BeginGroup(false, options);
         }
 
-        public static void BeginVertical(string text, GUIStyle style, params GUILayoutOption[] options)
-        {
-            BeginVertical(new GUIContent(text), style, options);
-        }
-
-        public static void BeginVertical(Texture image, GUIStyle style, params GUILayoutOption[] options)
-        {
-            BeginVertical(new GUIContent(image), style, options);
-        }
-
-        public static void BeginVertical(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
-        {
-            GroupBox(content, style);
-            GUILayoutUtility.BeginGroup(false, options);
-        }
-
         public static void EndVertical()
         {
             GUILayoutUtility.EndGroup();
-        }
-
-        // A group with text shows it in a box behind the group.
-        static void GroupBox(GUIContent content, GUIStyle style)
-        {
-            if (content != null && content.Shown.Length > 0)
-            {
-                GUI.Box(GUILayoutUtility.GetLastRect(), content, style);
-            }
         }
 
         public static void BeginArea(Rect screenRect)
@@ -431,34 +349,9 @@ namespace UnityEngine
             BeginArea(screenRect, GUIContent.none, GUIStyle.none);
         }
 
-        public static void BeginArea(Rect screenRect, string text)
-        {
-            BeginArea(screenRect, new GUIContent(text), GUI.skin.box);
-        }
-
-        public static void BeginArea(Rect screenRect, Texture image)
-        {
-            BeginArea(screenRect, new GUIContent(image), GUI.skin.box);
-        }
-
-        public static void BeginArea(Rect screenRect, GUIContent content)
-        {
-            BeginArea(screenRect, content, GUI.skin.box);
-        }
-
         public static void BeginArea(Rect screenRect, GUIStyle style)
         {
             BeginArea(screenRect, GUIContent.none, style);
-        }
-
-        public static void BeginArea(Rect screenRect, string text, GUIStyle style)
-        {
-            BeginArea(screenRect, new GUIContent(text), style);
-        }
-
-        public static void BeginArea(Rect screenRect, Texture image, GUIStyle style)
-        {
-            BeginArea(screenRect, new GUIContent(image), style);
         }
 
         // An area is a group at a fixed rect with its own vertical layout inside.
@@ -484,26 +377,6 @@ namespace UnityEngine
         {
             GUILayoutUtility.BeginGroup(false, options);
             return scrollPosition;
-        }
-
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options)
-        {
-            return BeginScrollView(scrollPosition, options);
-        }
-
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options)
-        {
-            return BeginScrollView(scrollPosition, options);
-        }
-
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar, params GUILayoutOption[] options)
-        {
-            return BeginScrollView(scrollPosition, options);
-        }
-
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar, params GUILayoutOption[] options)
-        {
-            return BeginScrollView(scrollPosition, options);
         }
 
         public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar, GUIStyle background, params GUILayoutOption[] options)

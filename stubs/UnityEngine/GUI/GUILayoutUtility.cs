@@ -30,32 +30,6 @@ namespace UnityEngine
             return s_Last;
         }
 
-        public static Rect GetRect(float width, float height)
-        {
-            return Place(width, height, false, null);
-        }
-
-        public static Rect GetRect(float width, float height, params GUILayoutOption[] options)
-        {
-            return Place(width, height, false, options);
-        }
-
-        public static Rect GetRect(float minWidth, float maxWidth, float minHeight, float maxHeight)
-        {
-            return Place(minWidth, minHeight, false, null);
-        }
-
-        public static Rect GetRect(GUIContent content, GUIStyle style)
-        {
-            return GetRect(content, style, null);
-        }
-
-        public static Rect GetRect(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
-        {
-            Vector2 size = (style ?? GUIStyle.none).CalcSize(content);
-            return Place(size.x, size.y, style == null || style.stretchWidth, options);
-        }
-
         static Group Top
         {
             get { return s_Stack[s_Stack.Count - 1]; }

@@ -134,22 +134,6 @@ namespace UnityEngine
             return new Vector2(w, h);
         }
 
-        // Height of the content in the given width; wrapped styles take as many lines as needed.
-        public float CalcHeight(GUIContent content, float width)
-        {
-            if (fixedHeight > 0f)
-            {
-                return fixedHeight;
-            }
-            int lines = 1;
-            if (wordWrap && content != null && width > 8f)
-            {
-                int perLine = Mathf.Max(1, (int)((width - 8f) / CharW));
-                lines = Mathf.Max(1, (content.text.Length + perLine - 1) / perLine);
-            }
-            return lines * LineH + 4f;
-        }
-
         public override string ToString()
         {
             return "GUIStyle '" + name + "'";

@@ -72,41 +72,6 @@ namespace UnityEngine
             return v;
         }
 
-        public static float GetAxisRaw(string axisName)
-        {
-            return GetAxis(axisName);
-        }
-
-        public static bool GetKey(KeyCode key)
-        {
-            return s_Held.Contains(KeyId(key));
-        }
-
-        public static bool GetKeyDown(KeyCode key)
-        {
-            return s_Down.Contains(KeyId(key));
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return s_Up.Contains(KeyId(key));
-        }
-
-        public static bool GetKey(string name)
-        {
-            return GetKey(KeyFromName(name));
-        }
-
-        public static bool GetKeyDown(string name)
-        {
-            return GetKeyDown(KeyFromName(name));
-        }
-
-        public static bool GetKeyUp(string name)
-        {
-            return GetKeyUp(KeyFromName(name));
-        }
-
         public static bool GetMouseButton(int button)
         {
             return s_Held.Contains("m:" + button);
@@ -133,26 +98,6 @@ namespace UnityEngine
             get { return s_Held.Count > 0; }
         }
 
-        public static bool anyKeyDown
-        {
-            get { return s_Down.Count > 0; }
-        }
-
-        // The characters typed this frame.
-        public static string inputString
-        {
-            get { return s_InputString; }
-        }
-
-        public static void ResetInputAxes()
-        {
-            s_Held.Clear();
-            s_Down.Clear();
-            s_Up.Clear();
-            s_Axes.Clear();
-            s_PendingAxes.Clear();
-        }
-
         // ---- what the host sets ----
 
         public static void SetButtonKey(string name, KeyCode key)
@@ -163,13 +108,6 @@ namespace UnityEngine
         public static void SetButton(string name, bool down)
         {
             Enqueue(Device.Button, "b:" + name, down);
-        }
-
-        // Down at the next frame, up at the one after.
-        public static void PressButton(string name)
-        {
-            SetButton(name, true);
-            SetButton(name, false);
         }
 
         public static void SetKey(KeyCode key, bool down)

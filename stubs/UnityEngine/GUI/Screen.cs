@@ -41,11 +41,6 @@ namespace UnityEngine
         public static bool lockCursor { get; set; }
         public static float dpi { get; set; }
 
-        public static Resolution currentResolution
-        {
-            get { return Make(s_Width, s_Height); }
-        }
-
         // The modes the (imaginary) display offers, smallest first.
         public static Resolution[] resolutions
         {

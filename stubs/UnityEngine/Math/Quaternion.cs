@@ -9,7 +9,6 @@ namespace UnityEngine
 {
     public struct Quaternion : IEquatable<Quaternion>
     {
-        public const float kEpsilon = 1E-06f;
 
         public float x;
         public float y;
@@ -24,41 +23,7 @@ namespace UnityEngine
             this.w = w;
         }
 
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    case 3: return w;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    case 3: w = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-        }
-
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
-        public void Set(float new_x, float new_y, float new_z, float new_w)
-        {
-            x = new_x;
-            y = new_y;
-            z = new_z;
-            w = new_w;
-        }
 
         // Euler angles in degrees, each in 0..360 (pitch x, yaw y, roll z; see the file comment).
         public Vector3 eulerAngles
@@ -134,26 +99,6 @@ namespace UnityEngine
             double half = angle * (Math.PI / 180.0) * 0.5;
             float s = (float)Math.Sin(half);
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
-        }
-
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            Quaternion q = Normalize(this);
-            if (q.w < 0f)
-            {
-                q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-            }
-            double w = Math.Min(1.0, (double)q.w);
-            angle = (float)(2.0 * Math.Acos(w) * (180.0 / Math.PI));
-            double s = Math.Sqrt(1.0 - w * w);
-            if (s < 1E-06)
-            {
-                axis = Vector3.right;
-            }
-            else
-            {
-                axis = new Vector3((float)(q.x / s), (float)(q.y / s), (float)(q.z / s));
-            }
         }
 
         public static Quaternion Euler(float x, float y, float z)
@@ -274,11 +219,6 @@ namespace UnityEngine
             return Normalize(new Quaternion((float)qx, (float)qy, (float)qz, (float)qw));
         }
 
-        internal static Quaternion FromMatrixColumns(Vector3 right, Vector3 up, Vector3 forward)
-        {
-            return FromBasis(right, up, forward);
-        }
-
         public static Quaternion LookRotation(Vector3 forward)
         {
             return LookRotation(forward, Vector3.up);
@@ -308,16 +248,6 @@ namespace UnityEngine
             return FromBasis(r, u, f);
         }
 
-        public void SetLookRotation(Vector3 view)
-        {
-            this = LookRotation(view);
-        }
-
-        public void SetLookRotation(Vector3 view, Vector3 up)
-        {
-            this = LookRotation(view, up);
-        }
-
         // The shortest rotation turning direction fromDirection onto toDirection.
         public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
         {
@@ -345,11 +275,6 @@ namespace UnityEngine
             return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
         }
 
-        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection)
-        {
-            this = FromToRotation(fromDirection, toDirection);
-        }
-
         // Normalized linear interpolation along the shorter way; t clamped to 0..1.
         public static Quaternion Lerp(Quaternion from, Quaternion to, float t)
         {
@@ -365,12 +290,6 @@ namespace UnityEngine
                 from.z + (sign * to.z - from.z) * t,
                 from.w + (sign * to.w - from.w) * t);
             return Normalize(q);
-        }
-
-        // Spherical interpolation along the shorter way; t clamped to 0..1.
-        public static Quaternion Slerp(Quaternion from, Quaternion to, float t)
-        {
-            return SlerpUnclamped(from, to, Mathf.Clamp01(t));
         }
 
         public static Quaternion SlerpUnclamped(Quaternion from, Quaternion to, float t)
@@ -427,11 +346,6 @@ namespace UnityEngine
         public override string ToString()
         {
             return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
-        }
-
-        public string ToString(string format)
-        {
-            return "(" + x.ToString(format, CultureInfo.InvariantCulture) + ", " + y.ToString(format, CultureInfo.InvariantCulture) + ", " + z.ToString(format, CultureInfo.InvariantCulture) + ", " + w.ToString(format, CultureInfo.InvariantCulture) + ")";
         }
     }
 }

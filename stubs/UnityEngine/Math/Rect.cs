@@ -20,27 +20,6 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public Rect(Rect source)
-        {
-            this.x = source.x;
-            this.y = source.y;
-            this.width = source.width;
-            this.height = source.height;
-        }
-
-        public static Rect MinMaxRect(float left, float top, float right, float bottom)
-        {
-            return new Rect(left, top, right - left, bottom - top);
-        }
-
-        public void Set(float left, float top, float width, float height)
-        {
-            x = left;
-            y = top;
-            this.width = width;
-            this.height = height;
-        }
-
         // Setting an edge keeps the opposite edge where it is.
         public float xMin
         {
@@ -86,40 +65,9 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 position
-        {
-            get { return new Vector2(x, y); }
-            set
-            {
-                x = value.x;
-                y = value.y;
-            }
-        }
-
-        public Vector2 size
-        {
-            get { return new Vector2(width, height); }
-            set
-            {
-                width = value.x;
-                height = value.y;
-            }
-        }
-
-        // Min edges inclusive, max edges exclusive (negative sizes measured the same way).
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
         public bool Contains(Vector3 point)
         {
             return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public bool Overlaps(Rect other)
-        {
-            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
         }
 
         public static bool operator ==(Rect lhs, Rect rhs)

@@ -68,14 +68,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// Nothing renders here, so the camera "being drawn" is taken to be the main camera.
-        /// </summary>
-        public static Camera current
-        {
-            get { return main; }
-        }
-
         public float fieldOfView
         {
             get { return _fieldOfView; }
@@ -122,21 +114,6 @@ namespace UnityEngine
                 return h > 0 && w > 0 ? (float)w / h : 1f;
             }
             set { _aspect = value; }
-        }
-
-        public void ResetAspect()
-        {
-            _aspect = -1f;
-        }
-
-        public int pixelWidth
-        {
-            get { return Screen.width; }
-        }
-
-        public int pixelHeight
-        {
-            get { return Screen.height; }
         }
 
         private float TanHalfFov()
@@ -210,23 +187,6 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             return ViewportToScreenPoint(WorldToViewportPoint(position));
-        }
-
-        /// <summary>
-        /// The world point at viewport x, y and distance z in front of the camera.
-        /// </summary>
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            Transform t = transform;
-            return t.position + t.rotation * ViewportToCamera(position, position.z);
-        }
-
-        /// <summary>
-        /// The world point at screen pixel x, y and distance z in front of the camera.
-        /// </summary>
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return ViewportToWorldPoint(ScreenToViewportPoint(position));
         }
     }
 }

@@ -31,12 +31,6 @@ namespace UnityEngine
             set { _height = value; }
         }
 
-        public int direction
-        {
-            get { return _direction; }
-            set { _direction = value; }
-        }
-
         internal override void GetLocalBox(out Vector3 center, out Vector3 size)
         {
             center = _center;

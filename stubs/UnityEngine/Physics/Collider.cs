@@ -245,28 +245,5 @@ namespace UnityEngine
             min = new Vector3(c.x - ex, c.y - ey, c.z - ez);
             max = new Vector3(c.x + ex, c.y + ey, c.z + ez);
         }
-
-        /// <summary>
-        /// The point on (or in) this collider's world box nearest to the given point.
-        /// </summary>
-        public Vector3 ClosestPointOnBounds(Vector3 position)
-        {
-            Vector3 min;
-            Vector3 max;
-            GetWorldBox(out min, out max);
-            return new Vector3(
-                Mathf.Clamp(position.x, min.x, max.x),
-                Mathf.Clamp(position.y, min.y, max.y),
-                Mathf.Clamp(position.z, min.z, max.z));
-        }
-
-        /// <summary>
-        /// Casts a ray against this collider alone.
-        /// </summary>
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-        {
-            hitInfo = default(RaycastHit);
-            return Physics.RaycastCollider(this, ray.origin, ray.direction.normalized, distance, ref hitInfo);
-        }
     }
 }

@@ -28,16 +28,6 @@ namespace UnityEngine
         {
             get { return _normal; }
         }
-
-        public Collider thisCollider
-        {
-            get { return _thisCollider; }
-        }
-
-        public Collider otherCollider
-        {
-            get { return _otherCollider; }
-        }
     }
 
     public class Collision
@@ -56,53 +46,6 @@ namespace UnityEngine
             _collider = other;
             _relativeVelocity = relativeVelocity;
             _contacts = contacts ?? new ContactPoint[0];
-        }
-
-        public Vector3 relativeVelocity
-        {
-            get { return _relativeVelocity; }
-        }
-
-        public Collider collider
-        {
-            get { return _collider; }
-        }
-
-        public Rigidbody rigidbody
-        {
-            get
-            {
-                if (_collider == null)
-                {
-                    return null;
-                }
-                return _collider.attachedRigidbody;
-            }
-        }
-
-        public Transform transform
-        {
-            get
-            {
-                if (_collider == null)
-                {
-                    return null;
-                }
-                Rigidbody body = _collider.attachedRigidbody;
-                return body != null ? body.transform : _collider.transform;
-            }
-        }
-
-        public GameObject gameObject
-        {
-            get
-            {
-                if (_collider == null)
-                {
-                    return null;
-                }
-                return _collider.gameObject;
-            }
         }
 
         public ContactPoint[] contacts

@@ -9,7 +9,6 @@ namespace UnityEngine
         private Vector3 _center = Vector3.zero;
         private Vector3 _size = Vector3.one;
         private bool _boxSet;
-        private bool _convex;
         private Mesh _sharedMesh;
 
         public Vector3 center
@@ -30,38 +29,6 @@ namespace UnityEngine
                 _size = s;
                 _boxSet = true;
             }
-        }
-
-        public Vector3 size
-        {
-            get
-            {
-                Vector3 c;
-                Vector3 s;
-                GetLocalBox(out c, out s);
-                return s;
-            }
-            set
-            {
-                Vector3 c;
-                Vector3 s;
-                GetLocalBox(out c, out s);
-                _center = c;
-                _size = value;
-                _boxSet = true;
-            }
-        }
-
-        public bool convex
-        {
-            get { return _convex; }
-            set { _convex = value; }
-        }
-
-        public Mesh sharedMesh
-        {
-            get { return _sharedMesh; }
-            set { _sharedMesh = value; }
         }
 
         internal override void GetLocalBox(out Vector3 center, out Vector3 size)

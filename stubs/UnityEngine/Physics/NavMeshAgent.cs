@@ -11,14 +11,10 @@ namespace UnityEngine
     {
         private float _speed = 3.5f;
         private float _angularSpeed = 120f;
-        private float _acceleration = 8f;
         private float _stoppingDistance;
         private float _height = 2f;
-        private float _radius = 0.5f;
-        private float _baseOffset;
         private bool _updatePosition = true;
         private bool _updateRotation = true;
-        private bool _autoBraking = true;
         private bool _stopped;
         private bool _hasPath;
         private Vector3 _destination = Vector3.zero;
@@ -41,64 +37,16 @@ namespace UnityEngine
             set { _speed = value; }
         }
 
-        public float angularSpeed
-        {
-            get { return _angularSpeed; }
-            set { _angularSpeed = value; }
-        }
-
-        public float acceleration
-        {
-            get { return _acceleration; }
-            set { _acceleration = value; }
-        }
-
-        public float stoppingDistance
-        {
-            get { return _stoppingDistance; }
-            set { _stoppingDistance = value; }
-        }
-
         public float height
         {
             get { return _height; }
             set { _height = value; }
         }
 
-        public float radius
-        {
-            get { return _radius; }
-            set { _radius = value; }
-        }
-
-        public float baseOffset
-        {
-            get { return _baseOffset; }
-            set { _baseOffset = value; }
-        }
-
         public bool updatePosition
         {
             get { return _updatePosition; }
             set { _updatePosition = value; }
-        }
-
-        public bool updateRotation
-        {
-            get { return _updateRotation; }
-            set { _updateRotation = value; }
-        }
-
-        public bool autoBraking
-        {
-            get { return _autoBraking; }
-            set { _autoBraking = value; }
-        }
-
-        public Vector3 destination
-        {
-            get { return _destination; }
-            set { SetDestination(value); }
         }
 
         /// <summary>
@@ -108,44 +56,6 @@ namespace UnityEngine
         {
             get { return _velocity; }
             set { _velocity = value; }
-        }
-
-        public Vector3 desiredVelocity
-        {
-            get
-            {
-                if (!_hasPath || _stopped)
-                {
-                    return Vector3.zero;
-                }
-                Vector3 to = _destination - transform.position;
-                if (to.magnitude <= _stoppingDistance)
-                {
-                    return Vector3.zero;
-                }
-                return to.normalized * _speed;
-            }
-        }
-
-        public Vector3 nextPosition
-        {
-            get { return transform.position; }
-        }
-
-        public bool hasPath
-        {
-            get { return _hasPath; }
-        }
-
-        public bool pathPending
-        {
-            get { return false; }
-        }
-
-        public bool isStopped
-        {
-            get { return _stopped; }
-            set { _stopped = value; }
         }
 
         /// <summary>
@@ -170,32 +80,9 @@ namespace UnityEngine
             return true;
         }
 
-        public void ResetPath()
-        {
-            _hasPath = false;
-            _velocity = Vector3.zero;
-        }
-
-        public void Stop()
-        {
-            Stop(false);
-        }
-
-        public void Stop(bool stopUpdates)
-        {
-            _stopped = true;
-            _velocity = Vector3.zero;
-        }
-
         public void Resume()
         {
             _stopped = false;
-        }
-
-        public bool Warp(Vector3 newPosition)
-        {
-            transform.position = newPosition;
-            return true;
         }
 
         /// <summary>

@@ -10,9 +10,7 @@ namespace UnityEngine
 {
     public partial class Physics
     {
-        public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
 
         private static Vector3 _gravity = new Vector3(0f, -9.81f, 0f);
 
@@ -110,40 +108,6 @@ namespace UnityEngine
             }
             int layer = go.layer;
             return layer >= 0 && layer < 32 && (layerMask & (1 << layer)) != 0;
-        }
-
-        /// <summary>
-        /// The box around every enabled collider that moves with this body.
-        /// </summary>
-        internal static bool GetBodyBox(Rigidbody body, out Vector3 min, out Vector3 max)
-        {
-            Refresh();
-            bool any = false;
-            min = Vector3.zero;
-            max = Vector3.zero;
-            for (int i = 0; i < colliders.Count; i++)
-            {
-                Collider c = colliders[i];
-                if (!IsLive(c) || c.attachedRigidbody != body)
-                {
-                    continue;
-                }
-                Vector3 cmin;
-                Vector3 cmax;
-                c.GetWorldBox(out cmin, out cmax);
-                if (!any)
-                {
-                    min = cmin;
-                    max = cmax;
-                    any = true;
-                }
-                else
-                {
-                    min = Vector3.Min(min, cmin);
-                    max = Vector3.Max(max, cmax);
-                }
-            }
-            return any;
         }
 
         // ---- rays --------------------------------------------------------------------------------
@@ -258,51 +222,6 @@ namespace UnityEngine
             return found;
         }
 
-        private static RaycastHit[] CastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
-        {
-            List<RaycastHit> hits = new List<RaycastHit>();
-            if (direction.sqrMagnitude < 1e-20f || maxDistance < 0f || float.IsNaN(maxDistance))
-            {
-                return hits.ToArray();
-            }
-            Vector3 dir = direction.normalized;
-            Refresh();
-            RaycastHit candidate = default(RaycastHit);
-            for (int i = 0; i < colliders.Count; i++)
-            {
-                Collider c = colliders[i];
-                if (InMask(c, layerMask) && IsLive(c) && RaycastCollider(c, origin, dir, maxDistance, ref candidate))
-                {
-                    hits.Add(candidate);
-                }
-            }
-            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
-            return hits.ToArray();
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction)
-        {
-            RaycastHit hit;
-            return CastNearest(origin, direction, float.PositiveInfinity, DefaultRaycastLayers, out hit);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance)
-        {
-            RaycastHit hit;
-            return CastNearest(origin, direction, distance, DefaultRaycastLayers, out hit);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
-        {
-            RaycastHit hit;
-            return CastNearest(origin, direction, distance, layerMask, out hit);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
-        {
-            return CastNearest(origin, direction, float.PositiveInfinity, DefaultRaycastLayers, out hitInfo);
-        }
-
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
         {
             return CastNearest(origin, direction, distance, DefaultRaycastLayers, out hitInfo);
@@ -313,82 +232,9 @@ namespace UnityEngine
             return CastNearest(origin, direction, distance, layerMask, out hitInfo);
         }
 
-        public static bool Raycast(Ray ray)
-        {
-            RaycastHit hit;
-            return CastNearest(ray.origin, ray.direction, float.PositiveInfinity, DefaultRaycastLayers, out hit);
-        }
-
-        public static bool Raycast(Ray ray, float distance)
-        {
-            RaycastHit hit;
-            return CastNearest(ray.origin, ray.direction, distance, DefaultRaycastLayers, out hit);
-        }
-
-        public static bool Raycast(Ray ray, float distance, int layerMask)
-        {
-            RaycastHit hit;
-            return CastNearest(ray.origin, ray.direction, distance, layerMask, out hit);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            return CastNearest(ray.origin, ray.direction, float.PositiveInfinity, DefaultRaycastLayers, out hitInfo);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-        {
-            return CastNearest(ray.origin, ray.direction, distance, DefaultRaycastLayers, out hitInfo);
-        }
-
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
         {
             return CastNearest(ray.origin, ray.direction, distance, layerMask, out hitInfo);
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray)
-        {
-            return CastAll(ray.origin, ray.direction, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float distance)
-        {
-            return CastAll(ray.origin, ray.direction, distance, DefaultRaycastLayers);
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
-        {
-            return CastAll(ray.origin, ray.direction, distance, layerMask);
-        }
-
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction)
-        {
-            return CastAll(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance)
-        {
-            return CastAll(origin, direction, distance, DefaultRaycastLayers);
-        }
-
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask)
-        {
-            return CastAll(origin, direction, distance, layerMask);
-        }
-
-        /// <summary>
-        /// True when something lies on the segment from start to end.
-        /// </summary>
-        public static bool Linecast(Vector3 start, Vector3 end)
-        {
-            RaycastHit hit;
-            return Linecast(start, end, out hit, DefaultRaycastLayers);
-        }
-
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask)
-        {
-            RaycastHit hit;
-            return Linecast(start, end, out hit, layerMask);
         }
 
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo)
@@ -400,16 +246,6 @@ namespace UnityEngine
         {
             Vector3 d = end - start;
             return CastNearest(start, d, d.magnitude, layerMask, out hitInfo);
-        }
-
-        // ---- spheres -------------------------------------------------------------------------------
-
-        /// <summary>
-        /// Every live collider under the mask whose world box touches the sphere.
-        /// </summary>
-        public static Collider[] OverlapSphere(Vector3 position, float radius)
-        {
-            return OverlapSphere(position, radius, AllLayers);
         }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
@@ -425,25 +261,6 @@ namespace UnityEngine
                 }
             }
             return found.ToArray();
-        }
-
-        public static bool CheckSphere(Vector3 position, float radius)
-        {
-            return CheckSphere(position, radius, DefaultRaycastLayers);
-        }
-
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask)
-        {
-            Refresh();
-            for (int i = 0; i < colliders.Count; i++)
-            {
-                Collider c = colliders[i];
-                if (InMask(c, layerMask) && IsLive(c) && SphereTouches(c, position, radius))
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         private static bool SphereTouches(Collider c, Vector3 position, float radius)

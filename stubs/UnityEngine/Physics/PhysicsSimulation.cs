@@ -135,15 +135,6 @@ namespace UnityEngine
         private static readonly int[] ignoredLayers = new int[32];
         private static HashSet<BodyAndCollider> ignoredPairs = new HashSet<BodyAndCollider>();
 
-        /// <summary>
-        /// Makes colliders on the two layers pass through each other (no push, no collision or
-        /// trigger messages) or meet again. Queries are not affected.
-        /// </summary>
-        public static void IgnoreLayerCollision(int layer1, int layer2)
-        {
-            IgnoreLayerCollision(layer1, layer2, true);
-        }
-
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
         {
             if (layer1 < 0 || layer1 > 31 || layer2 < 0 || layer2 > 31)
@@ -160,43 +151,6 @@ namespace UnityEngine
             {
                 ignoredLayers[layer1] &= ~(1 << layer2);
                 ignoredLayers[layer2] &= ~(1 << layer1);
-            }
-        }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
-        {
-            if (layer1 < 0 || layer1 > 31 || layer2 < 0 || layer2 > 31)
-            {
-                return false;
-            }
-            return (ignoredLayers[layer1] & (1 << layer2)) != 0;
-        }
-
-        /// <summary>
-        /// Makes two colliders pass through each other (or meet again).
-        /// </summary>
-        public static void IgnoreCollision(Collider collider1, Collider collider2)
-        {
-            IgnoreCollision(collider1, collider2, true);
-        }
-
-        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
-        {
-            if (collider1 == null || collider2 == null)
-            {
-                return;
-            }
-            Pair key = new Pair(collider1, collider2);
-            BodyAndCollider entry = new BodyAndCollider(null, null);
-            entry.first = key.a;
-            entry.collider = key.b;
-            if (ignore)
-            {
-                ignoredPairs.Add(entry);
-            }
-            else
-            {
-                ignoredPairs.Remove(entry);
             }
         }
 

@@ -134,40 +134,6 @@ namespace UnityEngine
             set { _maxAngularVelocity = value; }
         }
 
-        public Vector3 position
-        {
-            get { return transform.position; }
-            set { transform.position = value; }
-        }
-
-        public Quaternion rotation
-        {
-            get { return transform.rotation; }
-            set { transform.rotation = value; }
-        }
-
-        /// <summary>
-        /// The world centre of the body's colliders' boxes, or its position when it has none.
-        /// </summary>
-        public Vector3 worldCenterOfMass
-        {
-            get
-            {
-                Vector3 min;
-                Vector3 max;
-                if (Physics.GetBodyBox(this, out min, out max))
-                {
-                    return (min + max) * 0.5f;
-                }
-                return transform.position;
-            }
-        }
-
-        public void AddForce(Vector3 force)
-        {
-            AddForce(force, ForceMode.Force);
-        }
-
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (_isKinematic)
@@ -192,42 +158,12 @@ namespace UnityEngine
             }
         }
 
-        public void AddForce(float x, float y, float z)
-        {
-            AddForce(new Vector3(x, y, z), ForceMode.Force);
-        }
-
-        public void AddForce(float x, float y, float z, ForceMode mode)
-        {
-            AddForce(new Vector3(x, y, z), mode);
-        }
-
         /// <summary>
         /// A force given in the body's own axes.
         /// </summary>
         public void AddRelativeForce(Vector3 force)
         {
             AddForce(transform.TransformDirection(force), ForceMode.Force);
-        }
-
-        public void AddRelativeForce(Vector3 force, ForceMode mode)
-        {
-            AddForce(transform.TransformDirection(force), mode);
-        }
-
-        public void AddRelativeForce(float x, float y, float z)
-        {
-            AddRelativeForce(new Vector3(x, y, z), ForceMode.Force);
-        }
-
-        public void AddRelativeForce(float x, float y, float z, ForceMode mode)
-        {
-            AddRelativeForce(new Vector3(x, y, z), mode);
-        }
-
-        public void AddTorque(Vector3 torque)
-        {
-            AddTorque(torque, ForceMode.Force);
         }
 
         public void AddTorque(Vector3 torque, ForceMode mode)
@@ -252,110 +188,6 @@ namespace UnityEngine
                     _angularVelocity += torque;
                     break;
             }
-        }
-
-        public void AddTorque(float x, float y, float z)
-        {
-            AddTorque(new Vector3(x, y, z), ForceMode.Force);
-        }
-
-        public void AddTorque(float x, float y, float z, ForceMode mode)
-        {
-            AddTorque(new Vector3(x, y, z), mode);
-        }
-
-        public void AddRelativeTorque(Vector3 torque)
-        {
-            AddTorque(transform.TransformDirection(torque), ForceMode.Force);
-        }
-
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode)
-        {
-            AddTorque(transform.TransformDirection(torque), mode);
-        }
-
-        /// <summary>
-        /// A force at a world point: here only its linear part is applied.
-        /// </summary>
-        public void AddForceAtPosition(Vector3 force, Vector3 position)
-        {
-            AddForce(force, ForceMode.Force);
-        }
-
-        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
-        {
-            AddForce(force, mode);
-        }
-
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
-        {
-            AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force);
-        }
-
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier)
-        {
-            AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force);
-        }
-
-        /// <summary>
-        /// Pushes the body away from the explosion point (moved down by upwardsModifier), fading
-        /// linearly from full force at the point to none at explosionRadius (0 = no fading). The
-        /// distance is taken to the nearest point of the body's collider boxes.
-        /// </summary>
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
-        {
-            Vector3 center = worldCenterOfMass;
-            Vector3 nearest = center;
-            Vector3 min;
-            Vector3 max;
-            if (Physics.GetBodyBox(this, out min, out max))
-            {
-                nearest = new Vector3(
-                    Mathf.Clamp(explosionPosition.x, min.x, max.x),
-                    Mathf.Clamp(explosionPosition.y, min.y, max.y),
-                    Mathf.Clamp(explosionPosition.z, min.z, max.z));
-            }
-            float distance = (nearest - explosionPosition).magnitude;
-            float scale = 1f;
-            if (explosionRadius > 0f)
-            {
-                if (distance > explosionRadius)
-                {
-                    return;
-                }
-                scale = 1f - distance / explosionRadius;
-            }
-            Vector3 from = explosionPosition - new Vector3(0f, upwardsModifier, 0f);
-            Vector3 dir = center - from;
-            if (dir.sqrMagnitude < 1e-12f)
-            {
-                dir = Vector3.up;
-            }
-            AddForce(dir.normalized * (explosionForce * scale), mode);
-        }
-
-        public void MovePosition(Vector3 position)
-        {
-            transform.position = position;
-        }
-
-        public void MoveRotation(Quaternion rot)
-        {
-            transform.rotation = rot;
-        }
-
-        public void Sleep()
-        {
-            _sleeping = true;
-            _velocity = Vector3.zero;
-            _angularVelocity = Vector3.zero;
-            pendingAcceleration = Vector3.zero;
-            pendingAngularAcceleration = Vector3.zero;
-        }
-
-        public void WakeUp()
-        {
-            _sleeping = false;
         }
 
         public bool IsSleeping()

@@ -22,11 +22,6 @@ public static class Assets
             RegisterTextures();
             PrefabsWeapons.RegisterAll();
             RegisterCharacters();
-            // As Unity loads a prefab: serialized fields left unset are empty, not null.
-            foreach (UnityEngine.Object o in Resources.LoadAll("", typeof(GameObject)))
-            {
-                Prefabs.Serialize((GameObject)o);
-            }
         });
     }
 

@@ -40,7 +40,6 @@ public static class MapLevel
 
     public static void Build(string map)
     {
-        System.Collections.Generic.HashSet<GameObject> before = new System.Collections.Generic.HashSet<GameObject>(Engine.Objects);
         IgnoreLayerPairs();
         Vector2 size = Size(map);
         // The camera first: PlayerGUI, PlayerControl, Health and others take Camera.main in Awake,
@@ -118,15 +117,6 @@ public static class MapLevel
         setup.marineCom = marineCom;
         setup.insurgentCom = insurgentCom;
         setup.SDObjects = new GameObject[] { marineSite, insurgentSite };
-
-        // As Unity loads a scene: serialized fields left unset are empty, not null.
-        foreach (GameObject g in Engine.Objects)
-        {
-            if (g.transform.parent == null && !before.Contains(g))
-            {
-                Prefabs.Serialize(g);
-            }
-        }
     }
 
     // Unity's layer collision matrix for the project: supply-box areas only meet players and hit

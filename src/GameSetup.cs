@@ -18,6 +18,7 @@ public class GameSetup : MonoBehaviour {
     public Array dynamicList = new Array();
     public int totalMarines;
     public int totalInsurgents;
+    private Hashtable countedPlayers = new Hashtable();
     public PlayerControl playerControl;
     public PlayerWeapons playerWeapons;
     private _QualityControl qualityControl;
@@ -147,6 +148,7 @@ public class GameSetup : MonoBehaviour {
     {
         playerList = new PlayerNode[0];
         dynamicList = new Array();
+        countedPlayers = new Hashtable();
         totalMarines = 0;
         totalInsurgents = 0;
         photonView.RPC("GetPlayer", PhotonTargets.All, PhotonNetwork.playerName, PhotonNetwork.player.customProperties["team"], new Vector3(System.Convert.ToSingle(PhotonNetwork.player.customProperties["kills"]), System.Convert.ToSingle(PhotonNetwork.player.customProperties["deaths"]), System.Convert.ToSingle(PhotonNetwork.player.customProperties["objectivePoints"])));
@@ -158,6 +160,10 @@ public class GameSetup : MonoBehaviour {
         Debug.LogError(name);
         StartCoroutine(RegisterPlayer(name, team, stats));
         scoreTracker.StartCoroutine(scoreTracker.ComputeTeamStats());
+        // Recounts asked for close together are each answered; a player is counted once.
+        if (countedPlayers.ContainsKey(name))
+            return;
+        countedPlayers[name] = team;
         if (team == 1)
             totalMarines++;
         else if (team == 2)

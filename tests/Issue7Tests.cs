@@ -97,9 +97,11 @@ public class Issue7Tests : Play
         PlayerControl other = Duel(8);
         PlayerGun gun = Gun;
         Assert.Equal(FireMode.Auto, gun.fireMode);
-        Run("down Fire1", "frames 3", "up Fire1", "seconds 0.5");
-        Assert.True(other.health.health < 100);
-        Assert.True(Shows("29/4"));
+        Run("down Fire1"); // each round strays within the gun's accuracy, so fire until one hits
+        Assert.True(Until(() => other.health.health < 100, 10));
+        Run("up Fire1", "seconds 0.5");
+        Assert.InRange(gun.clipSize, 1, 29);
+        Assert.True(Shows(gun.clipSize + "/4"));
         Run("down Reload", "up Reload", "seconds 4");
         Assert.True(Shows("30/3"));
         Run("down Fire2", "seconds 2");

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -35,7 +36,12 @@ public class Issue9Tests : Play
     // The second player's script: joins the room, waits for WAIT, picks TEAM, spawns, then plays MORE.
     void Join(string room, string wait, string team, params string[] more)
     {
-        string[] start = { "seconds 15", "type \"new player name\" Tester2", "click Save and Continue",
+        StartSecond("Tester2", Script("Tester2", room, wait, team, more));
+    }
+
+    static string[] Script(string name, string room, string wait, string team, string[] more)
+    {
+        string[] start = { "seconds 15", "type \"new player name\" " + name, "click Save and Continue",
             "point ServerBrowser", "down mouse0", "up mouse0", "wait " + room + " 600", "click " + room,
             "click Join Server", "wait " + wait + " 3000", "click " + team, "wait Clear Weapons 600", "seconds 5",
             "click Spawn", "seconds 3", "click Spawn", "wait XP: 600" };
@@ -44,16 +50,19 @@ public class Issue9Tests : Play
         start.CopyTo(all, 0);
         more.CopyTo(all, start.Length);
         end.CopyTo(all, start.Length + more.Length);
-        StartSecond("Tester2", all);
+        return all;
     }
 
-    // Frames, paced for the other copy (it runs in real time), until done or the real seconds pass.
-    static bool Until(Func<bool> done, double realSeconds = 60)
+    // Frames, paced for the other copy (it runs in real time), until done or the real seconds pass;
+    // in step, simulated time runs no faster than real time.
+    static bool Until(Func<bool> done, double realSeconds = 60, bool inStep = false)
     {
         Stopwatch w = Stopwatch.StartNew();
+        float start = Time.time;
         while (!done() && w.Elapsed.TotalSeconds < realSeconds)
         {
-            Engine.Frame();
+            if (!inStep || Time.time - start < w.Elapsed.TotalSeconds)
+                Engine.Frame();
             System.Threading.Thread.Sleep(2);
         }
         return done();
@@ -154,5 +163,39 @@ public class Issue9Tests : Play
         Assert.True(Until(() => Shows("Connected Players: 1 /") && PhotonNetwork.room.playerCount == 1), GUI.ScreenText() + PhotonNetwork.room.playerCount);
         Run("click Close");
         Assert.True(Shows("Tester2 has left the game."));
+    }
+
+    [Fact]
+    public void AutoBalanceMovesTheLastListedPlayerOfATeamTwoLarger()
+    {
+        HostGame("I9Balance");
+        var setup = (GameSetup)UnityEngine.Object.FindObjectOfType(typeof(GameSetup));
+        Join("I9Balance", "Marines (1)", "Insurgents", "wait leave now 100000", "key O", "frames 1", "click Disconnect");
+        Assert.True(Until(() => setup.totalInsurgents == 1, 60, true), GUI.ScreenText());
+        // A third player, started as Play.StartSecond starts the second.
+        string file = Path.Combine(Path.GetTempPath(), "script-" + Guid.NewGuid() + ".txt");
+        File.WriteAllLines(file, Script("Tester3", "I9Balance", "Insurgents (1)", "Marines (", new[] { "key T", "frames 1",
+            "type ChatBar three in", "key Return", "wait You have been Auto Balanced. 100000", "key T", "frames 1",
+            "type ChatBar moved", "key Return" }));
+        var third = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Example.dll")}\" --name Tester3 --prefs \"{file}.prefs\" --script \"{file}\"")
+            { RedirectStandardOutput = true, RedirectStandardInput = true, UseShellExecute = false });
+        try
+        {
+            third.OutputDataReceived += (s, e) => { };
+            third.BeginOutputReadLine();
+            third.StandardInput.Close();
+            Assert.True(Until(() => Shows("three in") && setup.totalMarines == 2 && setup.totalInsurgents == 1, 60, true), GUI.ScreenText());
+            Say("T", "leave now");
+            Assert.True(Until(() => Shows("Tester2 has left the game.")), GUI.ScreenText());
+            Assert.True(Until(() => Shows("Teams aren't even, Auto Balancing now...")), GUI.ScreenText());
+            Assert.True(Until(() => Shows("moved") && setup.totalMarines == 1 && setup.totalInsurgents == 1), GUI.ScreenText());
+            Run("key O", "frames 1");
+            Assert.True(Shows("Switching teams would cause an imbalance"), GUI.ScreenText());
+        }
+        finally
+        {
+            if (!third.HasExited)
+                third.Kill();
+        }
     }
 }

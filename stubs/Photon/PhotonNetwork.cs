@@ -613,7 +613,6 @@ public static class PhotonNetwork
         foreach (Component c in go.GetComponentsInChildren(typeof(PhotonView), true))
         {
             PhotonView v = (PhotonView)c;
-            v.destroyedByNetwork = true;
             UnregisterView(v);
         }
         UnityEngine.Object.Destroy(go);

@@ -51,7 +51,6 @@ public static class PhotonServer
 
     static readonly object gate = new object();
     static TcpListener listener;
-    static Thread acceptThread;
     static readonly List<Peer> peers = new List<Peer>();
     static readonly List<ServerRoom> rooms = new List<ServerRoom>();
     static int port;
@@ -78,7 +77,6 @@ public static class PhotonServer
             Thread t = new Thread(() => AcceptLoop(l));
             t.IsBackground = true;
             t.Name = "PhotonServer accept";
-            acceptThread = t;
             t.Start();
             return port;
         }

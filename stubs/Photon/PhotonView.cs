@@ -21,7 +21,6 @@ public class PhotonView : MonoBehaviour
     internal int instantiationId;
     internal int group;
     internal object[] instantiationData;
-    internal bool destroyedByNetwork;
 
     public PhotonViewID viewID
     {

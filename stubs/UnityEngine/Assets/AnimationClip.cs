@@ -7,7 +7,6 @@ namespace UnityEngine
 
         public AnimationClip()
         {
-            frameRate = 30f;
         }
 
         /// <summary>Host helper: a clip with a name and a length in seconds.</summary>
@@ -22,8 +21,6 @@ namespace UnityEngine
         {
             get { return m_Length; }
         }
-
-        public float frameRate { get; set; }
 
         public WrapMode wrapMode { get; set; }
     }

@@ -5,8 +5,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         private float m_Length;
-        private int m_Frequency = 44100;
-        private int m_Channels = 1;
 
         public AudioClip()
         {
@@ -23,10 +21,7 @@ namespace UnityEngine
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
         {
-            AudioClip clip = Create(name, frequency > 0 ? (float)lengthSamples / frequency : 0f);
-            clip.m_Channels = channels;
-            clip.m_Frequency = frequency;
-            return clip;
+            return Create(name, frequency > 0 ? (float)lengthSamples / frequency : 0f);
         }
 
         public float length

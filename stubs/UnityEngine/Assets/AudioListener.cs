@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.AudioListener (Unity 4): the listener component and the global volume
-// and pause settings (plain state, back to 1 / false on Engine.Reset).
+// (plain state, back to 1 on Engine.Reset).
 namespace UnityEngine
 {
     public class AudioListener : Behaviour
     {
         private static float s_Volume = 1f;
-        private static bool s_Pause;
 
         static AudioListener()
         {
@@ -21,7 +20,6 @@ namespace UnityEngine
         internal static void ResetState()
         {
             s_Volume = 1f;
-            s_Pause = false;
         }
     }
 }

@@ -26,13 +26,11 @@ namespace UnityEngine
         {
             text = "";
             color = new Color(1f, 1f, 1f, 1f);
-            characterSize = 1f;
         }
 
         public string text { get; set; }
 
         public Color color { get; set; }
 
-        public float characterSize { get; set; }
     }
 }

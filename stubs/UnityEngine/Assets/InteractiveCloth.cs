@@ -7,23 +7,11 @@ namespace UnityEngine
         public InteractiveCloth()
         {
             enabled = true;
-            bendingStiffness = 1f;
-            stretchingStiffness = 1f;
-            damping = 0f;
             useGravity = true;
-            density = 1f;
         }
 
         public bool enabled { get; set; }
 
-        public float bendingStiffness { get; set; }
-
-        public float stretchingStiffness { get; set; }
-
-        public float damping { get; set; }
-
         public bool useGravity { get; set; }
-
-        public float density { get; set; }
     }
 }

@@ -27,7 +27,6 @@ namespace UnityEngine
             spotAngle = 30f;
             shadows = LightShadows.None;
             shadowStrength = 1f;
-            cullingMask = -1;
         }
 
         public LightType type { get; set; }
@@ -46,6 +45,5 @@ namespace UnityEngine
 
         public Texture cookie { get; set; }
 
-        public int cullingMask { get; set; }
     }
 }

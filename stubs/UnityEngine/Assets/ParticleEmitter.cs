@@ -18,13 +18,10 @@ namespace UnityEngine
         {
             enabled = true;
             m_Emit = true;
-            minSize = 0.1f;
-            maxSize = 0.1f;
             minEnergy = 3f;
             maxEnergy = 3f;
             minEmission = 50f;
             maxEmission = 50f;
-            useWorldSpace = true;
             m_LastTime = Time.time;
         }
 
@@ -41,10 +38,6 @@ namespace UnityEngine
             }
         }
 
-        public float minSize { get; set; }
-
-        public float maxSize { get; set; }
-
         public float minEnergy { get; set; }
 
         public float maxEnergy { get; set; }
@@ -52,8 +45,6 @@ namespace UnityEngine
         public float minEmission { get; set; }
 
         public float maxEmission { get; set; }
-
-        public bool useWorldSpace { get; set; }
 
         public int particleCount
         {

@@ -27,8 +27,6 @@ namespace UnityEngine
             loop = true;
             playOnAwake = true;
             startLifetime = 5f;
-            startSpeed = 5f;
-            startSize = 1f;
             startColor = new Color(1f, 1f, 1f, 1f);
             emissionRate = 10f;
             enableEmission = true;
@@ -42,10 +40,6 @@ namespace UnityEngine
         public bool playOnAwake { get; set; }
 
         public float startLifetime { get; set; }
-
-        public float startSpeed { get; set; }
-
-        public float startSize { get; set; }
 
         public Color startColor { get; set; }
 

@@ -34,15 +34,9 @@ namespace UnityEngine
         public Renderer()
         {
             enabled = true;
-            castShadows = true;
-            receiveShadows = true;
         }
 
         public bool enabled { get; set; }
-
-        public bool castShadows { get; set; }
-
-        public bool receiveShadows { get; set; }
 
         public Material sharedMaterial
         {

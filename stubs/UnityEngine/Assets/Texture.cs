@@ -11,7 +11,6 @@ namespace UnityEngine
 
         public Texture()
         {
-            anisoLevel = 1;
         }
 
         public virtual int width
@@ -28,7 +27,6 @@ namespace UnityEngine
 
         public TextureWrapMode wrapMode { get; set; }
 
-        public int anisoLevel { get; set; }
     }
 
     public enum TextureWrapMode
@@ -221,11 +219,8 @@ namespace UnityEngine
 
         public int depth { get; set; }
 
-        private bool m_Created;
-
         public bool Create()
         {
-            m_Created = true;
             return true;
         }
     }

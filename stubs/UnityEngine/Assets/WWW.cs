@@ -14,7 +14,6 @@ namespace UnityEngine
         /// <summary>Host setting: the folder standing in for the web; null means WWW_ROOT.</summary>
         public static string root;
 
-        private readonly string m_Url;
         private readonly string m_File;
         private byte[] m_Bytes;
         private string m_Error;
@@ -23,7 +22,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            m_Url = url;
             m_File = Resolve(url);
             if (m_File == null)
             {

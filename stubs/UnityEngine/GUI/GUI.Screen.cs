@@ -197,8 +197,6 @@ namespace UnityEngine
             s_Clips.Clear();
             s_Skin = null;
             s_Color = Color.white;
-            s_BackgroundColor = Color.white;
-            s_ContentColor = Color.white;
             enabled = true;
             changed = false;
             tooltip = "";
@@ -240,14 +238,11 @@ namespace UnityEngine
             s_Requests.Clear();
             s_Hover = null;
             s_Focused = null;
-            s_FocusedWindow = -1;
             s_NextName = null;
             s_Clips.Clear();
             s_Skin = null;
             s_DefaultSkin = null;
             s_Color = Color.white;
-            s_BackgroundColor = Color.white;
-            s_ContentColor = Color.white;
             depth = 0;
             enabled = true;
             changed = false;

@@ -18,18 +18,14 @@ namespace UnityEngine
             public bool window;
             public string title;
             public int windowDepth;
-            public bool layoutRoot;
         }
 
         static readonly List<Clip> s_Clips = new List<Clip>();
         static GUISkin s_Skin;
         static GUISkin s_DefaultSkin;
         static Color s_Color = Color.white;
-        static Color s_BackgroundColor = Color.white;
-        static Color s_ContentColor = Color.white;
         static string s_NextName;
         static string s_Focused;
-        static int s_FocusedWindow = -1;
 
         public static Color color
         {
@@ -87,7 +83,6 @@ namespace UnityEngine
 
         public static void UnfocusWindow()
         {
-            s_FocusedWindow = -1;
         }
 
         // ---- labels, boxes, textures ----
@@ -508,8 +503,6 @@ namespace UnityEngine
         {
             Record("Window", title, style, rect, null);
             PushClip(rect.x, rect.y, title != null ? title.Shown : "");
-            Clip c = s_Clips[s_Clips.Count - 1];
-            c.layoutRoot = true;
             GUILayoutUtility.BeginRoot(6f, 20f, Mathf.Max(0f, width - 12f));
             int clips = s_Clips.Count;
             Vector2 size;

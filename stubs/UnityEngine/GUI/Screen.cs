@@ -39,7 +39,6 @@ namespace UnityEngine
         public static bool fullScreen { get; set; }
         public static bool showCursor { get; set; }
         public static bool lockCursor { get; set; }
-        public static float dpi { get; set; }
 
         // The modes the (imaginary) display offers, smallest first.
         public static Resolution[] resolutions
@@ -80,7 +79,6 @@ namespace UnityEngine
             fullScreen = false;
             showCursor = true;
             lockCursor = false;
-            dpi = 96f;
         }
     }
 }

@@ -65,12 +65,9 @@ namespace UnityEngine
             public Vector3 point;
             // From the other collider toward mine.
             public Vector3 normal;
-            // Mine minus other's body velocity at impact.
-            public Vector3 relativeVelocity;
         }
 
-        // A pair of references compared by identity: (body, collider) for impacts, (collider,
-        // collider) for ignored pairs.
+        // A pair of references compared by identity: (collider, collider) for ignored pairs.
         private struct BodyAndCollider : IEquatable<BodyAndCollider>
         {
             public object first;
@@ -98,9 +95,6 @@ namespace UnityEngine
             }
         }
 
-        // Body velocity just before it was stopped by a collider this step (for relativeVelocity).
-        private static readonly Dictionary<BodyAndCollider, Vector3> impacts = new Dictionary<BodyAndCollider, Vector3>();
-
         private static HashSet<Pair> triggerPairs = new HashSet<Pair>();
         private static Dictionary<Pair, Contact> contactPairs = new Dictionary<Pair, Contact>();
 
@@ -116,7 +110,6 @@ namespace UnityEngine
             _gravity = new Vector3(0f, -9.81f, 0f);
             triggerPairs = new HashSet<Pair>();
             contactPairs = new Dictionary<Pair, Contact>();
-            impacts.Clear();
             Array.Clear(ignoredLayers, 0, ignoredLayers.Length);
             ignoredPairs = new HashSet<BodyAndCollider>();
             mouseOver = null;
@@ -316,12 +309,6 @@ namespace UnityEngine
                         Vector3 normal = SeparationNormal(mMin, mMax, oMin, oMax);
                         contact.normal = normal;
                         contact.point = SurfacePoint((mMin + mMax) * 0.5f, oMin, oMax, normal);
-                        Vector3 impact;
-                        if (!impacts.TryGetValue(new BodyAndCollider(body, other), out impact))
-                        {
-                            impact = body.velocity;
-                        }
-                        contact.relativeVelocity = impact - (otherBody != null ? otherBody.velocity : Vector3.zero);
                         newContacts.Add(key, contact);
                     }
                 }
@@ -362,7 +349,6 @@ namespace UnityEngine
                 }
             }
 
-            impacts.Clear();
 
             // Messages: ends first, then starts.
             HashSet<Pair> oldTriggers = triggerPairs;
@@ -665,7 +651,6 @@ namespace UnityEngine
                         float into = Vector3.Dot(v, n);
                         if (into < 0f)
                         {
-                            impacts[new BodyAndCollider(body, solids[index])] = v;
                             v -= n * into;
                         }
                         pushed = true;
@@ -716,10 +701,8 @@ namespace UnityEngine
             {
                 return;
             }
-            Collision toMine = new Collision(c.other, c.relativeVelocity,
-                new ContactPoint[] { new ContactPoint(c.point, c.normal, c.mine, c.other) });
-            Collision toOther = new Collision(c.mine, -c.relativeVelocity,
-                new ContactPoint[] { new ContactPoint(c.point, -c.normal, c.other, c.mine) });
+            Collision toMine = new Collision(new ContactPoint[] { new ContactPoint(c.point, c.normal) });
+            Collision toOther = new Collision(new ContactPoint[] { new ContactPoint(c.point, -c.normal) });
             SendTo(c.mine, message, toMine);
             SendTo(c.other, message, toOther);
         }

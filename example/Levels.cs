@@ -4,6 +4,7 @@
 // inspector fields they read; the art is blank placeholders.
 using System;
 using UnityEngine;
+using static Prefabs;
 
 public static class Levels
 {
@@ -33,7 +34,7 @@ public static class Levels
         for (int i = 0; i < LogoNames.Length; i++)
         {
             GUITexture tex = Add<GUITexture>(Make(LogoNames[i], logos.transform, Vector3.zero));
-            tex.texture = Blank(LogoNames[i], 256, 128);
+            tex.texture = Tex(LogoNames[i], 256, 128);
             tex.color = new Color(0.5f, 0.5f, 0.5f, 0f);
             tex.pixelInset = new Rect(-128f, -64f, 256f, 128f);
             texs[i] = tex;
@@ -42,7 +43,7 @@ public static class Levels
 
         GameObject black = Make("FadeBlack", null, new Vector3(0f, 0f, 1f));
         GUITexture blackTex = Add<GUITexture>(black);
-        blackTex.texture = Blank("Black", 4, 4);
+        blackTex.texture = Tex("Black", 4, 4);
         blackTex.color = new Color(0f, 0f, 0f, 0.5f);
         Add<FadeBlack>(black);
     }
@@ -62,18 +63,7 @@ public static class Levels
     {
         // The camera first: ButtonControl.Awake takes Camera.main and its PostProcessControl, and
         // _QualityControl gathers each camera's four image effects.
-        GameObject cam = Make("Main Camera", null, new Vector3(0f, 0f, -10f));
-        cam.tag = "MainCamera";
-        Add<Camera>(cam);
-        Add<AudioListener>(cam);
-        Vignetting vignetting = Add<Vignetting>(cam);
-        vignetting.blur = 1f;
-        Add<ColorCorrectionCurves>(cam);
-        Add<AntialiasingAsPostEffect>(cam);
-        Add<SSAOEffect>(cam);
-        PostProcessControl post = Add<PostProcessControl>(cam);
-        post.vignetting = vignetting;
-        post.defaultIntensity = 1f;
+        MainCamera(Make("Main Camera", null, new Vector3(0f, 0f, -10f)));
 
         GameObject sun = Make("Directional light", null, new Vector3(0f, 5f, -5f));
         sun.transform.eulerAngles = new Vector3(50f, -30f, 0f);
@@ -97,14 +87,14 @@ public static class Levels
         Add<PlayerUpgrades>(menu);
         // The scene shows the server browser's filter panel.
         control.filters = true;
-        control.blackBG = Blank("BlackBG", 4, 4);
-        control.red = Blank("Red", 4, 4);
-        control.parkingGarageThumb = Blank("ParkingGarageThumb", 128, 72);
-        control.marketAlleyThumb = Blank("MarketAlleyThumb", 128, 72);
-        control.prisonThumb = Blank("PrisonThumb", 128, 72);
-        control.abandonedFactoryThumb = Blank("AbandonedFactoryThumb", 128, 72);
-        control.la_RiverThumb = Blank("LA_RiverThumb", 128, 72);
-        control.docksThumb = Blank("DocksThumb", 128, 72);
+        control.blackBG = Tex("BlackBG", 4, 4);
+        control.red = Tex("Red", 4, 4);
+        control.parkingGarageThumb = Tex("ParkingGarageThumb", 128, 72);
+        control.marketAlleyThumb = Tex("MarketAlleyThumb", 128, 72);
+        control.prisonThumb = Tex("PrisonThumb", 128, 72);
+        control.abandonedFactoryThumb = Tex("AbandonedFactoryThumb", 128, 72);
+        control.la_RiverThumb = Tex("LA_RiverThumb", 128, 72);
+        control.docksThumb = Tex("DocksThumb", 128, 72);
         for (int i = 0; i < MenuButtons.GetLength(0); i++)
         {
             Transform b = MakeMenuButton(menu.transform, MenuButtons[i, 0], MenuButtons[i, 1], float.Parse(MenuButtons[i, 2], System.Globalization.CultureInfo.InvariantCulture));
@@ -133,30 +123,5 @@ public static class Levels
         button.stateColors = new Color[] { Color.white, new Color(0.6f, 0.6f, 0.6f, 1f) };
         button.hoverMaterial = new Material(Shader.Find("GUI/Text Shader")) { name = "ButtonHover" };
         return go.transform;
-    }
-
-    // ---- small builder helpers
-
-    public static GameObject Make(string name, Transform parent, Vector3 localPosition)
-    {
-        GameObject go = new GameObject(name);
-        if (parent != null)
-        {
-            go.transform.parent = parent;
-        }
-        go.transform.localPosition = localPosition;
-        return go;
-    }
-
-    public static T Add<T>(GameObject go) where T : Component
-    {
-        return (T)go.AddComponent(typeof(T));
-    }
-
-    public static Texture2D Blank(string name, int width, int height)
-    {
-        Texture2D tex = new Texture2D(width, height);
-        tex.name = name;
-        return tex;
     }
 }

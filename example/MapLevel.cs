@@ -8,6 +8,7 @@
 // in a size of its own.
 using System;
 using UnityEngine;
+using static Prefabs;
 
 public static class MapLevel
 {
@@ -139,21 +140,11 @@ public static class MapLevel
     static Camera MainCamera(Vector2 size)
     {
         GameObject go = Make("Main Camera", null, new Vector3(0f, 15f, -size.y));
-        go.tag = "MainCamera";
         go.transform.eulerAngles = new Vector3(20f, 0f, 0f);
-        Camera cam = Add<Camera>(go);
+        Camera cam = Prefabs.MainCamera(go);
         cam.fieldOfView = 60f;
         cam.nearClipPlane = 0.3f;
         cam.farClipPlane = 1000f;
-        Add<AudioListener>(go);
-        Vignetting vignetting = Add<Vignetting>(go);
-        vignetting.blur = 1f;
-        Add<ColorCorrectionCurves>(go);
-        Add<AntialiasingAsPostEffect>(go);
-        Add<SSAOEffect>(go);
-        PostProcessControl post = Add<PostProcessControl>(go);
-        post.vignetting = vignetting;
-        post.defaultIntensity = 1f;
         EndGameCamera end = Add<EndGameCamera>(go);
         end.cameraType = CameraType.FixedFront;
         PlayerHUD hud = Add<PlayerHUD>(go);
@@ -453,15 +444,5 @@ public static class MapLevel
             list[i] = Prefabs.Mat(name + (i + 1), Prefabs.Tex(name + (i + 1), 64, 64));
         }
         return list;
-    }
-
-    static GameObject Make(string name, Transform parent, Vector3 position)
-    {
-        return Prefabs.Make(name, parent, position);
-    }
-
-    static T Add<T>(GameObject go) where T : Component
-    {
-        return (T)go.AddComponent(typeof(T));
     }
 }

@@ -109,6 +109,23 @@ public static class Prefabs
         return (T)go.AddComponent(typeof(T));
     }
 
+    // A main camera: the listener, the four image effects and the PostProcessControl that drives them.
+    public static Camera MainCamera(GameObject go)
+    {
+        go.tag = "MainCamera";
+        Camera cam = Add<Camera>(go);
+        Add<AudioListener>(go);
+        Vignetting vignetting = Add<Vignetting>(go);
+        vignetting.blur = 1f;
+        Add<ColorCorrectionCurves>(go);
+        Add<AntialiasingAsPostEffect>(go);
+        Add<SSAOEffect>(go);
+        PostProcessControl post = Add<PostProcessControl>(go);
+        post.vignetting = vignetting;
+        post.defaultIntensity = 1f;
+        return cam;
+    }
+
     public static Texture2D Tex(string name, int width, int height)
     {
         Texture2D tex = new Texture2D(width, height);

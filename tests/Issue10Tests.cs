@@ -4,6 +4,11 @@ using Xunit;
 
 public class Issue10Tests : Play
 {
+    public Issue10Tests()
+    {
+        pauseMs = 1;
+    }
+
     static readonly string[] Create = { "point ServerBrowser", "down mouse0", "up mouse0", "click Create Server", "type \"round time\" 1" };
 
     // Hosts a room of the given type (the grid's text) on MarketAlley with a one-minute round.
@@ -19,23 +24,6 @@ public class Issue10Tests : Play
     static string Timer()
     {
         return GUI.screen.Select(d => d.Text).FirstOrDefault(t => t != null && System.Text.RegularExpressions.Regex.IsMatch(t, @"^\d\d:\d\d$"));
-    }
-
-    // Runs frames (paced, for the other copy's sake) until done or the real seconds pass.
-    static bool WaitReal(System.Func<bool> done, double seconds = 60)
-    {
-        var clock = System.Diagnostics.Stopwatch.StartNew();
-        while (!done() && clock.Elapsed.TotalSeconds < seconds)
-        {
-            Engine.Frame();
-            System.Threading.Thread.Sleep(1);
-        }
-        return done();
-    }
-
-    static PlayerControl Me()
-    {
-        return Object.FindObjectsOfType(typeof(PlayerControl)).Cast<PlayerControl>().First(p => p.photonView.isMine);
     }
 
     // Walks the local player onto a named object (from a step away, so the trigger is entered anew).
@@ -65,10 +53,10 @@ public class Issue10Tests : Play
             Create[0], Create[1], Create[2], Create[3], Create[4], "click Team Deathmatch", "click Create", "seconds 10",
             "click Marines", "seconds 3", "click Spawn", "wait Tester1 100000", "quit");
         Run("point ServerBrowser", "down mouse0", "up mouse0");
-        Assert.True(WaitReal(() => Shows("Tester2's Server")));
+        Assert.True(Until(() => Shows("Tester2's Server")));
         Run("click Tester2's Server", "click Join Server");
         // the host leaves as soon as it sees this player come in: this one is master and the timer goes on
-        Assert.True(WaitReal(() => Application.loadedLevel == 2 && PhotonNetwork.room != null && PhotonNetwork.room.playerCount == 1));
+        Assert.True(Until(() => Application.loadedLevel == 2 && PhotonNetwork.room != null && PhotonNetwork.room.playerCount == 1));
         Assert.True(PhotonNetwork.isMasterClient);
         Assert.True(WaitFor("Auto Assign", 80));
         Run("click Insurgents");
@@ -176,16 +164,16 @@ public class Issue10Tests : Play
         StartSecond("Tester2", "seconds 15", "type \"new player name\" Tester2", "click Save and Continue",
             Create[0], Create[1], Create[2], "wait I10LastManStanding 60", "click I10LastManStanding", "click Join Server", "wait Auto Assign 600",
             "click Insurgents", "wait Clear Weapons 600", "seconds 5", "click Spawn", "seconds 3", "click Spawn", "wait never-shown 100000");
-        Assert.True(WaitReal(() => PhotonNetwork.room.playerCount == 2, 90));
-        Assert.True(WaitReal(() => Shows("Round starting in... ")));
+        Assert.True(Until(() => PhotonNetwork.room.playerCount == 2, 90));
+        Assert.True(Until(() => Shows("Round starting in... ")));
         PlayerWeapons weapons = Me().GetComponent<PlayerWeapons>();
         Assert.True(weapons.weapons[0] == null);
-        Assert.True(WaitReal(() => weapons.weapons[0] != null, 30));
+        Assert.True(Until(() => weapons.weapons[0] != null, 30));
         Assert.False(Shows("Round starting in... "));
         // the host dies: no respawn, one player is left and wins
         Run("seconds 3");
         Me().health.ApplyDamage(1000f, Me().transform, "Tester1", 0f, false);
-        Assert.True(WaitReal(() => Shows("Tester2 Wins"), 10));
+        Assert.True(Until(() => Shows("Tester2 Wins"), 10));
     }
 
     [Fact]
@@ -211,12 +199,12 @@ public class Issue10Tests : Play
         StartSecond("Tester2", "seconds 15", "type \"new player name\" Tester2", "click Save and Continue", Create[0], Create[1], Create[2], Create[3],
             "type \"Game Name:\" I10ZombieHost", "click Zombies", "click Create", "seconds 10", "wait Tester1 100000", "quit");
         Run("point ServerBrowser", "down mouse0", "up mouse0");
-        Assert.True(WaitReal(() => Shows("I10ZombieHost")));
+        Assert.True(Until(() => Shows("I10ZombieHost")));
         Run("click I10ZombieHost", "click Join Server");
-        Assert.True(WaitReal(() => Shows("Auto Assign")));
+        Assert.True(Until(() => Shows("Auto Assign")));
         // the host leaves as soon as it sees this player come in
         Run("click Marines");
-        Assert.True(WaitReal(() => PhotonNetwork.room.playerCount == 1), GUI.ScreenText());
+        Assert.True(Until(() => PhotonNetwork.room.playerCount == 1), GUI.ScreenText());
         Assert.True(PhotonNetwork.isMasterClient);
         BaseAI[] adopted = Zombies();
         Assert.NotEmpty(adopted);

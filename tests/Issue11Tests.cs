@@ -14,11 +14,6 @@ public class Issue11Tests : Play
             "click " + map, "click Create", "seconds 10", "click Marines", "seconds 3", "click Spawn", "seconds 3");
     }
 
-    static T Mine<T>() where T : Component
-    {
-        return Object.FindObjectsOfType(typeof(PlayerControl)).Cast<PlayerControl>().First(c => c.GetComponent<PhotonView>().isMine).GetComponent<T>();
-    }
-
     static int Count(string name)
     {
         return Engine.Objects.Count(o => o.name == name);
@@ -30,7 +25,7 @@ public class Issue11Tests : Play
         Spawn("LA River");
         // The map's TextureStreamer swapped its renderers' 512 px textures for LA_RiverTextures_<q>'s 64 px ones.
         Assert.All(((TextureStreamer)Object.FindObjectOfType(typeof(TextureStreamer))).texturesToStream, r => Assert.Equal(64, r.sharedMaterial.mainTexture.width));
-        PlayerFootsteps steps = Mine<PlayerFootsteps>();
+        PlayerFootsteps steps = Me().GetComponent<PlayerFootsteps>();
         steps.transform.position = new Vector3(-15f, 0.05f, 0f);
         Run("seconds 0.5");
         steps.SendMessage("Footstep", 1); // the walk clip's animation event
@@ -49,7 +44,7 @@ public class Issue11Tests : Play
     public void ExplosionDeathScattersLimbsAndTheRagdollGoesAfterItsTime()
     {
         Spawn();
-        Health health = Mine<Health>();
+        Health health = Me().GetComponent<Health>();
         Run("seconds 3");
         Random.seed = 3;
         health.ApplyExplosionDamage(500f, health.transform, "Tester1", 10f);
@@ -63,15 +58,6 @@ public class Issue11Tests : Play
         Assert.True(Engine.Objects.First(o => o.name == ragdoll.headToSpawn.name + "(Clone)").rigidbody.velocity.y > 0f);
         Run("seconds 11");
         Assert.False(ragdoll);
-    }
-
-    // Runs frames until the condition holds (the other copy of the game answers in real time).
-    static bool Until(System.Func<bool> done, double realSeconds = 60)
-    {
-        var watch = System.Diagnostics.Stopwatch.StartNew();
-        while (!done() && watch.Elapsed.TotalSeconds < realSeconds)
-            Run("frames 1");
-        return done();
     }
 
     [Fact]
@@ -112,7 +98,7 @@ public class Issue11Tests : Play
         Boot();
         Run("point ServerBrowser", "down mouse0", "up mouse0", "seconds 1", "click Create Server", "seconds 1",
             "click Team Deathmatch", "type \"round time\" 1", "click Create", "seconds 10", "click Marines", "seconds 3", "click Spawn", "seconds 3");
-        Health me = Mine<Health>();
+        Health me = Me().GetComponent<Health>();
         Transform barrel = GameObject.Find("ExplodingBarrel").transform;
         me.ApplyDamage(40f, barrel, "ExplodingBarrel", 1f, false);
         barrel.GetComponent<Health>().ApplyDamage(5f, me.transform, "Tester1", 1f, false);

@@ -1,5 +1,3 @@
-using System;
-using System.Diagnostics;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -24,15 +22,6 @@ public class Issue5Tests : Play
     static void Open(string button)
     {
         Run("point " + button, "down mouse0", "up mouse0", "frames 2");
-    }
-
-    // Runs frames until the condition holds or the real seconds run out (another process is slow).
-    static bool Until(Func<bool> done, double realSeconds = 60)
-    {
-        Stopwatch w = Stopwatch.StartNew();
-        while (!done() && w.Elapsed.TotalSeconds < realSeconds)
-            Engine.Frame();
-        return done();
     }
 
     [Fact]

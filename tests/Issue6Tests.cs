@@ -5,6 +5,11 @@ using Xunit;
 // Match start: level start and player list, team choice, weapon select and spawn, loadouts.
 public class Issue6Tests : Play
 {
+    public Issue6Tests()
+    {
+        pauseMs = 2;
+    }
+
     static readonly string[] Boot2 = { "seconds 15", "type \"new player name\" Tester2", "click Save and Continue",
         "point ServerBrowser", "down mouse0", "up mouse0", "seconds 1" };
 
@@ -20,18 +25,6 @@ public class Issue6Tests : Play
     static GameSetup Setup => (GameSetup)Object.FindObjectOfType(typeof(GameSetup));
     static PlayerGUI Gui => (PlayerGUI)Object.FindObjectOfType(typeof(PlayerGUI));
     static PlayerControl[] Players => Object.FindObjectsOfType(typeof(PlayerControl)).Cast<PlayerControl>().ToArray();
-    // Runs frames, a few hundred a real second, while the other copy (another process) catches up.
-    static bool Until(System.Func<bool> done, double realSeconds = 60)
-    {
-        var clock = System.Diagnostics.Stopwatch.StartNew();
-        while (!done() && clock.Elapsed.TotalSeconds < realSeconds)
-        {
-            Engine.Frame();
-            System.Threading.Thread.Sleep(2);
-        }
-        return done();
-    }
-
     static GUI.Drawn Drawn(string text) => GUI.screen.First(d => d.Text == text);
 
     [Fact]

@@ -36,19 +36,10 @@ public class Issue7Tests : Play
         return other;
     }
 
-    // Runs frames until the condition holds (the other copy of the game answers in real time).
-    static bool Until(System.Func<bool> done, double realSeconds = 60)
-    {
-        var watch = System.Diagnostics.Stopwatch.StartNew();
-        while (!done() && watch.Elapsed.TotalSeconds < realSeconds)
-            Run("frames 1");
-        return done();
-    }
-
     // Turns the view so the centre ray goes through the point (the mouse look, set at once).
     static void Aim(Vector3 point, bool fromTarget = false)
     {
-        PlayerCamera pc = Me.playerCamera;
+        PlayerCamera pc = Me().playerCamera;
         for (int i = 0; i < 4; i++)
         {
             Vector3 d = point - (fromTarget ? pc.target : Camera.main.transform).position;
@@ -58,19 +49,17 @@ public class Issue7Tests : Play
         }
     }
 
-    static PlayerControl Me => Object.FindObjectsOfType(typeof(PlayerControl)).Cast<PlayerControl>().First(p => p.photonView.isMine);
-
     // Both players spawned; this one stands `dist` in front of the other and looks at its chest.
     PlayerControl Duel(float dist, params string[] then)
     {
         HostAndSpawn();
         PlayerControl other = JoinSecond(then);
-        Me.transform.position = other.transform.position + (other.transform.position.z > 0 ? -dist : dist) * Vector3.forward;
+        Me().transform.position = other.transform.position + (other.transform.position.z > 0 ? -dist : dist) * Vector3.forward;
         Aim(other.GetComponentsInChildren<Transform>().First(t => t.name == "Bip01 Spine1").collider.bounds.center);
         return other;
     }
 
-    static PlayerGun Gun => Me.GetComponent<PlayerWeapons>().weapons[Me.GetComponent<PlayerWeapons>().selectedWeapon];
+    static PlayerGun Gun => Me().GetComponent<PlayerWeapons>().weapons[Me().GetComponent<PlayerWeapons>().selectedWeapon];
 
     [Fact]
     public void KillingTheOtherPlayerScoresAndOwnSuicideRespawns()
@@ -85,10 +74,10 @@ public class Issue7Tests : Play
         Assert.True(Shows("[Server]") && Shows("Tester1"));
         Assert.Equal(xp + 50, ScoreTracker.localXP);
         Run("key Return", "type ChatBar /kill", "key Return", "seconds 1");
-        Assert.True(Me.health.dead);
+        Assert.True(Me().health.dead);
         SpawnFromMenu();
-        Assert.False(Me.health.dead);
-        Assert.Equal(100f, Me.health.health);
+        Assert.False(Me().health.dead);
+        Assert.Equal(100f, Me().health.health);
     }
 
     [Fact]
@@ -107,7 +96,7 @@ public class Issue7Tests : Play
         Run("down Fire2", "seconds 2");
         Assert.InRange(Camera.main.fieldOfView, gun.scopePower - 2, gun.scopePower + 2);
         Run("up Fire2", "down Two", "up Two", "seconds 2");
-        Assert.Equal(1, Me.GetComponent<PlayerWeapons>().selectedWeapon);
+        Assert.Equal(1, Me().GetComponent<PlayerWeapons>().selectedWeapon);
     }
 
     [Fact]
@@ -132,11 +121,11 @@ public class Issue7Tests : Play
         Vector3 at = drop.transform.position;
         // Crouched, the view turned 60° down at once, the player steps so the centre ray (through the
         // camera's target) meets the weapon's top well within its reach (2 past the camera's distance).
-        PlayerCamera pc = Me.playerCamera;
+        PlayerCamera pc = Me().playerCamera;
         Run("down Crouch", "up Crouch", "seconds 0.5");
         Vector3 top = drop.collider.bounds.center + 0.1f * Vector3.up, t = pc.target.position;
         Vector3 want = top - Quaternion.Euler(0, pc.mouseX, 0) * Vector3.forward * ((t.y - top.y) / Mathf.Tan(60 * Mathf.Deg2Rad));
-        Me.transform.position += new Vector3(want.x - t.x, 0, want.z - t.z);
+        Me().transform.position += new Vector3(want.x - t.x, 0, want.z - t.z);
         pc.mouseY = 60;
         Run("frames 20");
         Assert.True(Shows("Press [F] to pick up M4A1") && Shows("4 clips"));
@@ -169,7 +158,7 @@ public class Issue7Tests : Play
     public void MovingSprintCrouchJumpFallAndTheCamera()
     {
         HostAndSpawn();
-        PlayerControl me = Me;
+        PlayerControl me = Me();
         Camera cam = Camera.main;
         var cap = (CapsuleCollider)me.collider;
         if (me.transform.position.z > 0)

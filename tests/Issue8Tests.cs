@@ -4,6 +4,11 @@ using Xunit;
 
 public class Issue8Tests : Play
 {
+    public Issue8Tests()
+    {
+        pauseMs = 10;
+    }
+
     // Hosts a Team Deathmatch on MarketAlley as a Marine with the equipment at that catalogue index.
     void SpawnWith(int equipment, int primary = 0)
     {
@@ -12,11 +17,6 @@ public class Issue8Tests : Play
         PlayerPrefs.SetInt("loadoutPrimary0", primary);
         Run("point ServerBrowser", "down mouse0", "up mouse0", "click Create Server", "click Team Deathmatch", "click Create",
             "seconds 10", "click Marines (0)", "seconds 2", "click Spawn (1)", "seconds 2", "click Spawn", "seconds 2");
-    }
-
-    static PlayerControl Me()
-    {
-        return Object.FindObjectsOfType(typeof(PlayerControl)).Cast<PlayerControl>().First(p => p.photonView.isMine);
     }
 
     static PlayerExplosive Thrown(ExplosiveType type)
@@ -40,20 +40,8 @@ public class Issue8Tests : Play
             "down mouse0", "up mouse0", "seconds 12", "click Insurgents (0)", "seconds 2", "click Spawn (1)", "seconds 2", "click Spawn", "seconds 2",
             "axis Vertical -1", "seconds 0.3", "axis Vertical 0", "seconds 100000");
         PlayerControl enemy = null;
-        WaitReal(() => (enemy = Object.FindObjectsOfType(typeof(PlayerControl)).Cast<PlayerControl>().FirstOrDefault(p => !p.photonView.isMine && p.team == 2 && p.transform.position.z > 20 && p.transform.position.z < 41f)) != null);
+        Until(() => (enemy = Object.FindObjectsOfType(typeof(PlayerControl)).Cast<PlayerControl>().FirstOrDefault(p => !p.photonView.isMine && p.team == 2 && p.transform.position.z > 20 && p.transform.position.z < 41f)) != null);
         return enemy;
-    }
-
-    // Runs frames, about as fast as the other copy's real time, until the condition holds.
-    static bool WaitReal(System.Func<bool> done, double seconds = 60)
-    {
-        var clock = System.Diagnostics.Stopwatch.StartNew();
-        while (!done() && clock.Elapsed.TotalSeconds < seconds)
-        {
-            Engine.Frame();
-            System.Threading.Thread.Sleep(10);
-        }
-        return done();
     }
 
     [Fact]
@@ -72,7 +60,7 @@ public class Issue8Tests : Play
         Assert.False(enemy.GetComponent<Health>().dead);
         Run("seconds 0.5");
         Assert.False(frag);
-        Assert.True(WaitReal(() => enemy.GetComponent<Health>().dead && PhotonNetwork.player.customProperties["kills"] is int));
+        Assert.True(Until(() => enemy.GetComponent<Health>().dead && PhotonNetwork.player.customProperties["kills"] is int));
         Assert.Equal(1, PhotonNetwork.player.customProperties["kills"]);
     }
 
@@ -157,7 +145,7 @@ public class Issue8Tests : Play
         claymore.transform.position += new Vector3(enemy.transform.position.x - claymore.transform.position.x, 0, 0);
         Run("seconds 0.5");
         Assert.False(claymore);
-        Assert.True(WaitReal(() => enemy.GetComponent<Health>().health < 100));
+        Assert.True(Until(() => enemy.GetComponent<Health>().health < 100));
     }
 
     [Fact]

@@ -1,12 +1,14 @@
-using System;
-using System.Diagnostics;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 // Issue 9: social and HUD jobs, with a second player (Play.StartSecond) on this process's relay.
 public class Issue9Tests : Play
 {
+    public Issue9Tests()
+    {
+        pauseMs = 2;
+    }
+
     // Boots, hosts a room (a unique name) of the game type with auto-balance on, joins the team and spawns.
     void HostGame(string room, string gameType = "Team Deathmatch", string team = "Marines (")
     {
@@ -51,21 +53,6 @@ public class Issue9Tests : Play
         more.CopyTo(all, start.Length);
         end.CopyTo(all, start.Length + more.Length);
         return all;
-    }
-
-    // Frames, paced for the other copy (it runs in real time), until done or the real seconds pass;
-    // in step, simulated time runs no faster than real time.
-    static bool Until(Func<bool> done, double realSeconds = 60, bool inStep = false)
-    {
-        Stopwatch w = Stopwatch.StartNew();
-        float start = Time.time;
-        while (!done() && w.Elapsed.TotalSeconds < realSeconds)
-        {
-            if (!inStep || Time.time - start < w.Elapsed.TotalSeconds)
-                Engine.Frame();
-            System.Threading.Thread.Sleep(2);
-        }
-        return done();
     }
 
     static void Say(string open, string text)
@@ -172,30 +159,15 @@ public class Issue9Tests : Play
         var setup = (GameSetup)UnityEngine.Object.FindObjectOfType(typeof(GameSetup));
         Join("I9Balance", "Marines (1)", "Insurgents", "wait leave now 100000", "key O", "frames 1", "click Disconnect");
         Assert.True(Until(() => setup.totalInsurgents == 1, 60, true), GUI.ScreenText());
-        // A third player, started as Play.StartSecond starts the second.
-        string file = Path.Combine(Path.GetTempPath(), "script-" + Guid.NewGuid() + ".txt");
-        File.WriteAllLines(file, Script("Tester3", "I9Balance", "Insurgents (1)", "Marines (", new[] { "key T", "frames 1",
+        StartSecond("Tester3", Script("Tester3", "I9Balance", "Insurgents (1)", "Marines (", new[] { "key T", "frames 1",
             "type ChatBar three in", "key Return", "wait You have been Auto Balanced. 100000", "key T", "frames 1",
             "type ChatBar moved", "key Return" }));
-        var third = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Example.dll")}\" --name Tester3 --prefs \"{file}.prefs\" --script \"{file}\"")
-            { RedirectStandardOutput = true, RedirectStandardInput = true, UseShellExecute = false });
-        try
-        {
-            third.OutputDataReceived += (s, e) => { };
-            third.BeginOutputReadLine();
-            third.StandardInput.Close();
-            Assert.True(Until(() => Shows("three in") && setup.totalMarines == 2 && setup.totalInsurgents == 1, 60, true), GUI.ScreenText());
-            Say("T", "leave now");
-            Assert.True(Until(() => Shows("Tester2 has left the game.")), GUI.ScreenText());
-            Assert.True(Until(() => Shows("Teams aren't even, Auto Balancing now...")), GUI.ScreenText());
-            Assert.True(Until(() => Shows("moved") && setup.totalMarines == 1 && setup.totalInsurgents == 1), GUI.ScreenText());
-            Run("key O", "frames 1");
-            Assert.True(Shows("Switching teams would cause an imbalance"), GUI.ScreenText());
-        }
-        finally
-        {
-            if (!third.HasExited)
-                third.Kill();
-        }
+        Assert.True(Until(() => Shows("three in") && setup.totalMarines == 2 && setup.totalInsurgents == 1, 60, true), GUI.ScreenText());
+        Say("T", "leave now");
+        Assert.True(Until(() => Shows("Tester2 has left the game.")), GUI.ScreenText());
+        Assert.True(Until(() => Shows("Teams aren't even, Auto Balancing now...")), GUI.ScreenText());
+        Assert.True(Until(() => Shows("moved") && setup.totalMarines == 1 && setup.totalInsurgents == 1), GUI.ScreenText());
+        Run("key O", "frames 1");
+        Assert.True(Shows("Switching teams would cause an imbalance"), GUI.ScreenText());
     }
 }

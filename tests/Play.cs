@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 // Drives the game from the start as a player does with the example's commands. A job test derives
@@ -8,7 +10,16 @@ using UnityEngine;
 public abstract class Play : IDisposable
 {
     readonly string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
-    Process second;
+    readonly List<Process> others = new List<Process>();
+
+    // The pause after each frame of Until: it keeps this copy's simulated time from running far
+    // ahead of the other copies, which play in real time. A test class sets its own.
+    protected static int pauseMs;
+
+    protected Play()
+    {
+        pauseMs = 0;
+    }
 
     // Boots level 0 and runs to the menu; with a name, saves it at the new-player prompt.
     protected void Boot(string name = "Tester1", bool saveName = true)
@@ -38,7 +49,28 @@ public abstract class Play : IDisposable
         return Shows(text);
     }
 
-    // A second copy of the game (another player) on this process's relay, playing a script.
+    // Runs frames until done or the real seconds pass; in step, simulated time runs no faster than real time.
+    protected static bool Until(Func<bool> done, double realSeconds = 60, bool inStep = false)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        float start = Time.time;
+        while (!done() && clock.Elapsed.TotalSeconds < realSeconds)
+        {
+            if (!inStep || Time.time - start < clock.Elapsed.TotalSeconds)
+                Engine.Frame();
+            if (pauseMs > 0)
+                System.Threading.Thread.Sleep(pauseMs);
+        }
+        return done();
+    }
+
+    // This copy's own player.
+    protected static PlayerControl Me()
+    {
+        return UnityEngine.Object.FindObjectsOfType(typeof(PlayerControl)).Cast<PlayerControl>().First(p => p.photonView.isMine);
+    }
+
+    // Another copy of the game (another player) on this process's relay, playing a script.
     protected void StartSecond(string name, params string[] script)
     {
         string file = Path.Combine(Path.GetTempPath(), "script-" + Guid.NewGuid() + ".txt");
@@ -50,17 +82,19 @@ public abstract class Play : IDisposable
             RedirectStandardInput = true,
             UseShellExecute = false,
         };
-        second = Process.Start(info);
-        second.OutputDataReceived += (s, e) => { };
-        second.BeginOutputReadLine();
-        second.StandardInput.Close();
+        Process other = Process.Start(info);
+        other.OutputDataReceived += (s, e) => { };
+        other.BeginOutputReadLine();
+        other.StandardInput.Close();
+        others.Add(other);
     }
 
     public void Dispose()
     {
         Host.Shutdown();
-        if (second != null && !second.HasExited)
-            second.Kill();
+        foreach (Process other in others)
+            if (!other.HasExited)
+                other.Kill();
         File.Delete(prefs);
         // The relay drops the players that left on its own threads: give it a moment before the next test.
         System.Threading.Thread.Sleep(200);

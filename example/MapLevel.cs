@@ -120,14 +120,14 @@ public static class MapLevel
         setup.SDObjects = new GameObject[] { marineSite, insurgentSite };
     }
 
-    // Unity's layer collision matrix for the project: supply-box areas only meet players and hit
-    // boxes; hit boxes (triggers on the body) don't meet the world.
+    // Unity's layer collision matrix for the project: trigger volumes (supply-box areas, spawn
+    // points) only meet players and hit boxes; hit boxes (triggers on the body) don't meet the world.
     static void IgnoreLayerPairs()
     {
         for (int layer = 0; layer < 32; layer++)
         {
             bool player = layer == 8 || layer == Prefabs.LayerBody || layer == Prefabs.LayerHitbox;
-            Physics.IgnoreLayerCollision(Prefabs.LayerSupply, layer, !player);
+            Physics.IgnoreLayerCollision(Prefabs.LayerTrigger, layer, !player);
         }
         foreach (int layer in new int[] { Prefabs.LayerDefault, Prefabs.LayerWater, Prefabs.LayerRagdoll, Prefabs.LayerPickup })
         {
@@ -250,7 +250,7 @@ public static class MapLevel
             {
                 GameObject go = Make((team == 1 ? "MarineSpawn" : "InsurgentSpawn") + (i + 1), null, new Vector3(-6f + i * 4f, 1f, z));
                 go.transform.eulerAngles = new Vector3(0f, team == 1 ? 0f : 180f, 0f);
-                go.layer = 2;
+                go.layer = Prefabs.LayerTrigger;
                 Prefabs.Sphere(go, 1f, true);
                 Add<PhotonView>(go);
                 Spawnpoint spawn = Add<Spawnpoint>(go);

@@ -9,19 +9,19 @@ public static class Prefabs
 {
     // Layers by the numbers the scripts' masks use: 8 the local player (PlayerControl.Spawn sets
     // it), 9 hit boxes (bullets hit them, explosions' line of sight and cameras pass them), 10
-    // ragdolls, 14 thrown explosives and supply boxes (bullets, cameras and explosions' ground
-    // checks pass them), 15 pickups and objectives, 16 a shield's own collider, 17 other players' and
-    // zombies' bodies (bullets and cameras pass them, explosions find them), 20 supply-box
-    // triggers, 23 first-person models.
+    // ragdolls, 11 trigger volumes (supply-box areas and spawn points: bullets, Use and cameras pass
+    // them), 14 thrown explosives and supply boxes (bullets, cameras and explosions' ground checks
+    // pass them), 15 pickups and objectives, 16 a shield's own collider, 17 other players' and
+    // zombies' bodies (bullets and cameras pass them, explosions find them), 23 first-person models.
     public const int LayerDefault = 0;
     public const int LayerWater = 4;
     public const int LayerHitbox = 9;
     public const int LayerRagdoll = 10;
+    public const int LayerTrigger = 11;
     public const int LayerProjectile = 14;
     public const int LayerPickup = 15;
     public const int LayerShield = 16;
     public const int LayerBody = 17;
-    public const int LayerSupply = 20;
 
     // Every clip name the player scripts play or look up (PlayerControl, PlayerAnimation, Preview).
     public static readonly string[] PlayerClips = (
@@ -355,7 +355,8 @@ public static class Prefabs
         Transform spine = Find(root, "Bip01 Spine1");
         Transform back = Make("BackHolder", spine, new Vector3(0f, 0f, -0.2f)).transform;
         Transform weaponHolder = Make("WeaponHolder", hand, Vector3.zero).transform;
-        MeshRenderer knife = Model("Knife", hand, new Vector3(0f, 0f, 0.1f), "Knife");
+        GameObject knife = Make("Knife", hand, new Vector3(0f, 0f, 0.1f));
+        Model("Mesh", knife.transform, Vector3.zero, "Knife"); // the knife swing sets its Mesh's offset
         Transform leftFoot = Find(root, "Bip01 L Foot");
         Transform rightFoot = Find(root, "Bip01 R Foot");
 
@@ -365,7 +366,7 @@ public static class Prefabs
         weapons.backBone = back;
         weapons.cookSound = Sound("GrenadePin", 0.5f);
         PlayerControl control = Add<PlayerControl>(root);
-        control.knife = knife.gameObject;
+        control.knife = knife;
         control.knifeSlash = Sound("KnifeSlash", 0.4f);
         control.meleeHit = Sound("MeleeHit", 0.3f);
         control.knifeHit = Sound("KnifeHit", 0.3f);

@@ -54,38 +54,38 @@ public static class PrefabsWeapons
         barrett.scope = true;
         barrett.scopePower = 10f;
         barrett.kick = 3f;
-        Gun msg90 = new Gun("MSG90", 0, WeaponType.Rifle, FireMode.Single, ReloadMode.Clip, 60f, 0.4f, 10, 4, 0.6f, 3200, false, "Semi-automatic marksman rifle.");
+        Gun msg90 = new Gun("MSG90", 0, WeaponType.Rifle, FireMode.Single, ReloadMode.Clip, 60f, 0.4f, 10, 4, 0.6f, 3200, true, "Semi-automatic marksman rifle.");
         msg90.scope = true;
         msg90.scopePower = 15f;
         msg90.kick = 2f;
-        Gun m79 = new Gun("M79", 0, WeaponType.Rifle, FireMode.Launcher, ReloadMode.Shell, 0f, 1f, 1, 6, 0f, 3500, false, "Break-action grenade launcher.");
+        Gun m79 = new Gun("M79", 0, WeaponType.Rifle, FireMode.Launcher, ReloadMode.Shell, 0f, 1f, 1, 6, 0f, 3500, true, "Break-action grenade launcher.");
         m79.thrown = "M79Grenade";
-        Gun frag = new Gun("Frag Grenade", 2, WeaponType.Grenade, FireMode.Grenade, ReloadMode.Clip, 0f, 1f, 2, 0, 0f, 0, true, "Cook it, throw it.");
+        Gun frag = new Gun("Frag Grenade", 2, WeaponType.Grenade, FireMode.Grenade, ReloadMode.Clip, 0f, 1f, 2, 0, 0f, 300, true, "Cook it, throw it.");
         frag.thrown = "FragGrenadeThrown";
         Gun smoke = new Gun("Smoke Grenade", 2, WeaponType.Grenade, FireMode.Grenade, ReloadMode.Clip, 0f, 1f, 2, 0, 0f, 300, true, "Team-coloured smoke screen.");
         smoke.thrown = "SmokeGrenadeThrown";
-        Gun c4 = new Gun("C4", 2, WeaponType.Grenade, FireMode.C4, ReloadMode.Clip, 0f, 1f, 2, 0, 0f, 800, false, "Sticks where it lands; press [F] twice.");
+        Gun c4 = new Gun("C4", 2, WeaponType.Grenade, FireMode.C4, ReloadMode.Clip, 0f, 1f, 2, 0, 0f, 800, true, "Sticks where it lands; press [F] twice.");
         c4.thrown = "C4Thrown";
-        Gun claymore = new Gun("Claymore", 2, WeaponType.Claymore, FireMode.Claymore, ReloadMode.Clip, 0f, 1f, 2, 0, 0f, 800, false, "Directional mine.");
+        Gun claymore = new Gun("Claymore", 2, WeaponType.Claymore, FireMode.Claymore, ReloadMode.Clip, 0f, 1f, 2, 0, 0f, 800, true, "Directional mine.");
         claymore.thrown = "ClaymorePlaced";
-        Gun ammo = new Gun("Ammo Supply Box", 2, WeaponType.SupplyBox, FireMode.SupplyBox, ReloadMode.Clip, 0f, 1f, 1, 0, 0f, 600, false, "Restocks nearby team-mates.");
+        Gun ammo = new Gun("Ammo Supply Box", 2, WeaponType.SupplyBox, FireMode.SupplyBox, ReloadMode.Clip, 0f, 1f, 1, 0, 0f, 600, true, "Restocks nearby team-mates.");
         ammo.thrown = "AmmoSupplyBoxThrown";
-        Gun heal = new Gun("Health Supply Box", 2, WeaponType.SupplyBox, FireMode.SupplyBox, ReloadMode.Clip, 0f, 1f, 1, 0, 0f, 600, false, "Heals nearby team-mates faster.");
+        Gun heal = new Gun("Health Supply Box", 2, WeaponType.SupplyBox, FireMode.SupplyBox, ReloadMode.Clip, 0f, 1f, 1, 0, 0f, 600, true, "Heals nearby team-mates faster.");
         heal.thrown = "HealthSupplyBoxThrown";
         return new Gun[]
         {
-            new Gun("M4A1", 0, WeaponType.Rifle, FireMode.Auto, ReloadMode.Clip, 20f, 0.09f, 30, 4, 1.5f, 0, true, "Standard-issue carbine."),
-            new Gun("AK47", 0, WeaponType.Rifle, FireMode.Auto, ReloadMode.Clip, 25f, 0.11f, 30, 4, 2f, 0, true, "Reliable assault rifle."),
-            new Gun("M16", 0, WeaponType.Rifle, FireMode.Burst, ReloadMode.Clip, 22f, 0.07f, 30, 4, 1.2f, 1200, false, "Three-round burst rifle."),
+            new Gun("M4A1", 0, WeaponType.Rifle, FireMode.Auto, ReloadMode.Clip, 20f, 0.09f, 30, 4, 1.5f, 1000, true, "Standard-issue carbine."),
+            new Gun("AK47", 0, WeaponType.Rifle, FireMode.Auto, ReloadMode.Clip, 25f, 0.11f, 30, 4, 2f, 1000, true, "Reliable assault rifle."),
+            new Gun("M16", 0, WeaponType.Rifle, FireMode.Burst, ReloadMode.Clip, 22f, 0.07f, 30, 4, 1.2f, 1200, true, "Three-round burst rifle."),
             new Gun("MP5", 0, WeaponType.Rifle, FireMode.Auto, ReloadMode.Clip, 15f, 0.07f, 30, 5, 2.5f, 1500, false, "Compact submachine gun."),
             new Gun("M249", 0, WeaponType.Rifle, FireMode.Auto, ReloadMode.Clip, 22f, 0.08f, 100, 2, 3f, 2800, false, "Belt-fed light machine gun."),
-            new Gun("M1014", 0, WeaponType.Rifle, FireMode.Spray, ReloadMode.Shell, 18f, 0.3f, 7, 4, 4f, 1800, false, "Semi-automatic shotgun."),
+            new Gun("M1014", 0, WeaponType.Rifle, FireMode.Spray, ReloadMode.Shell, 18f, 0.3f, 7, 4, 4f, 1800, true, "Semi-automatic shotgun."),
             new Gun("870 MCS", 0, WeaponType.Rifle, FireMode.Spray, ReloadMode.Shell, 20f, 0.8f, 6, 5, 4f, 1600, false, "Pump-action shotgun."),
             barrett,
             msg90,
             m79,
-            new Gun("Riot Shield", 0, WeaponType.Shield, FireMode.Shield, ReloadMode.Clip, 0f, 1f, 0, 0, 0f, 2000, false, "Stops bullets from the front."),
-            new Gun("M9", 1, WeaponType.Pistol, FireMode.Single, ReloadMode.Clip, 18f, 0.15f, 15, 4, 1.5f, 0, true, "Standard sidearm."),
+            new Gun("Riot Shield", 0, WeaponType.Shield, FireMode.Shield, ReloadMode.Clip, 0f, 1f, 0, 0, 0f, 2000, true, "Stops bullets from the front."),
+            new Gun("M9", 1, WeaponType.Pistol, FireMode.Single, ReloadMode.Clip, 18f, 0.15f, 15, 4, 1.5f, 500, true, "Standard sidearm."),
             new Gun("G18", 1, WeaponType.Pistol, FireMode.Auto, ReloadMode.Clip, 12f, 0.06f, 20, 4, 3f, 900, false, "Machine pistol."),
             new Gun("Desert Eagle", 1, WeaponType.Pistol, FireMode.Single, ReloadMode.Clip, 40f, 0.35f, 7, 4, 2f, 1100, false, "Hand cannon."),
             new Gun("Shorty", 1, WeaponType.Pistol, FireMode.Spray, ReloadMode.Shell, 15f, 0.7f, 3, 6, 5f, 1000, false, "Sawn-off pump shotgun."),
@@ -304,7 +304,7 @@ public static class PrefabsWeapons
         return root;
     }
 
-    // A thrown supply box: the body, and a child trigger (layer 20) with PlayerSupplyBox.
+    // A thrown supply box: the body, and a child trigger (layer 11) with PlayerSupplyBox.
     static GameObject SupplyBox(string name, SupplyType type)
     {
         GameObject root = Prefabs.Root(name, Prefabs.LayerProjectile);
@@ -316,7 +316,7 @@ public static class PrefabsWeapons
         Prefabs.Model("Model", root.transform, Vector3.zero, name);
         Prefabs.Add<PhotonView>(root);
         GameObject area = Prefabs.Make("SupplyArea", root.transform, Vector3.zero);
-        area.layer = Prefabs.LayerSupply;
+        area.layer = Prefabs.LayerTrigger;
         Prefabs.Sphere(area, 4f, true);
         PlayerSupplyBox box = Prefabs.Add<PlayerSupplyBox>(area);
         box.supplyType = type;

@@ -99,19 +99,28 @@ public class Issue7Tests : Play
         Assert.Equal(1, Me().GetComponent<PlayerWeapons>().selectedWeapon);
     }
 
+    // With the pistol out the melee is a knife swing; afterwards the player fires and swings again.
     [Fact]
-    public void MeleeDoesSeventyWithinReach()
+    public void MeleeDoesSeventyWithinReachWithTheRifleAndTheKnife()
     {
         PlayerControl other = Duel(2);
         Run("down Melee", "up Melee", "seconds 1");
         Assert.Equal(30f, other.health.health);
+        Run("down Two", "up Two", "seconds 2", "down Melee", "up Melee", "seconds 1.5");
+        Assert.True(other.health.dead);
+        Run("down Fire1", "frames 2", "up Fire1", "seconds 0.5");
+        Assert.Equal(14, Gun.clipSize);
+        Run("down Melee", "up Melee", "frames 10");
+        Assert.True(Me().meleeing);
+        Run("seconds 1.5");
+        Assert.False(Me().meleeing);
     }
 
     [Fact]
     public void DroppedWeaponShowsItsPromptAndUseSwapsItIn()
     {
-        // The victim first walks off its spawn point (whose trigger would stand in the Use ray).
-        PlayerControl other = Duel(8, "axis Vertical -1", "seconds 0.5", "axis Vertical 0");
+        // The victim dies on its spawn point, so its weapon drops inside the point's trigger.
+        PlayerControl other = Duel(8);
         Run("down Fire1");
         Assert.True(Until(() => other.health.dead, 30));
         Run("up Fire1");

@@ -9,14 +9,13 @@ public class Issue8Tests : Play
         pauseMs = 10;
     }
 
-    // Hosts a Team Deathmatch on MarketAlley as a Marine with the equipment at that catalogue index.
-    void SpawnWith(int equipment, int primary = 0)
+    // Hosts a Team Deathmatch on MarketAlley as a Marine with the equipment (and primary) chosen in the weapon menu.
+    void SpawnWith(string equipment, string primary = "M4A1")
     {
         Boot();
-        PlayerPrefs.SetInt("loadoutEquipment0", equipment);
-        PlayerPrefs.SetInt("loadoutPrimary0", primary);
         Run("point ServerBrowser", "down mouse0", "up mouse0", "click Create Server", "click Team Deathmatch", "click Create",
-            "seconds 10", "click Marines (0)", "seconds 2", "click Spawn (1)", "seconds 2", "click Spawn", "seconds 2");
+            "seconds 10", "click Marines (0)", "seconds 2", "click " + primary, "click Equipment", "click " + equipment,
+            "click Spawn (1)", "seconds 2", "click Spawn", "seconds 2");
     }
 
     static PlayerExplosive Thrown(ExplosiveType type)
@@ -47,7 +46,7 @@ public class Issue8Tests : Play
     [Fact]
     public void FragCookedInHandKillsTheNearEnemyForTheThrower()
     {
-        SpawnWith(0);
+        SpawnWith("Frag Grenade");
         PlayerControl enemy = EnemyJoins();
         Run("seconds 2");
         PlayerControl me = Me();
@@ -67,7 +66,7 @@ public class Issue8Tests : Play
     [Fact]
     public void SmokeStartsInTeamColourAfterOneAndAHalfSecondsStopsTwentyLaterThenGoes()
     {
-        SpawnWith(1);
+        SpawnWith("Smoke Grenade");
         Run("down Three", "up Three", "seconds 1", "down Fire1", "frames 3", "up Fire1", "frames 6");
         PlayerExplosive smoke = Thrown(ExplosiveType.Smoke);
         ParticleSystem cloud = smoke.GetComponentInChildren<ParticleSystem>();
@@ -85,7 +84,7 @@ public class Issue8Tests : Play
     [Fact]
     public void C4SticksShowsTheHintAndASecondUseWithinASecondDetonates()
     {
-        SpawnWith(2);
+        SpawnWith("C4");
         PlayerControl me = Me();
         Health barrel = BarrelAhead(me, 5);
         Run("down Three", "up Three", "seconds 1", "down Fire1", "frames 3", "up Fire1", "seconds 2");
@@ -103,7 +102,7 @@ public class Issue8Tests : Play
     [Fact]
     public void ClaymoreArmsAfterThreeSecondsDrawsItsLaserAndHurtsOnlyInItsCone()
     {
-        SpawnWith(3);
+        SpawnWith("Claymore");
         PlayerControl me = Me();
         Run("down Three", "up Three", "seconds 1", "down Fire1", "frames 3", "up Fire1", "seconds 2");
         PlayerExplosive claymore = Thrown(ExplosiveType.Motion);
@@ -128,7 +127,7 @@ public class Issue8Tests : Play
     [Fact]
     public void ClaymoreGoesOffWhenItsLaserMeetsAnEnemy()
     {
-        SpawnWith(3);
+        SpawnWith("Claymore");
         PlayerControl enemy = EnemyJoins();
         Run("seconds 2");
         PlayerControl me = Me();
@@ -151,7 +150,7 @@ public class Issue8Tests : Play
     [Fact]
     public void LauncherRoundExplodesOnImpact()
     {
-        SpawnWith(0, 9);
+        SpawnWith("Frag Grenade", "M79");
         PlayerControl me = Me();
         Health barrel = BarrelAhead(me, 8);
         Run("down Fire1", "frames 2", "up Fire1", "frames 5");
@@ -165,7 +164,7 @@ public class Issue8Tests : Play
     [Fact]
     public void AmmoBoxRefillsWhoStandsInItEveryTick()
     {
-        SpawnWith(4);
+        SpawnWith("Ammo Supply Box");
         PlayerControl me = Me();
         PlayerGun rifle = me.GetComponent<PlayerWeapons>().weapons[0];
         Run("down Fire1", "seconds 3", "up Fire1", "seconds 1.5", "down Three", "up Three", "seconds 1");
@@ -180,7 +179,7 @@ public class Issue8Tests : Play
     [Fact]
     public void HealthBoxDoublesTheRegenerationOfWhoStandsInIt()
     {
-        SpawnWith(5);
+        SpawnWith("Health Supply Box");
         Health mine = Me().GetComponent<Health>();
         Run("down Three", "up Three", "seconds 1", "down Fire1", "frames 3", "up Fire1", "seconds 1");
         Assert.True(mine.beingHealed);
@@ -194,7 +193,7 @@ public class Issue8Tests : Play
     [Fact]
     public void BarrelShotBelowThreeQuartersBurnsThenExplodesHurtingWhatIsNear()
     {
-        SpawnWith(0);
+        SpawnWith("Frag Grenade");
         PlayerControl me = Me();
         Transform cam = Camera.main.transform;
         GameObject barrel = GameObject.Find("ExplodingBarrel");

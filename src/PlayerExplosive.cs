@@ -322,8 +322,8 @@ public class PlayerExplosive : MonoBehaviour
 				
 				float distance = (myTransform.position - colliders[i].transform.position).magnitude;
 				// Linear falloff from the blast centre: with radius 10, a target 4 away gets 1 -
-				// 0.4 = 0.6 of the damage and force.
-				float finalDamage = 1 - (distance / radius);
+				// 0.4 = 0.6 of the damage and force; a collider reaching in from beyond gets none.
+				float finalDamage = Mathf.Max(0, 1 - (distance / radius));
 				
 				// Enemies are always damaged; team-mates only when friendly fire is not ignored.
 				if (health && team != health.team) 
@@ -402,7 +402,7 @@ public class PlayerExplosive : MonoBehaviour
 					PhotonNetwork.Instantiate(bloodParticle.name, colliders[i].transform.position, colliders[i].transform.rotation, 0);
 				
 				float distance = (myTransform.position - colliders[i].transform.position).magnitude;
-				float finalDamage = 1 - (distance / radius);
+				float finalDamage = Mathf.Max(0, 1 - (distance / radius));
 	
 	
 				if (health && team != health.team) 

@@ -904,7 +904,7 @@ public class PlayerGUI : MonoBehaviour{
 				else if(health.dead){
 					if(Time.time-lastDeathTimer<3)
 						GUILayout.Button("Spawn (" + (3-(Time.time-lastDeathTimer)).ToString("f0") + ")", skin.customStyles[23], GUILayout.Height(40));
-					else if(GUILayout.Button("Spawn", GUILayout.Height(40))){
+					else if(GUILayout.Button("Spawn", GUILayout.Height(40)) && weapons[0]!=null){
 						Debug.Log("Spawned3");
 						ApplyUserLoadouts();
 						preview.Disable();

@@ -81,6 +81,10 @@ public class PlayerWeapons : MonoBehaviour
 
 	public virtual void ClearWeapons()
 	{
+		// On the owner's death the guns stay for DeathReset (Health calls it next), which resets
+		// and removes them.
+		if (photonView.isMine && playerControl.health.dead)
+			return;
 		for (int i = 0; i < weapons.Length; i++)
 			RemoveWeapon(i);
 		firing = false;
@@ -184,6 +188,7 @@ public class PlayerWeapons : MonoBehaviour
 		{
 			if (weapons[i] != null)
 				weapons[i].DeathReset();
+			RemoveWeapon(i);
 		}
 	}
 
@@ -197,7 +202,10 @@ public class PlayerWeapons : MonoBehaviour
 			return;
 		PlayerGun gun = SelectedGun();
 		if (gun != null && gun.dropOnDie && gun.pickUpVersion != null)
+		{
 			gun.DropWeapon();
+			RemoveWeapon(selectedWeapon);
+		}
 	}
 
 	/// <summary>

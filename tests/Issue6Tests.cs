@@ -145,6 +145,21 @@ public class Issue6Tests : Play
     }
 
     [Fact]
+    public void AfterDeathSpawnWaitsForAWeaponOnceTheyAreCleared()
+    {
+        Host("Team Deathmatch");
+        Run("click Marines");
+        Assert.True(Until(() => Shows("Current Loadout:")));
+        Run("seconds 3", "click Spawn", "seconds 1", "key Return", "type ChatBar /kill", "click Send");
+        Assert.True(WaitFor("Current Loadout:", 10));
+        Run("seconds 3", "click Clear Weapons", "click Spawn", "seconds 1");
+        Assert.True(Gui.weaponSelect && Players.Single(p => p.photonView.isMine).health.dead);
+        Run("click M4A1", "click Spawn", "seconds 1");
+        Assert.False(Players.Single(p => p.photonView.isMine).health.dead);
+        Assert.True(Shows("30/4"));
+    }
+
+    [Fact]
     public void GameTypeTurnsOnItsObjectsAndLmsCountdownWaitsForASecondPlayer()
     {
         Host("Capture the Flag");

@@ -213,4 +213,30 @@ public class Issue8Tests : Play
         Assert.False(barrel);
         Assert.True(mine.dead);
     }
+
+    // At the blast's edge the player's colliders reach into it while their centres lie beyond.
+    [Fact]
+    public void BarrelBlastAtItsEdgeDoesNotHeal()
+    {
+        SpawnWith(0);
+        Health barrel = BarrelAhead(Me(), 9.05f), mine = Me().GetComponent<Health>();
+        Issue7Tests.Aim(barrel.collider.bounds.center);
+        Run("down Fire1", "frames 3", "up Fire1", "frames 3");
+        Assert.True(barrel.health < 25);
+        Run("seconds 4");
+        Assert.False(barrel);
+        Assert.InRange(mine.health, 95, 100);
+    }
+
+    [Fact]
+    public void SupplyBoxGoesWhenItsOwnerDies()
+    {
+        SpawnWith(4);
+        Run("down Three", "up Three", "seconds 1", "down Fire1", "frames 3", "up Fire1", "seconds 1", "down One", "up One", "seconds 1");
+        PlayerSupplyBox box = (PlayerSupplyBox)Object.FindObjectOfType(typeof(PlayerSupplyBox));
+        Issue7Tests.Aim(BarrelAhead(Me(), 5).collider.bounds.center);
+        Run("down Fire1", "frames 3", "up Fire1", "seconds 4");
+        Assert.True(Me().health.dead);
+        Assert.False(box);
+    }
 }

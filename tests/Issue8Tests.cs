@@ -217,7 +217,7 @@ public class Issue8Tests : Play
     [Fact]
     public void BarrelBlastAtItsEdgeDoesNotHeal()
     {
-        SpawnWith(0);
+        SpawnWith("Frag Grenade");
         Health barrel = BarrelAhead(Me(), 9.05f), mine = Me().GetComponent<Health>();
         Issue7Tests.Aim(barrel.collider.bounds.center);
         Run("down Fire1", "frames 3", "up Fire1", "frames 3");
@@ -230,7 +230,7 @@ public class Issue8Tests : Play
     [Fact]
     public void SupplyBoxGoesWhenItsOwnerDies()
     {
-        SpawnWith(4);
+        SpawnWith("Ammo Supply Box");
         Run("down Three", "up Three", "seconds 1", "down Fire1", "frames 3", "up Fire1", "seconds 1", "down One", "up One", "seconds 1");
         PlayerSupplyBox box = (PlayerSupplyBox)Object.FindObjectOfType(typeof(PlayerSupplyBox));
         Issue7Tests.Aim(BarrelAhead(Me(), 5).collider.bounds.center);

@@ -1,7 +1,8 @@
 // The host's part (Unity's player and the web page around it), not the game: the web page's
 // JavaScript that Application.ExternalCall reaches. AskForName is answered on the next frame (a page
 // answers asynchronously) with SendMessage("MenuButtons", "SetName", name), the object whose
-// ButtonControl asked; every other call is only logged as "[Page] fn(args)".
+// ButtonControl asked; ChangeName(name) likewise, with the new name, which the page then keeps.
+// Every call is logged as "[Page] fn(args)".
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -28,7 +29,11 @@ public static class Web
     public static void Call(string fn, object[] args)
     {
         Console.WriteLine("[Page] " + fn + "(" + string.Join(", ", Array.ConvertAll(args ?? new object[0], a => a == null ? "null" : a.ToString())) + ")");
-        if (fn == "AskForName")
+        if (fn == "ChangeName")
+        {
+            s_playerName = (string)args[0];
+        }
+        if (fn == "AskForName" || fn == "ChangeName")
         {
             string name = s_playerName;
             s_answers.Enqueue(() => SendToUnity("MenuButtons", "SetName", name));

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -115,15 +114,13 @@ public class Issue4Tests : Play
     public void OptionsApplyAndAreSavedAndComeBackAtTheNextStart()
     {
         Boot();
-        var calls = new List<string>();
-        var page = Application.externalCallHandler;
-        Application.externalCallHandler = (fn, args) => { calls.Add(fn + " " + string.Join(",", args)); page(fn, args); };
         Press("Options");
         Run("type \"new player name\" Renamed5", "type \"Shadow Distance\" 90", "type \"Shadow Cascades\" 2",
             "click Low", "click 1280x720", "click Anisotropic Filtering", "click Color Correction", "click Vignetting",
             "click Controls", "click Scope Toggle", "type \"Mouse Sensitivity\" 1.5", "click Audio", "type Volume 0.4",
             "click Save and Close");
-        Assert.Contains("ChangeName Renamed5", calls);
+        Run("frames 1"); // the page answers ChangeName on the next frame
+        Assert.Equal("Renamed5", PhotonNetwork.playerName);
         Assert.Equal(3, QualitySettings.masterTextureLimit);
         Assert.True(Screen.width == 1280 && Screen.height == 720 && Screen.fullScreen);
         Assert.Equal(AnisotropicFiltering.ForceEnable, QualitySettings.anisotropicFiltering);

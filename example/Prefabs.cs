@@ -342,6 +342,15 @@ public static class Prefabs
         capsule.radius = 0.4f;
         Animation anim = Clips(root, PlayerClips, 1f);
         anim.clip = anim["Standing"].clip;
+        foreach (AnimationState s in anim)
+        {
+            // The walk and run clips step with the left foot (1), then the right (0).
+            if ((s.name.StartsWith("Jog") || s.name.StartsWith("Run") || s.name.StartsWith("Strafe")) && !s.name.StartsWith("RunJump"))
+            {
+                s.clip.AddEvent(new AnimationEvent { functionName = "Footstep", time = 0.25f, intParameter = 1 });
+                s.clip.AddEvent(new AnimationEvent { functionName = "Footstep", time = 0.75f, intParameter = 0 });
+            }
+        }
         AudioSource voice = Add<AudioSource>(root);
 
         Transform bip = Biped(root, false);

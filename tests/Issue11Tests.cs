@@ -20,24 +20,20 @@ public class Issue11Tests : Play
     }
 
     [Fact]
-    public void FootstepSplashesOnWaterAndPlaysOnlyTheStepOnDirt()
+    public void WalkingStepsSoundOnConcreteAndSplashInTheRiver()
     {
         Spawn("LA River");
         // The map's TextureStreamer swapped its renderers' 512 px textures for LA_RiverTextures_<q>'s 64 px ones.
         Assert.All(((TextureStreamer)Object.FindObjectOfType(typeof(TextureStreamer))).texturesToStream, r => Assert.Equal(64, r.sharedMaterial.mainTexture.width));
         PlayerFootsteps steps = Me().GetComponent<PlayerFootsteps>();
-        steps.transform.position = new Vector3(-15f, 0.05f, 0f);
-        Run("seconds 0.5");
-        steps.SendMessage("Footstep", 1); // the walk clip's animation event
-        Run("frames 2");
-        Assert.Equal(1, Count("particle_water(Clone)"));
-        Assert.InRange(steps.audioSource.pitch, 0.6f, 0.65f);
+        // Holding W from the spawn up the concrete south of the river, then A too: on and left into it.
+        Run("down W", "axis Vertical 1", "seconds 2");
         Assert.True(steps.audioSource.isPlaying);
-        steps.transform.position = new Vector3(10f, 0.05f, 10f);
-        Run("seconds 0.5");
-        steps.SendMessage("Footstep", 0);
-        Run("frames 2");
-        Assert.Equal(1, Count("particle_water(Clone)"));
+        Assert.InRange(steps.audioSource.pitch, 0.6f, 0.65f);
+        Assert.Equal(0, Count("particle_water(Clone)"));
+        Run("down A", "axis Horizontal -1");
+        Assert.True(Until(() => Count("particle_water(Clone)") > 0, 10));
+        Assert.True(Me().transform.position.z > -30f && Me().transform.position.x < -5.5f); // at the river
     }
 
     [Fact]

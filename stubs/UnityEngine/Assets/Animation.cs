@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Animation (Unity 4): holds the named AnimationStates the host's prefabs
 // list (AddClip / AddState) and plays them in simulated time: Play, CrossFade, Stop,
 // queued playback and layers. Playing states advance by Time.deltaTime at the end of every frame
-// (while the component is enabled on an active object); a Once state stops and rewinds at its end.
+// (while the component is enabled on an active object) and send their clip's events as they pass
+// them; a Once state stops and rewinds at its end.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -316,7 +317,9 @@ namespace UnityEngine
                 {
                     continue;
                 }
+                float from = s.time;
                 s.time += dt * s.speed;
+                SendEvents(s, from);
                 if (s.EffectiveWrapMode == WrapMode.Once)
                 {
                     if ((s.speed >= 0f && s.time >= s.length) || (s.speed < 0f && s.time <= 0f))
@@ -336,6 +339,33 @@ namespace UnityEngine
             foreach (int layer in m_SyncedLayers)
             {
                 AlignLayer(layer);
+            }
+        }
+
+        /// <summary>Sends each event of the state's clip whose time playback passed since from, as a
+        /// message to this object; a looping state passes them again every lap.</summary>
+        private void SendEvents(AnimationState s, float from)
+        {
+            float length = s.length;
+            if (length <= 0f)
+            {
+                return;
+            }
+            bool loop = s.EffectiveWrapMode == WrapMode.Loop;
+            float lap = loop ? Mathf.Floor(from / length) * length : 0f;
+            foreach (AnimationEvent e in s.clip.m_Events)
+            {
+                for (float at = e.time + lap; at <= s.time; at += length)
+                {
+                    if (at > from)
+                    {
+                        gameObject.SendMessage(e.functionName, e.intParameter);
+                    }
+                    if (!loop)
+                    {
+                        break;
+                    }
+                }
             }
         }
 

@@ -1,9 +1,13 @@
-// Stand-in for UnityEngine.AnimationClip (Unity 4): a named clip with a length; no curves.
+// Stand-in for UnityEngine.AnimationClip (Unity 4): a named clip with a length and its animation
+// events; no curves.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class AnimationClip : Object
     {
         private float m_Length;
+        internal readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
 
         public AnimationClip()
         {
@@ -23,5 +27,10 @@ namespace UnityEngine
         }
 
         public WrapMode wrapMode { get; set; }
+
+        public void AddEvent(AnimationEvent evt)
+        {
+            m_Events.Add(evt);
+        }
     }
 }

@@ -37,7 +37,7 @@ public class Issue7Tests : Play
     }
 
     // Turns the view so the centre ray goes through the point (the mouse look, set at once).
-    static void Aim(Vector3 point, bool fromTarget = false)
+    internal static void Aim(Vector3 point, bool fromTarget = false)
     {
         PlayerCamera pc = Me().playerCamera;
         for (int i = 0; i < 4; i++)

@@ -162,6 +162,24 @@ public class Issue8Tests : Play
         Assert.True(barrel.health < 25);
     }
 
+    // A round that hits the enemy's legs goes off at the surface it hit, and the blast kills him.
+    [Fact]
+    public void LauncherRoundOnTheEnemysLegsKillsHim()
+    {
+        Boot();
+        Run("point ServerBrowser", "down mouse0", "up mouse0", "click Create Server", "click Team Deathmatch", "click Create", "seconds 10");
+        GunManager.primaryWeapons.First(w => w.thisName == "M79").owned = true; // until the example's catalogue owns it
+        Run("click Marines (0)", "click Primary", "click M79", "seconds 2", "click Spawn (1)", "seconds 2", "click Spawn", "seconds 2");
+        Assert.Equal(FireMode.Launcher, Me().GetComponent<PlayerWeapons>().weapons[0].fireMode);
+        PlayerControl enemy = EnemyJoins();
+        Run("seconds 2");
+        Me().transform.position = enemy.transform.position - new Vector3(0, 0, 7);
+        Issue7Tests.Aim(enemy.GetComponentsInChildren<Transform>().First(t => t.name == "Bip01 R Calf").collider.bounds.center);
+        Run("down Fire1", "frames 2", "up Fire1");
+        Assert.True(Until(() => enemy.GetComponent<Health>().dead, 20));
+        Assert.True(GameObject.Find("GrenadeExplosion(Clone)").transform.position.z < enemy.transform.position.z - 0.4f); // not inside or behind him
+    }
+
     [Fact]
     public void AmmoBoxRefillsWhoStandsInItEveryTick()
     {

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Physics (Unity 4), stepping part: what the engine stand-in's frame loop
 // runs after FixedUpdate (Simulate: rigidbodies, NavMeshAgents, trigger and collision messages) and
 // before Update (MouseEvents: OnMouseEnter/Over/Down/Up/Drag/Exit for the collider under the pointer).
-// Bodies are pushed out of solid colliders along the axis they entered by; no other dynamics.
+// Bodies are pushed out of solid colliders along the axis they entered by, and a body that runs into
+// another moving body is left at its surface when they meet; no other dynamics.
 using System;
 using System.Collections.Generic;
 
@@ -293,6 +294,17 @@ namespace UnityEngine
                             continue;
                         }
                         Pair key = new Pair(mine, other);
+                        Vector3 face = SeparationNormal(mMin, mMax, oMin, oMax, body.velocity);
+                        float into = Vector3.Dot(body.velocity, face);
+                        if (into < 0f && IsSimulated(otherBody) && !contactPairs.ContainsKey(key))
+                        {
+                            // A body that runs into another is left at the face it came in through.
+                            Vector3 push = face * Vector3.Dot(face, face.x + face.y + face.z > 0f ? oMax - mMin : oMin - mMax);
+                            bodyTransform.position += push;
+                            mMin += push;
+                            mMax += push;
+                            body.velocity -= face * into;
+                        }
                         if (newContacts.ContainsKey(key))
                         {
                             continue;
@@ -306,7 +318,7 @@ namespace UnityEngine
                         contact = new Contact();
                         contact.mine = mine;
                         contact.other = other;
-                        Vector3 normal = SeparationNormal(mMin, mMax, oMin, oMax);
+                        Vector3 normal = SeparationNormal(mMin, mMax, oMin, oMax, Vector3.zero);
                         contact.normal = normal;
                         contact.point = SurfacePoint((mMin + mMax) * 0.5f, oMin, oMax, normal);
                         newContacts.Add(key, contact);
@@ -399,16 +411,18 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Unit axis along which box a is least deep in box b, pointing from b toward a.
+        /// Unit axis of the face of box b that box a, moving at velocity, came in through (the one
+        /// it crossed last: least deep for the speed into it; for a still box, least deep), pointing
+        /// from b toward a.
         /// </summary>
-        private static Vector3 SeparationNormal(Vector3 aMin, Vector3 aMax, Vector3 bMin, Vector3 bMax)
+        private static Vector3 SeparationNormal(Vector3 aMin, Vector3 aMax, Vector3 bMin, Vector3 bMax, Vector3 velocity)
         {
             float bestDepth = float.PositiveInfinity;
             Vector3 best = Vector3.up;
             for (int axis = 0; axis < 3; axis++)
             {
-                float up = Get(bMax, axis) - Get(aMin, axis);
-                float down = Get(aMax, axis) - Get(bMin, axis);
+                float up = (Get(bMax, axis) - Get(aMin, axis)) / Math.Max(-Get(velocity, axis), 0.001f);
+                float down = (Get(aMax, axis) - Get(bMin, axis)) / Math.Max(Get(velocity, axis), 0.001f);
                 if (up < bestDepth)
                 {
                     bestDepth = up;

@@ -165,10 +165,7 @@ public class Issue8Tests : Play
     [Fact]
     public void LauncherRoundOnTheEnemysLegsKillsHim()
     {
-        Boot();
-        Run("point ServerBrowser", "down mouse0", "up mouse0", "click Create Server", "click Team Deathmatch", "click Create", "seconds 10");
-        GunManager.primaryWeapons.First(w => w.thisName == "M79").owned = true; // until the example's catalogue owns it
-        Run("click Marines (0)", "click Primary", "click M79", "seconds 2", "click Spawn (1)", "seconds 2", "click Spawn", "seconds 2");
+        SpawnWith("Frag Grenade", "M79");
         Assert.Equal(FireMode.Launcher, Me().GetComponent<PlayerWeapons>().weapons[0].fireMode);
         PlayerControl enemy = EnemyJoins();
         Run("seconds 2");

@@ -3,7 +3,8 @@
 // (match scripts and the weapon catalogue), the main camera with its scripts and image effects,
 // "3dPreview", spawn points per team, both flags and com centres, the six boundaries, the
 // spectate points, the HUD's GUITextures, "TextureStreamer", the floor and some cover (surface
-// tags), the "Directional light" and zombie waypoints. GameRules ("Rules") and _QualityControl
+// tags), the "Directional light", zombie waypoints and a sentry gun (AbandonedFactory also a
+// hanging light and a sign cropped from an atlas). GameRules ("Rules") and _QualityControl
 // come from the menu (they survive level loads). The layout is the same blank box for every map,
 // in a size of its own.
 using System;
@@ -74,6 +75,10 @@ public static class MapLevel
         {
             Barrel(new Vector3(size.x * 0.4f, 0f, 0f));
         }
+        if (map == "AbandonedFactory")
+        {
+            HangingLightAndSign(size);
+        }
 
         // Last, so that everything above is there when the match scripts wake (GameSetup's Awake
         // runs the level: it reads the flags, com centres, Rules and the camera).
@@ -118,6 +123,9 @@ public static class MapLevel
         setup.marineCom = marineCom;
         setup.insurgentCom = insurgentCom;
         setup.SDObjects = new GameObject[] { marineSite, insurgentSite };
+        // After Global, whose GameSetup and GameParticles the sentry's scripts look up as they wake.
+        // The menu offers no Zombies map, so Zombies games play on the others: each map has one.
+        SentryGun(new Vector3(0f, 0f, -size.y + 12f));
     }
 
     // Unity's layer collision matrix for the project: supply-box areas only meet players and hit
@@ -422,6 +430,60 @@ public static class MapLevel
         health.canRegen = false;
         health.colliders = new Transform[0];
         health.damageSounds = new AudioClip[0];
+    }
+
+    // A lamp on a chain from a fixed hook (SwayLight shakes it now and then; with no joints here the
+    // lamp floats, its drag standing in for the chain) and a sign whose UVs crops its part of an atlas.
+    static void HangingLightAndSign(Vector2 size)
+    {
+        GameObject hook = Make("HangingLight", null, new Vector3(-10f, 5.5f, 0f));
+        Add<Rigidbody>(hook).isKinematic = true;
+        GameObject lamp = Make("Lamp", hook.transform, new Vector3(0f, -1.5f, 0f));
+        Add<Light>(lamp).type = LightType.Point;
+        Rigidbody body = Add<Rigidbody>(lamp);
+        body.useGravity = false;
+        body.drag = 4f;
+        SwayLight sway = Add<SwayLight>(hook);
+        sway.frequency = 1f;
+        sway.lightR = body;
+        Texture2D atlas = Prefabs.Tex("FactorySigns", 64, 64);
+        atlas.SetPixel(20, 10, Color.red);
+        MeshRenderer sign = Prefabs.Model("Sign", null, new Vector3(-size.x + 0.6f, 3f, -10f), "FactorySigns");
+        sign.sharedMaterial.mainTexture = atlas;
+        UVs uvs = Add<UVs>(sign.gameObject);
+        uvs.x = 16.7f;
+        uvs.y = 8f;
+        uvs.width = 16;
+        uvs.height = 8;
+    }
+
+    // A sentry gun: PlayerSentryGun turns its bone to the nearest zombie in reach and has the gun on
+    // the bone (a PlayerGun firing from its barrel) take its settings and fire. Built inactive, so
+    // that its scripts wake with their fields set, as a scene's do.
+    static void SentryGun(Vector3 position)
+    {
+        GameObject go = Make("SentryGun", null, position);
+        go.active = false;
+        Prefabs.Model("Base", go.transform, new Vector3(0f, 0.5f, 0f), "SentryBase");
+        GameObject bone = Make("Turret", go.transform, new Vector3(0f, 1.2f, 0f));
+        Prefabs.Model("Barrel", bone.transform, new Vector3(0f, 0f, 0.4f), "SentryBarrel");
+        GameObject emitter = Make("Emitter", bone.transform, new Vector3(0f, 0f, 0.8f));
+        Add<PhotonView>(bone);
+        Prefabs.Sounds(bone, Prefabs.Sound("SentryFire", 0.4f));
+        PlayerGun gun = Add<PlayerGun>(bone);
+        gun.fireFromBarrel = true;
+        gun.fireMode = FireMode.Auto;
+        gun.damage = 10f;
+        gun.fireDelay = 0.15f;
+        gun.clipSize = 30;
+        gun.clips = 10;
+        gun.accuracy = 0.2f;
+        gun.canFire = true;
+        gun.emitter = emitter.transform;
+        gun.accuracyMod = Make("AccuracyMod", emitter.transform, new Vector3(0f, 0f, 1f)).transform;
+        gun.tracerMat = Prefabs.Mat("Tracer");
+        Add<PlayerSentryGun>(go).rotateBone = bone.transform;
+        go.active = true;
     }
 
     // ---------------------------------------------------------------- helpers

@@ -192,7 +192,7 @@ public class GameRules : MonoBehaviour
         for (int i = 0, length = array.Length; i < length; ++i)
         {
             PlayerNode element = array[i];
-            if (!element.health.dead)
+            if (element.health != null && !element.health.dead)
             {
                 return;
             }

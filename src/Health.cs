@@ -101,7 +101,6 @@ public class Health : MonoBehaviour
 			agentControl = GetComponent<BaseAI>();
 			isPlayer = false;
 			isAI = true;
-			DisableAI(false);
 		}
 		else if (deathType == Death.Objective)
 		{

@@ -155,10 +155,10 @@ public class ZombieManager : MonoBehaviour
 
     public virtual GameObject FindTargetsInRangeOf(Vector3 pos, float range)
     {
-        // Returns the first player in playerList order that is within range, which may not be the
-        // nearest. Entries without health are skipped.
+        // Returns the first living player in playerList order that is within range, which may not
+        // be the nearest. Entries without health and dead players are skipped.
         foreach (PlayerNode entry in gameSetup.playerList)
-            if (entry.health != null && Vector3.Distance(pos, (entry.health.transform).position) < range)
+            if (entry.health != null && !entry.health.dead && Vector3.Distance(pos, (entry.health.transform).position) < range)
                 return (entry.health).gameObject;
         return null;
     }

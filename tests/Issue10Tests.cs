@@ -177,19 +177,66 @@ public class Issue10Tests : Play
     }
 
     [Fact]
-    public void ZombiesPayTheirKillerAndTheRoundEndsWhenEveryPlayerIsDead()
+    public void AShotZombieFallsAsItsRagdollAndPaysItsKiller()
     {
         Host("Zombies");
-        Run("seconds 20");
-        Health[] zombies = Object.FindObjectsOfType(typeof(BaseAI)).Cast<BaseAI>().Select(z => z.GetComponent<Health>()).ToArray();
-        Assert.NotEmpty(zombies);
-        int money = ScoreTracker.localMoney;
-        Health z0 = zombies.First(z => !z.dead);
-        z0.ApplyDamage(1000f, Me().transform, "Tester1", 0f, false);
+        // away from the sentry gun, the player takes on the nearest zombie as it comes
+        Me().transform.position = new Vector3(0f, Me().transform.position.y, 20f);
         Run("seconds 1");
+        BaseAI zombie = Zombies().OrderBy(z => Vector3.Distance(z.transform.position, Me().transform.position)).First();
+        Health health = zombie.GetComponent<Health>();
+        Transform chest = zombie.GetComponentsInChildren<Transform>().First(t => t.name == "Bip01 Spine1");
+        int money = ScoreTracker.localMoney;
+        Run("down Fire1");
+        for (int i = 0; i < 600 && !health.dead; i++)
+            Issue7Tests.Aim(chest.collider.bounds.center, frames: 1);
+        Run("up Fire1", "frames 2");
+        Assert.Equal("Tester1", health.hitByName);
         Assert.Equal(money + 50, ScoreTracker.localMoney);
-        Me().health.ApplyDamage(1000f, z0.transform, "Zombie", 0f, true);
+        Assert.False(zombie);
+        Assert.Contains(Engine.Objects, o => o.name == "ZombieRagdoll(Clone)");
+    }
+
+    // A second copy joins this Zombies game and plays the script after it.
+    void JoinSecond(params string[] then)
+    {
+        StartSecond("Tester2", new[] { "seconds 15", "type \"new player name\" Tester2", "click Save and Continue", Create[0], Create[1], Create[2],
+            "wait I10Zombies 60", "click I10Zombies", "click Join Server", "wait Auto Assign 600" }.Concat(then).Append("seconds 100000").ToArray());
+    }
+
+    static GameSetup Setup()
+    {
+        return (GameSetup)Object.FindObjectOfType(typeof(GameSetup));
+    }
+
+    static void Suicide()
+    {
+        Run("key Return", "type ChatBar /kill", "key Return", "frames 2");
+    }
+
+    [Fact]
+    public void TheZombiesRoundEndsWhenEveryPlayerWithABodyIsDead()
+    {
+        Host("Zombies");
+        JoinSecond(); // joins and never spawns
+        Assert.True(Until(() => Setup().playerList.Any(p => p.name == "Tester2"), 90));
+        Suicide();
         Assert.True(WaitFor("Game Over", 5));
+    }
+
+    [Fact]
+    public void ZombiesLeaveADeadPlayerForTheLivingOneNearby()
+    {
+        Host("Zombies");
+        JoinSecond("click Marines", "wait Clear Weapons 600", "seconds 5", "click Spawn", "seconds 3", "click Spawn");
+        GameObject other = null;
+        Assert.True(Until(() => (other = GameObject.Find("Tester2")) != null && Setup().playerList.Count(p => p.health != null) == 2, 90));
+        Me().transform.position = other.transform.position + new Vector3(7.5f, 0f, 0f);
+        Run("seconds 1");
+        Suicide();
+        Assert.True(Until(() => Zombies().Any(z => z.attackTarget == other.transform), 60, true));
+        Run("seconds 3");
+        Assert.DoesNotContain(Zombies(), z => z.attackTarget == Me().transform);
     }
 
     [Fact]

@@ -144,7 +144,7 @@ public class Issue11Tests : Play
     }
 
     [Fact]
-    public void UnplacedPiecesSkidmarksHotSpotsSwayAndCroppedTexture()
+    public void UnplacedPiecesSkidmarksAndHotSpots()
     {
         Boot(saveName: false);
         GameObject skid = new GameObject("Skidmarks");
@@ -169,63 +169,41 @@ public class Issue11Tests : Play
         Assert.True(Shows("Hot Spot 1"));
         Assert.Equal(new Vector3(10f, 2f, 5f), cam.position);
         Assert.Equal(90f, cam.eulerAngles.y, 1);
+    }
 
-        GameObject hang = new GameObject("Hanging");
-        hang.AddComponent<Rigidbody>().isKinematic = true;
-        SwayLight sway = hang.AddComponent<SwayLight>();
-        sway.frequency = 0.5f;
-        sway.lightR = new GameObject("Lamp").AddComponent<Rigidbody>();
-        sway.lightR.useGravity = false;
+    [Fact]
+    public void TheFactoryLampSwaysAndItsSignIsCroppedFromTheAtlas()
+    {
+        Spawn("AbandonedFactory");
+        Rigidbody lamp = GameObject.Find("HangingLight").GetComponent<SwayLight>().lightR;
         Vector3 sum = Vector3.zero;
         for (int i = 0; i < 40; i++)
         {
-            Vector3 v = sway.lightR.velocity;
+            Vector3 v = lamp.velocity;
             Run("seconds 0.5");
-            sum += Vector3.Max(sway.lightR.velocity - v, Vector3.zero);
+            sum += Vector3.Max(lamp.velocity - v, Vector3.zero);
         }
         Assert.True(sum.x > 0f && sum.y > 0f && sum.z > 0f);
-
-        Texture2D atlas = new Texture2D(64, 64);
-        atlas.SetPixel(20, 10, Color.red);
-        GameObject panel = new GameObject("Panel");
-        panel.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { mainTexture = atlas };
-        panel.AddComponent<SpecularFlash>();
-        UVs uvs = panel.AddComponent<UVs>();
-        uvs.x = 16.7f; uvs.y = 8f; uvs.width = 16; uvs.height = 8;
-        Run("frames 1");
-        Texture2D cropped = (Texture2D)panel.renderer.sharedMaterial.mainTexture;
+        GameObject sign = GameObject.Find("Sign");
+        Texture2D cropped = (Texture2D)sign.renderer.sharedMaterial.mainTexture;
         Assert.Equal(16, cropped.width);
         Assert.Equal(Color.red, cropped.GetPixel(4, 2));
-    }
-
-    class Guns : MonoBehaviour
-    {
-        public int shots;
-        void Settings() { }
-        void DoFireStuff() { shots++; }
     }
 
     [Fact]
     public void SentryGunInZombiesTurnsToTheNearestZombieInRangeAndFires()
     {
-        Boot();
-        Run("point ServerBrowser", "down mouse0", "up mouse0", "seconds 1", "click Create Server", "seconds 1",
-            "click Zombies", "click Create", "seconds 10", "click Marines", "seconds 3", "click Spawn", "seconds 10");
+        Spawn("Zombies");
+        PlayerSentryGun gun = (PlayerSentryGun)Object.FindObjectOfType(typeof(PlayerSentryGun));
         BaseAI zombie = (BaseAI)Object.FindObjectOfType(typeof(BaseAI));
-        GameObject sentry = new GameObject("Sentry");
-        Guns guns = sentry.AddComponent<Guns>();
-        PlayerSentryGun gun = sentry.AddComponent<PlayerSentryGun>();
-        gun.rotateBone = new GameObject("Bone").transform;
-        gun.rotateBone.parent = sentry.transform;
         foreach (BaseAI z in Object.FindObjectsOfType(typeof(BaseAI)))
             z.transform.position = new Vector3(200f, 0f, 200f);
-        zombie.transform.position = new Vector3(100f, 0f, 100f);
-        sentry.transform.position = zombie.transform.position + new Vector3(10f, 0f, 0f);
+        zombie.transform.position = gun.transform.position + new Vector3(10f, 0f, 0f);
         Run("frames 1");
         Assert.Same(zombie.transform, gun.target);
-        Run("seconds 2");
-        Assert.True(guns.shots > 0);
-        Vector3 to = zombie.transform.position - sentry.transform.position;
+        Health health = zombie.GetComponent<Health>();
+        Assert.True(Until(() => health.health < 100f, 30));
+        Vector3 to = zombie.transform.position - gun.transform.position;
         Assert.InRange(Vector3.Angle(gun.rotateBone.forward, new Vector3(to.x, 0f, to.z)), 0f, 10f);
     }
 }

@@ -37,7 +37,7 @@ public class Issue7Tests : Play
     }
 
     // Turns the view so the centre ray goes through the point (the mouse look, set at once).
-    static void Aim(Vector3 point, bool fromTarget = false)
+    internal static void Aim(Vector3 point, bool fromTarget = false, int frames = 20)
     {
         PlayerCamera pc = Me().playerCamera;
         for (int i = 0; i < 4; i++)
@@ -45,7 +45,7 @@ public class Issue7Tests : Play
             Vector3 d = point - (fromTarget ? pc.target : Camera.main.transform).position;
             pc.mouseX = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg;
             pc.mouseY = -Mathf.Asin(d.y / d.magnitude) * Mathf.Rad2Deg;
-            Run("frames 20");
+            Run("frames " + frames);
         }
     }
 

@@ -101,9 +101,9 @@ namespace UnityEngine
             m_gameObject.BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
         }
 
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
+        public void BroadcastMessage(string methodName, object parameter)
         {
-            m_gameObject.BroadcastMessage(methodName, null, options);
+            m_gameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
         }
     }
 

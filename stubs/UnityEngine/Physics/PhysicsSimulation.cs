@@ -315,34 +315,41 @@ namespace UnityEngine
             }
 
             // Trigger pairs: a trigger and another collider overlapping, at least one with a body.
-            HashSet<Pair> newTriggers = new HashSet<Pair>();
+            // Each live collider's body and box are taken once (zombies bring hundreds of hit boxes).
+            List<Collider> now = new List<Collider>();
+            List<Rigidbody> nowBody = new List<Rigidbody>();
+            List<Vector3> nowMin = new List<Vector3>();
+            List<Vector3> nowMax = new List<Vector3>();
             for (int i = 0; i < live.Count; i++)
             {
-                Collider x = live[i];
-                Rigidbody xb = x.attachedRigidbody;
-                if (xb == null || !x.gameObject.activeInHierarchy)
+                if (IsLive(live[i]))
+                {
+                    Vector3 min;
+                    Vector3 max;
+                    live[i].GetWorldBox(out min, out max);
+                    now.Add(live[i]);
+                    nowBody.Add(live[i].attachedRigidbody);
+                    nowMin.Add(min);
+                    nowMax.Add(max);
+                }
+            }
+            HashSet<Pair> newTriggers = new HashSet<Pair>();
+            for (int i = 0; i < now.Count; i++)
+            {
+                Collider x = now[i];
+                Rigidbody xb = nowBody[i];
+                if (xb == null)
                 {
                     continue;
                 }
-                Vector3 xMin;
-                Vector3 xMax;
-                x.GetWorldBox(out xMin, out xMax);
-                for (int j = 0; j < live.Count; j++)
+                for (int j = 0; j < now.Count; j++)
                 {
-                    Collider y = live[j];
-                    if (i == j || (!x.isTrigger && !y.isTrigger) || !IsLive(x) || !IsLive(y))
+                    Collider y = now[j];
+                    if (i == j || (!x.isTrigger && !y.isTrigger) || nowBody[j] == xb)
                     {
                         continue;
                     }
-                    Rigidbody yb = y.attachedRigidbody;
-                    if (yb == xb)
-                    {
-                        continue;
-                    }
-                    Vector3 yMin;
-                    Vector3 yMax;
-                    y.GetWorldBox(out yMin, out yMax);
-                    if (BoxesOverlap(xMin, xMax, yMin, yMax, 0f) && Meet(x, y))
+                    if (BoxesOverlap(nowMin[i], nowMax[i], nowMin[j], nowMax[j], 0f) && Meet(x, y))
                     {
                         newTriggers.Add(new Pair(x, y));
                     }

@@ -180,16 +180,18 @@ public class Issue10Tests : Play
     public void AShotZombieFallsAsItsRagdollAndPaysItsKiller()
     {
         Host("Zombies");
-        // away from the sentry gun, the player takes on the nearest zombie as it comes
-        Me().transform.position = new Vector3(0f, Me().transform.position.y, 20f);
-        Run("seconds 1");
-        BaseAI zombie = Zombies().OrderBy(z => Vector3.Distance(z.transform.position, Me().transform.position)).First();
-        Health health = zombie.GetComponent<Health>();
-        Transform chest = zombie.GetComponentsInChildren<Transform>().First(t => t.name == "Bip01 Spine1");
+        // away from the sentry gun, the player fires at the nearest zombie until one falls
+        Me().transform.position = new Vector3(0f, Me().transform.position.y, 10f);
         int money = ScoreTracker.localMoney;
-        Run("down Fire1");
-        for (int i = 0; i < 600 && !health.dead; i++)
-            Issue7Tests.Aim(chest.collider.bounds.center, frames: 1);
+        Run("seconds 1", "down Fire1");
+        BaseAI zombie = null;
+        Health health = null;
+        for (int i = 0; i < 600 && ScoreTracker.localMoney == money; i++)
+        {
+            zombie = Zombies().OrderBy(z => Vector3.Distance(z.transform.position, Me().transform.position)).First();
+            health = zombie.GetComponent<Health>();
+            Issue7Tests.Aim(zombie.GetComponentsInChildren<Transform>().First(t => t.name == "Bip01 Spine1").collider.bounds.center, frames: 1);
+        }
         Run("up Fire1", "frames 2");
         Assert.Equal("Tester1", health.hitByName);
         Assert.Equal(money + 50, ScoreTracker.localMoney);

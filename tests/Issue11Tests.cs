@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // Issue 11: footsteps, ragdolls, hit indicators, health bars, end-game camera, networked objects,
-// effects, and the pieces no level places.
+// effects, the pieces no level places and the levels' hanging light, cropped sign and sentry gun.
 public class Issue11Tests : Play
 {
     // Boots, creates a game on the map of the given button and spawns as a marine.

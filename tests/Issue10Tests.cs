@@ -199,11 +199,14 @@ public class Issue10Tests : Play
         Assert.Contains(Engine.Objects, o => o.name == "ZombieRagdoll(Clone)");
     }
 
-    // A second copy joins this Zombies game and plays the script after it.
-    void JoinSecond(params string[] then)
+    // A second copy joins this Zombies game and plays the script after it; meanwhile this player
+    // waits in a corner away from the zombies, its time in step with the other copy's.
+    void JoinSecond(System.Func<bool> joined, params string[] then)
     {
+        Me().transform.position = new Vector3(25f, Me().transform.position.y, 0f);
         StartSecond("Tester2", new[] { "seconds 15", "type \"new player name\" Tester2", "click Save and Continue", Create[0], Create[1], Create[2],
             "wait I10Zombies 60", "click I10Zombies", "click Join Server", "wait Auto Assign 600" }.Concat(then).Append("seconds 100000").ToArray());
+        Assert.True(Until(joined, 90, true), string.Join(",", Setup().playerList.Select(p => p.name + ":" + (p.health != null))));
     }
 
     static GameSetup Setup()
@@ -220,8 +223,7 @@ public class Issue10Tests : Play
     public void TheZombiesRoundEndsWhenEveryPlayerWithABodyIsDead()
     {
         Host("Zombies");
-        JoinSecond(); // joins and never spawns
-        Assert.True(Until(() => Setup().playerList.Any(p => p.name == "Tester2"), 90));
+        JoinSecond(() => Setup().playerList.Any(p => p.name == "Tester2")); // joins and never spawns
         Suicide();
         Assert.True(WaitFor("Game Over", 5));
     }
@@ -230,9 +232,9 @@ public class Issue10Tests : Play
     public void ZombiesLeaveADeadPlayerForTheLivingOneNearby()
     {
         Host("Zombies");
-        JoinSecond("click Marines", "wait Clear Weapons 600", "seconds 5", "click Spawn", "seconds 3", "click Spawn");
         GameObject other = null;
-        Assert.True(Until(() => (other = GameObject.Find("Tester2")) != null && Setup().playerList.Count(p => p.health != null) == 2, 90));
+        JoinSecond(() => (other = GameObject.Find("Tester2")) != null && Setup().playerList.Count(p => p.health != null) == 2,
+            "click Marines", "wait Clear Weapons 600", "seconds 5", "click Spawn", "seconds 3", "click Spawn");
         Me().transform.position = other.transform.position + new Vector3(7.5f, 0f, 0f);
         Run("seconds 1");
         Suicide();

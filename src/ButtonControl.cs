@@ -1634,6 +1634,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         {
             Debug.Log((("Room filled while joining")));
             CreateError("Room filled while loading, please try again.");
+            screenType = ScreenType.None;
         }
         else
         {

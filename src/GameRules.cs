@@ -125,11 +125,12 @@ public class GameRules : MonoBehaviour
         StartCoroutine(CountdownLocalTimer());
         photonView.RPC("StartRoundGame", PhotonTargets.All);
 
+        // The room's players, not the player list: each round-start spawn empties that for a recount.
         int j = 0;
-        PlayerNode[] list2 = gameSetup.playerList;
+        PhotonPlayer[] list2 = PhotonNetwork.playerList;
         while (j < list2.Length)
         {
-            if (list2[j].team != -1) numberOfPeopleAlive++;
+            if ((int)list2[j].customProperties["team"] != -1) numberOfPeopleAlive++;
             yield return null;
             j++;
         }

@@ -388,6 +388,7 @@ public class PlayerCamera  : MonoBehaviour
 				//------------------				
 				if(Input.GetButtonDown("Pause")) {
 					spectate = false;
+					target = null;
 					playerGUI.weaponSelect = false;
 					playerGUI.pickTeam = true;
 				}				
@@ -806,6 +807,7 @@ public class PlayerCamera  : MonoBehaviour
 		} else {
 			if(o) {
 				spectate = false;
+				target = null;
 				playerGUI.weaponSelect = false;
 				playerGUI.pickTeam = true;
 			}

@@ -101,11 +101,11 @@ public class ScoreTracker : MonoBehaviour{
 		AddObjectivePoints(name, 1, team, 0);
 		
 		if(team == 1){
-			if(totalMarineObjectivePoints + 1 >= 3)
+			if(totalMarineObjectivePoints >= 3)
 				gameRules.photonView.RPC("EndRound",PhotonTargets.All);			
 		}
 		else if(team == 2){
-			if(totalInsurgentObjectivePoints + 1 >= 3)
+			if(totalInsurgentObjectivePoints >= 3)
 				gameRules.photonView.RPC("EndRound",PhotonTargets.All);
 		}
 		
@@ -165,6 +165,12 @@ public class ScoreTracker : MonoBehaviour{
 				break;
 			}
 		}	
+		// The team total takes the points at once (the recount comes frames later): a round that
+		// they end reads it in this frame.
+		if(team == 1)
+			totalMarineObjectivePoints += pts;
+		else if(team == 2)
+			totalInsurgentObjectivePoints += pts;
 		if(type == 0)
 			gameSetup.ResetFlags();
 	}

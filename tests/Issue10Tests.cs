@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -74,10 +75,25 @@ public class Issue10Tests : Play
         Assert.Equal(2, Application.loadedLevel);
     }
 
+    // An insurgent's walk to the wall at one end (v 1 south, -1 north, facing south) along the east
+    // wall, back to the flags' line and across it: it steals or captures there.
+    static string Leg(int v)
+    {
+        return $"axis Horizontal -1|seconds 5|axis Horizontal 0|axis Vertical {v}|seconds 11|axis Vertical 0|axis Vertical {-v}|frames 33|axis Vertical 0|frames 30|axis Horizontal 1|seconds 4|axis Horizontal 0|";
+    }
+
     [Fact]
-    public void CapturingTheEnemyFlagThreeTimesWinsCaptureTheFlag()
+    public void CapturingTheEnemyFlagThreeTimesWinsCaptureTheFlagAfterTheOtherTeamsTwo()
     {
         Host("Capture the Flag");
+        // Tester2 joins the insurgents and captures twice (a held key keeps him from idling).
+        StartSecond("Tester2", ("seconds 15|type \"new player name\" Tester2|click Save and Continue|" + string.Join("|", Create, 0, 3)
+            + "|wait I10CaptureTheFlag 60|click I10CaptureTheFlag|click Join Server|wait Auto Assign 600|click Insurgents|wait Clear Weapons 600|seconds 5|click Spawn|seconds 3|click Spawn|wait XP: 600|down F9|axis Mouse X 1|frames 36|axis Mouse X 0|"
+            + Leg(1) + Leg(-1) + Leg(1) + Leg(-1) + "wait never-shown 100000").Split('|'));
+        ScoreTracker tracker = (ScoreTracker)Object.FindObjectOfType(typeof(ScoreTracker));
+        pauseMs = 50; // this copy's round clock runs slowly meanwhile
+        Assert.True(Until(() => tracker.totalInsurgentObjectivePoints == 2, 120), GUI.ScreenText());
+        pauseMs = 1;
         Flag enemy = GameObject.Find("InsurgentFlag").GetComponent<Flag>();
         Vector3 home = enemy.transform.position;
         for (int i = 0; i < 3; i++)
@@ -101,8 +117,8 @@ public class Issue10Tests : Play
             Assert.Equal(home, enemy.transform.position);
             Run("seconds 3");
         }
-        Assert.True(WaitFor("Marines Win", 2));
-        Assert.Equal(3, ((ScoreTracker)Object.FindObjectOfType(typeof(ScoreTracker))).totalMarineObjectivePoints);
+        Assert.True(WaitFor("Marines Win", 2), GUI.ScreenText());
+        Assert.Equal(3, tracker.totalMarineObjectivePoints);
     }
 
     [Fact]
@@ -156,24 +172,50 @@ public class Issue10Tests : Play
         Assert.False(WaitFor("Marines Win", 25)); // the bomb no longer goes off
     }
 
+    // Stands 8 in front of the first living one of the others, aims at its chest and fires single
+    // shots until one of them falls (two players may share a spawn point).
+    static void ShootDown(PlayerControl[] others)
+    {
+        PlayerControl other = others.First(p => !p.health.dead);
+        int dead = others.Count(p => p.health.dead);
+        Me().transform.position = other.transform.position + (other.transform.position.z > 0 ? -8f : 8f) * Vector3.forward;
+        Issue7Tests.Aim(other.GetComponentsInChildren<Transform>().First(t => t.name == "Bip01 Spine1").collider.bounds.center);
+        for (int i = 0; i < 30 && others.Count(p => p.health.dead) == dead; i++)
+            Run("down Fire1", "up Fire1", "frames 8");
+        Assert.Equal(dead + 1, others.Count(p => p.health.dead));
+    }
+
     [Fact]
-    public void LastManStandingWaitsForTwoPlayersCountsDownAndTheLastOneAliveWins()
+    public void LastManStandingWaitsForTwoPlayersCountsDownAndTheLastOneAliveWinsOnEveryCopy()
     {
         Host("Last Man Standing");
         Assert.True(Shows("Waiting for more players..."));
-        StartSecond("Tester2", "seconds 15", "type \"new player name\" Tester2", "click Save and Continue",
-            Create[0], Create[1], Create[2], "wait I10LastManStanding 60", "click I10LastManStanding", "click Join Server", "wait Auto Assign 600",
-            "click Insurgents", "wait Clear Weapons 600", "seconds 5", "click Spawn", "seconds 3", "click Spawn", "wait never-shown 100000");
-        Assert.True(Until(() => PhotonNetwork.room.playerCount == 2, 90));
-        Assert.True(Until(() => Shows("Round starting in... ")));
+        int told = 0;
+        pauseMs = 50; // the countdown waits (real time) for the third player
+        foreach (string name in new[] { "Tester2", "Tester3" })
+        {
+            // one after the other: two copies spawning at once take the same spawn point
+            StartSecond(name, "seconds 15", "type \"new player name\" " + name, "click Save and Continue",
+                Create[0], Create[1], Create[2], "wait I10LastManStanding 60", "click I10LastManStanding", "click Join Server", "wait Auto Assign 600",
+                "click Insurgents", "wait Clear Weapons 600", "seconds 5", "click Spawn", "seconds 3", "click Spawn", "wait Tester1 Wins 100000")
+                .OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.Contains("\"Tester1 Wins\" shown")) Interlocked.Increment(ref told); };
+            Assert.True(Until(() => Shows(name + " has joined the game."), 90));
+        }
+        Assert.True(Until(() => Object.FindObjectsOfType(typeof(PlayerControl)).Length == 3 && Shows("Round starting in... "), 90), GUI.ScreenText());
+        pauseMs = 0; // the round starts at this copy's full pace, as in the example
         PlayerWeapons weapons = Me().GetComponent<PlayerWeapons>();
         Assert.True(weapons.weapons[0] == null);
-        Assert.True(Until(() => weapons.weapons[0] != null, 30));
+        Assert.True(Until(() => weapons.weapons[0] != null, 60));
         Assert.False(Shows("Round starting in... "));
-        // the host dies: no respawn, one player is left and wins
         Run("seconds 3");
-        Me().health.ApplyDamage(1000f, Me().transform, "Tester1", 0f, false);
-        Assert.True(Until(() => Shows("Tester2 Wins"), 10));
+        // no respawn: the first one shot down leaves two, the second one this player, who wins
+        PlayerControl[] others = Object.FindObjectsOfType(typeof(PlayerControl)).Cast<PlayerControl>().Where(p => !p.photonView.isMine).OrderBy(p => p.name).ToArray();
+        Assert.Equal(new[] { "Tester2", "Tester3" }, others.Select(p => p.name));
+        ShootDown(others);
+        Assert.False(Until(() => Shows(" Wins"), 2, true), GUI.ScreenText());
+        ShootDown(others);
+        Assert.True(Until(() => Shows("Tester1 Wins"), 10));
+        Assert.True(Until(() => told == 2, 20), "the others saw Tester1 win: " + told);
     }
 
     [Fact]

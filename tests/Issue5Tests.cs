@@ -91,6 +91,27 @@ public class Issue5Tests : Play
     }
 
     [Fact]
+    public void AQuickplayIntoARoomThatFilledShowsTheErrorAndTheMenuAnswersAgain()
+    {
+        Boot();
+        StartSecond("Host2", Hosts("type \"player limit\" 2"));
+        Assert.True(Until(() => PhotonNetwork.GetRoomList().Length > 0));
+        ButtonControl menu = (ButtonControl)UnityEngine.Object.FindObjectOfType(typeof(ButtonControl));
+        Open("QuickPlay");
+        Assert.True(Until(() => menu.selectedServer == "Alpha"));
+        // Before this copy's join goes out, a third player takes the room's last place.
+        bool full = false;
+        StartSecond("Tester3", "seconds 15", "type \"new player name\" Tester3", "click Save and Continue", "point ServerBrowser",
+            "down mouse0", "up mouse0", "wait Alpha 600", "click Alpha", "click Join Server", "wait Auto Assign 600", "seconds 3000")
+            .OutputDataReceived += (s, e) => full |= e.Data != null && e.Data.Contains("\"Auto Assign\" shown");
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => full, 60000));
+        Assert.True(WaitFor("Room filled while loading, please try again.", 10));
+        Run("click Close", "frames 2");
+        Open("ServerBrowser");
+        Assert.True(Shows("Browse All Servers"), GUI.ScreenText());
+    }
+
+    [Fact]
     public void AJoinToARoomThatVanishedHostsItAnew()
     {
         Boot();

@@ -37,7 +37,7 @@ public class Issue7Tests : Play
     }
 
     // Turns the view so the centre ray goes through the point (the mouse look, set at once).
-    static void Aim(Vector3 point, bool fromTarget = false)
+    internal static void Aim(Vector3 point, bool fromTarget = false)
     {
         PlayerCamera pc = Me().playerCamera;
         for (int i = 0; i < 4; i++)
@@ -150,8 +150,12 @@ public class Issue7Tests : Play
         PlayerControl other = JoinSecond();
         Run("down Fire1", "up Fire1", "frames 5");
         Assert.Equal(other.head, pc.target);
+        string log = "";
+        Debug.sink = line => log += line + "\n";
         Run("down o", "up o", "frames 5"); // the Pause button's key
+        Debug.sink = null;
         Assert.True(Shows("Marines") && !pc.spectate);
+        Assert.DoesNotContain("[Exception]", log); // the camera no longer follows a body it has no controls for
     }
 
     [Fact]

@@ -70,8 +70,9 @@ public abstract class Play : IDisposable
         return UnityEngine.Object.FindObjectsOfType(typeof(PlayerControl)).Cast<PlayerControl>().First(p => p.photonView.isMine);
     }
 
-    // Another copy of the game (another player) on this process's relay, playing a script.
-    protected void StartSecond(string name, params string[] script)
+    // Another copy of the game (another player) on this process's relay, playing a script; its
+    // process is returned so that a test can watch what it prints.
+    protected Process StartSecond(string name, params string[] script)
     {
         string file = Path.Combine(Path.GetTempPath(), "script-" + Guid.NewGuid() + ".txt");
         File.WriteAllLines(file, script);
@@ -87,6 +88,7 @@ public abstract class Play : IDisposable
         other.BeginOutputReadLine();
         other.StandardInput.Close();
         others.Add(other);
+        return other;
     }
 
     public void Dispose()

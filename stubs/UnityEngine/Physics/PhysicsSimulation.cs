@@ -294,16 +294,19 @@ namespace UnityEngine
                             continue;
                         }
                         Pair key = new Pair(mine, other);
-                        Vector3 face = SeparationNormal(mMin, mMax, oMin, oMax, body.velocity);
-                        float into = Vector3.Dot(body.velocity, face);
-                        if (into < 0f && IsSimulated(otherBody) && !contactPairs.ContainsKey(key))
+                        if (IsSimulated(otherBody) && !contactPairs.ContainsKey(key))
                         {
                             // A body that runs into another is left at the face it came in through.
-                            Vector3 push = face * Vector3.Dot(face, face.x + face.y + face.z > 0f ? oMax - mMin : oMin - mMax);
-                            bodyTransform.position += push;
-                            mMin += push;
-                            mMax += push;
-                            body.velocity -= face * into;
+                            Vector3 face = SeparationNormal(mMin, mMax, oMin, oMax, body.velocity);
+                            float into = Vector3.Dot(body.velocity, face);
+                            if (into < 0f)
+                            {
+                                Vector3 push = face * Vector3.Dot(face, face.x + face.y + face.z > 0f ? oMax - mMin : oMin - mMax);
+                                bodyTransform.position += push;
+                                mMin += push;
+                                mMax += push;
+                                body.velocity -= face * into;
+                            }
                         }
                         if (newContacts.ContainsKey(key))
                         {

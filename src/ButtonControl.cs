@@ -191,24 +191,28 @@ public class ButtonControl : UnityEngine.MonoBehaviour
     }
     public virtual System.Collections.IEnumerator GetPlayerStats()
     {
-        var www = new UnityEngine.WWW((("https://www.game-portal.example/_resources/inc/getPlayer.php?gamerName=") + (ButtonControl.displayName)));
+        var www = new UnityEngine.WWW((("https://www.game-portal.example/_resources/inc/getPlayer.php?gamerName=") + (UnityEngine.WWW.EscapeURL(ButtonControl.displayName))));
         yield return www;
         UnityEngine.Debug.Log(www.text);
         System.String[] split = www.text.Split(","[0]);
-        AchievementManager.totalKills = UnityScript.Lang.UnityBuiltins.parseInt(split[0]);
-        AchievementManager.totalDeaths = UnityScript.Lang.UnityBuiltins.parseInt(split[1]);
-        AchievementManager.totalXP = UnityScript.Lang.UnityBuiltins.parseInt(split[2]);
-        AchievementManager.money = UnityScript.Lang.UnityBuiltins.parseInt(split[3]);
-        AchievementManager.dmWins = UnityScript.Lang.UnityBuiltins.parseInt(split[4]);
-        AchievementManager.dmLoss = UnityScript.Lang.UnityBuiltins.parseInt(split[5]);
-        AchievementManager.tdmWins = UnityScript.Lang.UnityBuiltins.parseInt(split[6]);
-        AchievementManager.tdmLoss = UnityScript.Lang.UnityBuiltins.parseInt(split[7]);
-        AchievementManager.sdWins = UnityScript.Lang.UnityBuiltins.parseInt(split[8]);
-        AchievementManager.sdLoss = UnityScript.Lang.UnityBuiltins.parseInt(split[9]);
-        AchievementManager.ctfWins = UnityScript.Lang.UnityBuiltins.parseInt(split[10]);
-        AchievementManager.ctfLoss = UnityScript.Lang.UnityBuiltins.parseInt(split[11]);
-        AchievementManager.lmsWins = UnityScript.Lang.UnityBuiltins.parseInt(split[12]);
-        AchievementManager.lmsLoss = UnityScript.Lang.UnityBuiltins.parseInt(split[13]);
+        // A failed request or a short reply (a new player) keeps the stats as they are.
+        if (split.Length >= 14)
+        {
+            AchievementManager.totalKills = UnityScript.Lang.UnityBuiltins.parseInt(split[0]);
+            AchievementManager.totalDeaths = UnityScript.Lang.UnityBuiltins.parseInt(split[1]);
+            AchievementManager.totalXP = UnityScript.Lang.UnityBuiltins.parseInt(split[2]);
+            AchievementManager.money = UnityScript.Lang.UnityBuiltins.parseInt(split[3]);
+            AchievementManager.dmWins = UnityScript.Lang.UnityBuiltins.parseInt(split[4]);
+            AchievementManager.dmLoss = UnityScript.Lang.UnityBuiltins.parseInt(split[5]);
+            AchievementManager.tdmWins = UnityScript.Lang.UnityBuiltins.parseInt(split[6]);
+            AchievementManager.tdmLoss = UnityScript.Lang.UnityBuiltins.parseInt(split[7]);
+            AchievementManager.sdWins = UnityScript.Lang.UnityBuiltins.parseInt(split[8]);
+            AchievementManager.sdLoss = UnityScript.Lang.UnityBuiltins.parseInt(split[9]);
+            AchievementManager.ctfWins = UnityScript.Lang.UnityBuiltins.parseInt(split[10]);
+            AchievementManager.ctfLoss = UnityScript.Lang.UnityBuiltins.parseInt(split[11]);
+            AchievementManager.lmsWins = UnityScript.Lang.UnityBuiltins.parseInt(split[12]);
+            AchievementManager.lmsLoss = UnityScript.Lang.UnityBuiltins.parseInt(split[13]);
+        }
         ((PlayerUpgrades)(UnityEngine.Object.FindObjectOfType(typeof(PlayerUpgrades)))).GotStats();
         ((AchievementManager)(UnityEngine.Object.FindObjectOfType(typeof(AchievementManager)))).GotStats();
     }

@@ -57,12 +57,13 @@ public class Skidmarks : MonoBehaviour {
 			curr.posl = curr.pos + tangent * width*0.5F;
 			curr.posr = curr.pos - tangent * width*0.5F;
 			curr.tangent = new Vector4(tangent.x,tangent.y,tangent.z,1);
-			// The first point of a strip has no direction of its own, so it borrows the edges and
-			// tangent from the second point. This lets the first quad have width.
+			// The first point of a strip has no direction of its own, so it borrows the tangent from
+			// the second point and sets its edges about its own position. This lets the first quad
+			// have width and length.
 			if (last.lastIndex==-1) {
 				last.tangent = curr.tangent;
-				last.posl = curr.pos + tangent * width*0.5F;
-				last.posr = curr.pos - tangent * width*0.5F;
+				last.posl = last.pos + tangent * width*0.5F;
+				last.posr = last.pos - tangent * width*0.5F;
 			}
 		}
 
@@ -195,11 +196,11 @@ public class ADCamera : MonoBehaviour {
 		}
 		while (true) {
 			// The rotation turns at 5 degrees per frame and stops once every Euler angle is within
-			// 0.01 of the target.
+			// 0.01 of the target, measured round the circle (359.999 is next to 0).
 			myTransform.rotation = Quaternion.RotateTowards(myTransform.rotation, hotSpots[i].transform.rotation, 5);
-            if (!(Mathf.Abs(myTransform.eulerAngles.x - hotSpots[i].transform.eulerAngles.x) >= 0.01f))
-            if (!(Mathf.Abs(myTransform.eulerAngles.y - hotSpots[i].transform.eulerAngles.y) >= 0.01f))
-            if (!(Mathf.Abs(myTransform.eulerAngles.z - hotSpots[i].transform.eulerAngles.z) >= 0.01f)) {
+            if (!(Mathf.Abs(Mathf.DeltaAngle(myTransform.eulerAngles.x, hotSpots[i].transform.eulerAngles.x)) >= 0.01f))
+            if (!(Mathf.Abs(Mathf.DeltaAngle(myTransform.eulerAngles.y, hotSpots[i].transform.eulerAngles.y)) >= 0.01f))
+            if (!(Mathf.Abs(Mathf.DeltaAngle(myTransform.eulerAngles.z, hotSpots[i].transform.eulerAngles.z)) >= 0.01f)) {
                 break;
             }
 			yield return null;
@@ -347,9 +348,9 @@ public class BaseAI : MonoBehaviour {
 	
 	//Update Animations if we aren't standing still
 	public virtual void  FixedUpdate (){
-        if (!PhotonNetwork.isMasterClient)
+        // The master moves the zombie; a client animates the moves it smooths in.
+        if (!PhotonNetwork.isMasterClient && !shouldSmooth)
             return;
-
 
         Vector3 curMove = myTransform.position - _previousPosition;
 		//Convert to localspace

@@ -26,7 +26,7 @@ public class Crosshair : MonoBehaviour
 			returnedCrosshairGUI = Resources.LoadAll("Crosshair/X", typeof(Texture2D));
 			crosshair = new Texture2D[Extensions.get_length(returnedCrosshairGUI)];
 		}
-		for (int i = 0; i < Extensions.get_length(returnedCrosshairGUI); i++)
+		for (int i = 0; returnedCrosshairGUI != null && i < Extensions.get_length(returnedCrosshairGUI); i++)
 		{
 			Texture2D[] array = crosshair;
 			int index = i;

@@ -77,8 +77,9 @@ public class Flag : MonoBehaviour {
 	public virtual IEnumerator ChasePosition (Transform tar) { //Coroutine for following the player
 		while ( isPickedUp ) {
 			if (tar == null) {
-				// If the carrier is destroyed, the flag is dropped where it last was.
-				Drop(true);
+				// If the carrier is destroyed, the master drops the flag where it last was.
+				if (PhotonNetwork.isMasterClient)
+					Drop(true);
 				yield break;
 			}
 			// With distanceMod 0.25 the flag sits 0.25 units behind the carrier.

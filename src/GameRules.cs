@@ -316,13 +316,16 @@ public class GameRules : MonoBehaviour
                 Transform player2 = this.GetBestPlayer();
                 if (player2 != endGameCamera.spectate)
                 {
-                    PlayerGUI.winner = player2.name + " Wins";
+                    if (player2)
+                        PlayerGUI.winner = player2.name + " Wins";
+                    else
+                        PlayerGUI.winner = "Game Over";
                 }
                 else
                 {
                     PlayerGUI.winner = "Tie Game";
                 }
-                if (player2.name == PhotonNetwork.playerName) won = true;
+                if (player2 && player2.name == PhotonNetwork.playerName) won = true;
             }
             else
                 PlayerGUI.winner = "Game Over";
@@ -466,6 +469,8 @@ public class GameRules : MonoBehaviour
                 deaths = node.deaths;
             }
         }
+        if (player == null)
+            return null;
         Debug.Log(player.name);
         if (GameObject.Find(player.name))
         {
@@ -517,7 +522,7 @@ public class GameRules : MonoBehaviour
                     num = element.objectivePoints;
                 }
             }
-            if (RuntimeServices.EqualityOperator(player, null))
+            if (RuntimeServices.EqualityOperator(player, null) || GameObject.Find(player.name) == null)
             {
                 endGameCamera.shouldSpectate = true;
                 return endGameCamera.spectate;

@@ -527,7 +527,9 @@ public class GameSetup : MonoBehaviour {
                 if (gameRules.gameStarted && PhotonNetwork.isMasterClient && gameRules._gameType == GameType.LastManStanding && pn.team != -1)
                 {
                     Debug.Log("Person Left While Playing LMS");
-                    if (((Health)GameObject.Find(removeName).GetComponent(typeof(Health))).dead == false)
+                    // Only a leaver whose body is still alive takes one from the living.
+                    GameObject leaver = GameObject.Find(removeName);
+                    if (leaver != null && ((Health)leaver.GetComponent(typeof(Health))).dead == false)
                         gameRules.photonView.RPC("LMSPersonDied", PhotonTargets.MasterClient);
                 }
                 else
@@ -579,6 +581,7 @@ public class GameSetup : MonoBehaviour {
             yield break;
         }
         AssetBundle bundle = download.assetBundle;
+        download.Dispose();
         gameRules.mapBundle = bundle;
         if (PhotonNetwork.isMasterClient)
             photonView.RPC("DoneLoadingMap", PhotonTargets.All);

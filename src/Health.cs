@@ -190,7 +190,7 @@ public class Health : MonoBehaviour
 			dmg *= damageModifier;
 			lastShotTime = Time.time;
 
-			Vector3 relativeHitTrans = hitTransform.position - myTransform.position;
+			Vector3 relativeHitTrans = (myTransform.position - hitTransform.position).normalized;
 
 			health -= dmg;
 			if (explodingBarrel) explodingBarrel.UpdateHP(health);
@@ -233,6 +233,8 @@ public class Health : MonoBehaviour
 		else
 		{
 			if (dead || Time.time - lastRespawnTime < invincibleTime || playerGUI.weaponSelect) return;
+
+			if (gameRules._gameType == GameType.LastManStanding && !gameRules.gameStarted) return;
 
 			dmg *= damageModifier;
 			lastShotTime = Time.time;

@@ -19,6 +19,12 @@ public class HitIndicator : MonoBehaviour
 		return;
 	}
 
+	// The material copy made in Awake goes with the indicator.
+	void OnDestroy ()
+	{
+		Destroy(thisMat);
+	}
+
 	public void Startup (Vector3 p)
 	{
 		target = p;

@@ -362,10 +362,13 @@ public class PlayerExplosive : MonoBehaviour
 	[RPC]
 	public void OwnerDestroy()
 	{
-		// ALL the RPCs die off for this explosive, clearing up some bandwidth
-		PhotonNetwork.RemoveRPCs(photonView);
-		// Destroys the networked object and the local one as well.
-		PhotonNetwork.Destroy(gameObject);
+		// The owner (the master for a scene object) clears ALL the RPCs for this explosive, clearing
+		// up some bandwidth, and destroys the networked object; every client destroys its local one.
+		if (photonView.isMine)
+		{
+			PhotonNetwork.RemoveRPCs(photonView);
+			PhotonNetwork.Destroy(gameObject);
+		}
 		Destroy(gameObject);
 
 	}

@@ -248,8 +248,10 @@ public class PlayerGun : MonoBehaviour
 	{
 		// Attaches the weapon to the owner's hand bone on every client; a weapon whose owner lacks
 		// the bones or components is removed from the network with its buffered RPCs.
-		this.hand = ((PlayerWeapons) PhotonView.Find(id).GetComponent(typeof(PlayerWeapons))).handBone;
-		this.back = ((PlayerWeapons) PhotonView.Find(id).GetComponent(typeof(PlayerWeapons))).backBone;
+		PhotonView ownerView = PhotonView.Find(id);
+		PlayerWeapons ownerWeapons = ownerView ? (PlayerWeapons) ownerView.GetComponent(typeof(PlayerWeapons)) : null;
+		this.hand = ownerWeapons ? ownerWeapons.handBone : null;
+		this.back = ownerWeapons ? ownerWeapons.backBone : null;
 		this.myTransform.parent = this.hand;
 		this.myTransform.localEulerAngles = Vector3.zero;
 		this.playerControl = (PlayerControl) this.myTransform.root.GetComponent(typeof(PlayerControl));
@@ -267,8 +269,10 @@ public class PlayerGun : MonoBehaviour
 	{
 		// Retry after a random delay of up to two seconds.
 		yield return new WaitForSeconds(Random.value * 2);
-		this.hand = ((PlayerWeapons) PhotonView.Find(id).GetComponent(typeof(PlayerWeapons))).handBone;
-		this.back = ((PlayerWeapons) PhotonView.Find(id).GetComponent(typeof(PlayerWeapons))).backBone;
+		PhotonView ownerView = PhotonView.Find(id);
+		PlayerWeapons ownerWeapons = ownerView ? (PlayerWeapons) ownerView.GetComponent(typeof(PlayerWeapons)) : null;
+		this.hand = ownerWeapons ? ownerWeapons.handBone : null;
+		this.back = ownerWeapons ? ownerWeapons.backBone : null;
 		this.myTransform.parent = this.hand;
 		this.myTransform.localEulerAngles = Vector3.zero;
 		this.playerControl = (PlayerControl) this.myTransform.root.GetComponent(typeof(PlayerControl));
@@ -818,7 +822,7 @@ public class PlayerGun : MonoBehaviour
 				Health shieldHealth = (Health) hit.collider.GetComponent(typeof(Health));
 				if ((bool) ((Object) shieldHealth))
 				{
-					shieldHealth.ApplyDamage(this.damage,this.transform.root,this.playerControl.playerName,hit,10,false);
+					shieldHealth.ApplyDamage(this.damage,this.transform.root,nameToUse,hit,10,false);
 				}
 			}
 			this.photonView.RPC("NetworkLine",PhotonTargets.All,hitPoint);

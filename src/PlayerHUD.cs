@@ -227,7 +227,7 @@ public class PlayerHUD : MonoBehaviour
     public virtual void OnGUI()
     {
         // Zombies mode never shows the round timer.
-        if (gameRules._gameType == GameType.Zombies)
+        if (gameRules && gameRules._gameType == GameType.Zombies)
             drawTime = false;
         if (drawHud)
         {

@@ -78,7 +78,10 @@ public class PlayerHealthBar : MonoBehaviour
                 guiBar.color = normalBarColor;
         }
         if (!(newHp < maxHP - 5))
-            StartCoroutine(FadeHP(false));
+        {
+            if (onScreen)
+                StartCoroutine(FadeHP(false));
+        }
         else
         {
             if (!onScreen)
@@ -91,17 +94,21 @@ public class PlayerHealthBar : MonoBehaviour
         // A fade-out waits until the healing pulse has returned the bar to its normal color.
         while (guiBar.color != normalBarColor && !dir)
             yield return null;
+        // Health that dropped again while this fade-out waited keeps the bar on screen.
+        if (!dir && health.health < maxHP - 5)
+            yield break;
         onScreen = dir;
         StartCoroutine(LerpAlpha(guiBG, onScreen));
         StartCoroutine(LerpAlpha(guiBar, onScreen));
     }
 
     /// <summary>
-    /// Moves alpha between 0 and 0.5 over fadeDuration, then resets timeLeft to 1 for the next
-    /// fade. At timeLeft 0.5, a fade-in gives alpha 0.25.
+    /// Moves alpha between 0 and 0.5 over fadeDuration; each fade keeps its own timeLeft, from 1.
+    /// At timeLeft 0.5, a fade-in gives alpha 0.25.
     /// </summary>
     public virtual IEnumerator LerpAlpha(GUITexture guiElement, bool direction)
     {
+        float timeLeft = 1.0f;
         float alpha;
         for (;;)
         {

@@ -101,7 +101,8 @@ public class PlayerSupplyBox : MonoBehaviour
 			{
 				   // Push returns the new length, so the added element sits at index - 1.
 				   int index =  playerArr.Push(player.GetComponent(typeof(Health)) as Health);
-				  ((Health)playerArr[index - 1]).beingHealed = true;
+				  if ((UnityEngine.Object)playerArr[index - 1] != null)
+				  	((Health)playerArr[index - 1]).beingHealed = true;
 				
 			}
 			Debug.Log("Added " + (( GameObject )player.gameObject).name + " to supply array.");

@@ -49,7 +49,11 @@ public class Ragdoll : MonoBehaviour{
 			}
 			if(obj.collider != null) 
 				obj.collider.enabled = false;
-			foreach(Transform act in obj){
+			// A copy of the children: a DeadHand or DeadLeg detached on the way would skip its next sibling.
+			System.Collections.ArrayList children = new System.Collections.ArrayList();
+			foreach(Transform act in obj)
+				children.Add(act);
+			foreach(Transform act in children){
 				RecursiveScale(act, scale);
 			}
 		}

@@ -55,7 +55,7 @@ public class Spawnpoint : MonoBehaviour{
 			return;
 			
 		PlayerControl _player = (PlayerControl)_root.GetComponent(typeof(PlayerControl));
-		if(!isDM){
+		if(!isDM && _player){
 			if(team != _player.team && _player.team != 0){
 				team = _player.team;
 			}

@@ -57,7 +57,13 @@ public class TextureStreamer : MonoBehaviour
 		{
 			WWW wWW = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("http://www.game-host.example/v1/", map), "_"), _QualityControl.texQuality), ".unity3d"));
 			yield return wWW;
+			if (wWW.error != null)
+			{
+				Debug.LogError(wWW.error);
+				yield break;
+			}
 			bundle = wWW.assetBundle;
+			wWW.Dispose();
 		}
 		StartCoroutine_Auto(LoadAssetBundleTextures());
 	}

@@ -86,8 +86,7 @@ public class _QualityControl : MonoBehaviour
 
     /// <summary>
     /// Stores the camera and its four post effects in one entry through late-bound property sets. A
-    /// camera without an effect stores null for it, and toggling that effect later goes through the
-    /// null value.
+    /// camera without an effect stores null for it, and toggling that effect later skips it.
     /// </summary>
     public virtual void GatherEffects(int i, Camera c)
     {
@@ -230,7 +229,8 @@ public class _QualityControl : MonoBehaviour
             // The effect is fetched through a late-bound property on the list entry and its
             // enabled flag set the same way.
             object effect = UnityScript.Lang.UnityRuntimeServices.GetProperty(target, "ccc");
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(effect, "enabled", (object)newValue);
+            if (effect != null)
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(effect, "enabled", (object)newValue);
             // Writes the fetched value back into the entry in case it was copied as a value type;
             // the same step follows each toggle below.
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(target, "ccc", effect) });
@@ -248,7 +248,8 @@ public class _QualityControl : MonoBehaviour
             bool newValue = f;
             object target = cameras[i];
             object effect = UnityScript.Lang.UnityRuntimeServices.GetProperty(target, "fxaa");
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(effect, "enabled", (object)newValue);
+            if (effect != null)
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(effect, "enabled", (object)newValue);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(target, "fxaa", effect) });
         }
     }
@@ -264,7 +265,8 @@ public class _QualityControl : MonoBehaviour
             bool newValue = v;
             object target = cameras[i];
             object effect = UnityScript.Lang.UnityRuntimeServices.GetProperty(target, "vignetting");
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(effect, "enabled", (object)newValue);
+            if (effect != null)
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(effect, "enabled", (object)newValue);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(target, "vignetting", effect) });
         }
     }
@@ -280,7 +282,8 @@ public class _QualityControl : MonoBehaviour
             bool newValue = s;
             object target = cameras[i];
             object effect = UnityScript.Lang.UnityRuntimeServices.GetProperty(target, "ssao");
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(effect, "enabled", (object)newValue);
+            if (effect != null)
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(effect, "enabled", (object)newValue);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(target, "ssao", effect) });
         }
     }
@@ -296,22 +299,26 @@ public class _QualityControl : MonoBehaviour
             bool cccValue = true;
             object cccTarget = cameras[i];
             object cccEffect = UnityScript.Lang.UnityRuntimeServices.GetProperty(cccTarget, "ccc");
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(cccEffect, "enabled", (object)cccValue);
+            if (cccEffect != null)
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(cccEffect, "enabled", (object)cccValue);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(cccTarget, "ccc", cccEffect) });
             bool fxaaValue = true;
             object fxaaTarget = cameras[i];
             object fxaaEffect = UnityScript.Lang.UnityRuntimeServices.GetProperty(fxaaTarget, "fxaa");
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(fxaaEffect, "enabled", (object)fxaaValue);
+            if (fxaaEffect != null)
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(fxaaEffect, "enabled", (object)fxaaValue);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(fxaaTarget, "fxaa", fxaaEffect) });
             bool vignettingValue = true;
             object vignettingTarget = cameras[i];
             object vignettingEffect = UnityScript.Lang.UnityRuntimeServices.GetProperty(vignettingTarget, "vignetting");
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(vignettingEffect, "enabled", (object)vignettingValue);
+            if (vignettingEffect != null)
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(vignettingEffect, "enabled", (object)vignettingValue);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(vignettingTarget, "vignetting", vignettingEffect) });
             bool ssaoValue = true;
             object ssaoTarget = cameras[i];
             object ssaoEffect = UnityScript.Lang.UnityRuntimeServices.GetProperty(ssaoTarget, "ssao");
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(ssaoEffect, "enabled", (object)ssaoValue);
+            if (ssaoEffect != null)
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(ssaoEffect, "enabled", (object)ssaoValue);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(ssaoTarget, "ssao", ssaoEffect) });
         }
     }
@@ -327,22 +334,26 @@ public class _QualityControl : MonoBehaviour
             bool cccValue = false;
             object cccTarget = cameras[i];
             object cccEffect = UnityScript.Lang.UnityRuntimeServices.GetProperty(cccTarget, "ccc");
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(cccEffect, "enabled", (object)cccValue);
+            if (cccEffect != null)
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(cccEffect, "enabled", (object)cccValue);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(cccTarget, "ccc", cccEffect) });
             bool fxaaValue = false;
             object fxaaTarget = cameras[i];
             object fxaaEffect = UnityScript.Lang.UnityRuntimeServices.GetProperty(fxaaTarget, "fxaa");
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(fxaaEffect, "enabled", (object)fxaaValue);
+            if (fxaaEffect != null)
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(fxaaEffect, "enabled", (object)fxaaValue);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(fxaaTarget, "fxaa", fxaaEffect) });
             bool vignettingValue = false;
             object vignettingTarget = cameras[i];
             object vignettingEffect = UnityScript.Lang.UnityRuntimeServices.GetProperty(vignettingTarget, "vignetting");
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(vignettingEffect, "enabled", (object)vignettingValue);
+            if (vignettingEffect != null)
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(vignettingEffect, "enabled", (object)vignettingValue);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(vignettingTarget, "vignetting", vignettingEffect) });
             bool ssaoValue = false;
             object ssaoTarget = cameras[i];
             object ssaoEffect = UnityScript.Lang.UnityRuntimeServices.GetProperty(ssaoTarget, "ssao");
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(ssaoEffect, "enabled", (object)ssaoValue);
+            if (ssaoEffect != null)
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(ssaoEffect, "enabled", (object)ssaoValue);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(ssaoTarget, "ssao", ssaoEffect) });
         }
     }

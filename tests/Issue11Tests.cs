@@ -86,6 +86,9 @@ public class Issue11Tests : Play
         Assert.False(zombie.GetComponent<PhotonView>().isMine);
         before = zombie.transform.position;
         Assert.True(Until(() => Vector3.Distance(before, zombie.transform.position) > 0.5f));
+        // the moves smoothed in on this copy play the zombie's walking clip
+        Animation clips = zombie.GetComponent<Animation>();
+        Assert.True(Until(() => new[] { "walk", "shamble", "crawl" }.Any(n => clips[n].enabled)));
     }
 
     [Fact]

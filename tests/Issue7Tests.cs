@@ -108,6 +108,10 @@ public class Issue7Tests : Play
         Assert.Equal(30f, other.health.health);
         Run("down Two", "up Two", "seconds 2", "down Melee", "up Melee", "seconds 1.5");
         Assert.True(other.health.dead);
+        // the body falls away from the knife
+        Vector3 away = other.transform.position - Me().transform.position;
+        Transform fell = ((Ragdoll)Object.FindObjectOfType(typeof(Ragdoll))).GetComponentsInChildren<Transform>().First(t => t.name == "Bip01 Spine1");
+        Assert.True(Vector3.Dot(fell.position - other.transform.position, new Vector3(away.x, 0f, away.z)) > 0f);
         Run("down Fire1", "frames 2", "up Fire1", "seconds 0.5");
         Assert.Equal(14, Gun.clipSize);
         Run("down Melee", "up Melee", "frames 10");

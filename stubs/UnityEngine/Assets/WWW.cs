@@ -87,6 +87,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The text with the characters a URL reserves escaped, for a query value.</summary>
+        public static string EscapeURL(string s)
+        {
+            return Uri.EscapeDataString(s);
+        }
+
         public void Dispose()
         {
             m_Bytes = new byte[0];

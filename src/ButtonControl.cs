@@ -363,6 +363,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
             {
                 mapToPlay = ((((RoomInfo)(((RoomInfo)(roomListArray[num])))).customProperties["mapName"]).ToString());
                 gameRules.mapName = mapToPlay;
+                gameRules.GameTypeSet((((RoomInfo)(roomListArray[num])).customProperties["gameType"]).ToString());
                 bestRoomName = ((RoomInfo)(((RoomInfo)(roomListArray[num])))).name;
                 bestRoomPlayers = ((RoomInfo)(((RoomInfo)(roomListArray[num])))).playerCount;
             }

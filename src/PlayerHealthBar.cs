@@ -20,7 +20,6 @@ public class PlayerHealthBar : MonoBehaviour
     private float maxAlphaBar;
     private float maxAlphaBG;
     private float maxBarWidth;
-    private float timeLeft = 1.0f;
     private float fadeDuration = 1.0f;
     private Color normalBarColor = new Color(0.7843f, 0.0f, 0.0f, 1.0f);
     private Color healingBarColor = new Color(0.0509f, 0.3882f, 0.0f, 1.0f);
@@ -126,7 +125,6 @@ public class PlayerHealthBar : MonoBehaviour
                 }
                 else
                 {
-                    timeLeft = 1.0f;
                     break;
                 }
             }
@@ -144,7 +142,6 @@ public class PlayerHealthBar : MonoBehaviour
                 }
                 else
                 {
-                    timeLeft = 1.0f;
                     break;
                 }
             }

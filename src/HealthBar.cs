@@ -41,16 +41,14 @@ public class HealthBar : MonoBehaviour
 		// Fraction of health left, 0..1; with maxHp 200 and hp 50 this is 0.25. Settings must run
 		// first, or maxHp is zero and the scale becomes NaN or infinite.
 		percentGone = hp / maxHp;
-		float num = percentGone;
-		Vector3 val = healthBarUp.localScale;
-		val.x = num;
-		healthBarUp.localScale = val;
+		Vector3 upScale = healthBarUp.localScale;
+		upScale.x = percentGone;
+		healthBarUp.localScale = upScale;
 		// The lost-health bar takes the remainder, so the two widths always sum to 1 (0.25 and
 		// 0.75).
-		float num2 = 1f - percentGone;
-		Vector3 val2 = healthBarDown.localScale;
-		val2.x = num2;
-		healthBarDown.localScale = val2;
+		Vector3 downScale = healthBarDown.localScale;
+		downScale.x = 1f - percentGone;
+		healthBarDown.localScale = downScale;
 		return;
 	}
 

@@ -43,23 +43,20 @@ public class HitIndicator : MonoBehaviour
 			// At exactly x == 0 the roll from the previous frame is kept.
 			if (relativePoint.x < 0f)
 			{
-				float num = angle;
-				Vector3 val = myTransform.localEulerAngles;
-				val.z = num;
-				myTransform.localEulerAngles = val;
+				Vector3 euler = myTransform.localEulerAngles;
+				euler.z = angle;
+				myTransform.localEulerAngles = euler;
 			}
 			else if (relativePoint.x > 0f)
 			{
-				float num2 = -angle;
-				Vector3 val2 = myTransform.localEulerAngles;
-				val2.z = num2;
-				myTransform.localEulerAngles = val2;
+				Vector3 euler = myTransform.localEulerAngles;
+				euler.z = -angle;
+				myTransform.localEulerAngles = euler;
 			}
 			// Alpha fades linearly from 1 to 0 over the starting life; with life 2 it is 0.5 after
 			// one second.
-			float num3 = life / maxLife;
 			Color color = thisMat.color;
-			color.a = num3;
+			color.a = life / maxLife;
 			thisMat.color = color;
 			life = life - Time.deltaTime;
 			if (life <= 0f)

@@ -27,20 +27,18 @@ public class PlayerHealthBar : MonoBehaviour
 
     public virtual void Awake()
     {
-        myTransform = ((Transform)(GetComponent(typeof(Transform))));
-        guiBar = ((GUITexture)(( myTransform.Find("HealthBar") ) . GetComponent(typeof(GUITexture))));
-        guiBG = ((GUITexture)(( myTransform.Find("HealthBG") ) . GetComponent(typeof(GUITexture))));
+        myTransform = (Transform)GetComponent(typeof(Transform));
+        guiBar = (GUITexture)myTransform.Find("HealthBar").GetComponent(typeof(GUITexture));
+        guiBG = (GUITexture)myTransform.Find("HealthBG").GetComponent(typeof(GUITexture));
         // The authored alphas are saved before both textures are hidden, so the bar starts
         // invisible.
         maxAlphaBar = guiBar.color.a;
         maxAlphaBG = guiBG.color.a;
-        int localAlpha = 0;
 		Color localColor = guiBar.color;
-        localColor.a = localAlpha;
+        localColor.a = 0;
 		guiBar.color = localColor;
-		localAlpha = 0;
 		localColor = guiBG.color;
-		localColor.a = localAlpha;
+		localColor.a = 0;
 		guiBG.color = localColor;
         maxBarWidth = guiBar.pixelInset.width;
         guiBar.color = new Color(normalBarColor.r, normalBarColor.g, normalBarColor.b, 0);
@@ -62,8 +60,8 @@ public class PlayerHealthBar : MonoBehaviour
         // 128 px bar, 50 HP gives 64 px.
         float posScale = Mathf.Clamp(newHp / maxHP * maxBarWidth, 0f, 128f);
         Rect localPixelInset = guiBar.pixelInset;
-		float localScale = localPixelInset.width = posScale;
-		Rect pixelInset = guiBar.pixelInset = localPixelInset;
+		localPixelInset.width = posScale;
+		guiBar.pixelInset = localPixelInset;
         if (health.beingHealed && !(newHp >= maxHP))
         {
             // While healing below the maximum, the bar color pulses between red and green.
@@ -117,10 +115,8 @@ public class PlayerHealthBar : MonoBehaviour
                 {
                     timeLeft -= Time.deltaTime;
                     alpha = timeLeft / fadeDuration;
-					float localColor;
 					Color guiColor = guiElement.color;
-					float colorFloat = localColor = 0.5F - alpha / 2;
-					guiColor.a = localColor = colorFloat;
+					guiColor.a = 0.5F - alpha / 2;
 					guiElement.color = guiColor;
                 }
                 else
@@ -134,10 +130,8 @@ public class PlayerHealthBar : MonoBehaviour
                 {
                     timeLeft -= Time.deltaTime;
                     alpha = timeLeft / fadeDuration;
-					float localColor2;
 					Color guiColor2 = guiElement.color;
-					float colorFloat2 = localColor2 = alpha / 2;
-					guiColor2.a = localColor2 = colorFloat2;
+					guiColor2.a = alpha / 2;
 					guiElement.color = guiColor2;
                 }
                 else

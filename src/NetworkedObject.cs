@@ -20,7 +20,7 @@ public class NetworkedObject : UnityEngine.MonoBehaviour
         playerControl = (PlayerControl) GetComponent(typeof(PlayerControl));
         playerCamera = playerControl.playerCamera;
         myTransform = (Transform) GetComponent(typeof(Transform));
-        photonView = PhotonView.Get((Component) this);
+        photonView = PhotonView.Get(this);
         return;
     }
 
@@ -62,27 +62,25 @@ public class NetworkedObject : UnityEngine.MonoBehaviour
         else
         {
             destLookBoneRot = (Quaternion) stream.ReceiveNext();
-            PlayerControl additiveTarget = playerControl;
             object additiveValue;
             // A null value is stored as a null string. Any other non-string is coerced to a
             // string.
             if (null == (additiveValue = stream.ReceiveNext()) || additiveValue is string)
             {
-                additiveTarget.additiveAnim = (string) additiveValue;
+                playerControl.additiveAnim = (string) additiveValue;
             }
             else
             {
-                additiveTarget.additiveAnim = (string) Boo.Lang.Runtime.RuntimeServices.Coerce(additiveValue, typeof(string));
+                playerControl.additiveAnim = (string) Boo.Lang.Runtime.RuntimeServices.Coerce(additiveValue, typeof(string));
             }
-            PlayerControl animTarget = playerControl;
             object animValue;
             if (null == (animValue = stream.ReceiveNext()) || animValue is string)
             {
-                animTarget.animName = (string) animValue;
+                playerControl.animName = (string) animValue;
             }
             else
             {
-                animTarget.animName = (string) Boo.Lang.Runtime.RuntimeServices.Coerce(animValue, typeof(string));
+                playerControl.animName = (string) Boo.Lang.Runtime.RuntimeServices.Coerce(animValue, typeof(string));
             }
             destPlayerPos = (Vector3) stream.ReceiveNext();
             destPlayerRot = (Quaternion) stream.ReceiveNext();

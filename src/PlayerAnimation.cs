@@ -22,16 +22,16 @@ public class PlayerAnimation : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		_animation = (Animation)((Component)this).GetComponent(typeof(Animation));
-		playerControl = (PlayerControl)((Component)this).GetComponent(typeof(PlayerControl));
+		_animation = (Animation)GetComponent(typeof(Animation));
+		playerControl = (PlayerControl)GetComponent(typeof(PlayerControl));
 	}
 
 	public virtual void DetermineCurrentMoveDirection(Vector3 dir)
 	{
-		bool isMovingForward = default(bool);
-		bool isMovingBackwards = default(bool);
-		bool isMovingLeft = default(bool);
-		bool isMovingRight = default(bool);
+		bool isMovingForward = false;
+		bool isMovingBackwards = false;
+		bool isMovingLeft = false;
+		bool isMovingRight = false;
 		if (!(dir.z <= 0f))
 		{
 			isMovingForward = true;

@@ -242,29 +242,29 @@ public class PlayerCamera  : MonoBehaviour
 	
 	public virtual void Awake ()
 	{		
-		endGameCamera = (EndGameCamera)GetComponent(typeof(EndGameCamera)) as EndGameCamera;
+		endGameCamera = (EndGameCamera)GetComponent(typeof(EndGameCamera));
 		// The end-game camera stays off until SetWinnerTarget hands control to it.
 		endGameCamera.enabled = false;
 		
 		startZoomSpeed = zoomSpeed;
 		
-		cam = (Camera)GetComponent(typeof(Camera)) as Camera;
-		playerHud = (PlayerHUD)GetComponent(typeof(PlayerHUD)) as PlayerHUD;
+		cam = (Camera)GetComponent(typeof(Camera));
+		playerHud = (PlayerHUD)GetComponent(typeof(PlayerHUD));
 		myTransform = transform;
 		// Awake requires a "Global" object with PlayerGUI and GameSetup, an EndGameCamera on this
 		// object, and all six boundary objects. If any are missing, Find or GetComponent returns
 		// null and the next access throws.
-		playerGUI = (PlayerGUI)GameObject.Find("Global").GetComponent(typeof(PlayerGUI)) as PlayerGUI;
-		gameSetup = (GameSetup)playerGUI.GetComponent(typeof(GameSetup)) as GameSetup;
+		playerGUI = (PlayerGUI)GameObject.Find("Global").GetComponent(typeof(PlayerGUI));
+		gameSetup = (GameSetup)playerGUI.GetComponent(typeof(GameSetup));
 		
 		// Each boundary is read once here. Moving a boundary object later does not change these
 		// limits.
-		spectateBoundsMinX = ((Transform)GameObject.Find("WestBoundry").GetComponent(typeof(Transform)) as Transform).position.x;
-		spectateBoundsMaxX = ((Transform)GameObject.Find("EastBoundry").GetComponent(typeof(Transform)) as Transform).position.x;
-		spectateBoundsMaxZ = ((Transform)GameObject.Find("NorthBoundry").GetComponent(typeof(Transform)) as Transform).position.z;
-		spectateBoundsMinZ = ((Transform)GameObject.Find("SouthBoundry").GetComponent(typeof(Transform)) as Transform).position.z;
-		spectateBoundsMaxY = ((Transform)GameObject.Find("UpBoundry").GetComponent(typeof(Transform)) as Transform).position.y;
-		spectateBoundsMinY = ((Transform)GameObject.Find("DownBoundry").GetComponent(typeof(Transform)) as Transform).position.y;
+		spectateBoundsMinX = ((Transform)GameObject.Find("WestBoundry").GetComponent(typeof(Transform))).position.x;
+		spectateBoundsMaxX = ((Transform)GameObject.Find("EastBoundry").GetComponent(typeof(Transform))).position.x;
+		spectateBoundsMaxZ = ((Transform)GameObject.Find("NorthBoundry").GetComponent(typeof(Transform))).position.z;
+		spectateBoundsMinZ = ((Transform)GameObject.Find("SouthBoundry").GetComponent(typeof(Transform))).position.z;
+		spectateBoundsMaxY = ((Transform)GameObject.Find("UpBoundry").GetComponent(typeof(Transform))).position.y;
+		spectateBoundsMinY = ((Transform)GameObject.Find("DownBoundry").GetComponent(typeof(Transform))).position.y;
 		
 		mouseSensitivityModifier = PlayerPrefs.GetFloat("mouseSensitivity", 1);
 	}
@@ -277,9 +277,9 @@ public class PlayerCamera  : MonoBehaviour
 	public virtual void SendTarget (Transform tar)
 	{
 		target = tar;
-		playerControl = (PlayerControl)target.root.GetComponent(typeof(PlayerControl)) as PlayerControl;
-		playerWeapons = (PlayerWeapons)target.root.GetComponent(typeof(PlayerWeapons)) as PlayerWeapons;
-		health = (Health)target.root.GetComponent(typeof(Health)) as Health;
+		playerControl = (PlayerControl)target.root.GetComponent(typeof(PlayerControl));
+		playerWeapons = (PlayerWeapons)target.root.GetComponent(typeof(PlayerWeapons));
+		health = (Health)target.root.GetComponent(typeof(Health));
 		playerHud.playerControl = playerControl;
 		playerHud.playerWeapons = playerWeapons;
 		playerHud.health = health;
@@ -325,7 +325,7 @@ public class PlayerCamera  : MonoBehaviour
 					}
 					spectate = true;
 					target = null;
-					((GUITexture)((GameObject)GameObject.Find("BloodGradiant")).GetComponent(typeof(GUITexture))).enabled = false;
+					((GUITexture)GameObject.Find("BloodGradiant").GetComponent(typeof(GUITexture))).enabled = false;
 					return;
 				}
 			

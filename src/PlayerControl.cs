@@ -1212,9 +1212,8 @@ public class PlayerControl : MonoBehaviour
             scopeBottom.pixelInset = new Rect(-Screen.width / 2, -256, Screen.width, -UpDif);
             // The black fade is cleared as the scope overlay appears, so the scope view is
             // revealed straight away.
-            int fade = 0;
             Color fadeColor = fadeTex.color;
-            fadeColor.a = fade;
+            fadeColor.a = 0;
             fadeTex.color = fadeColor;
         }
         scopeCrosshairTex.enabled = b;
@@ -1243,16 +1242,14 @@ public class PlayerControl : MonoBehaviour
         // A fade to scope starts clear and darkens. A fade from scope starts black and brightens.
         if (fadeDir == 1)
         {
-            int fade = 0;
             Color fadeColor = fadeTex.color;
-            fadeColor.a = fade;
+            fadeColor.a = 0;
             fadeTex.color = fadeColor;
         }
         if (fadeDir == -1)
         {
-            int fade = 1;
             Color fadeColor = fadeTex.color;
-            fadeColor.a = fade;
+            fadeColor.a = 1;
             fadeTex.color = fadeColor;
         }
         while (fading)
@@ -1285,9 +1282,8 @@ public class PlayerControl : MonoBehaviour
                 // switched at the dark point.
                 if (fadeTex.color.a > 0.99)
                 {
-                    int fade1 = 1;
                     Color fadeColor1 = fadeTex.color;
-                    fadeColor1.a = fade1;
+                    fadeColor1.a = 1;
                     fadeTex.color = fadeColor1;
                     fading = false;
                     Scope(true);
@@ -1297,9 +1293,8 @@ public class PlayerControl : MonoBehaviour
             else if (fadeDir == -1)
                 if (fadeTex.color.a < 0.01)
                 {
-                    int fade1 = 0;
                     Color fadeColor1 = fadeTex.color;
-                    fadeColor1.a = fade1;
+                    fadeColor1.a = 0;
                     fadeTex.color = fadeColor1;
                     fading = false;
                     Scope(false);
@@ -1379,10 +1374,9 @@ public class PlayerControl : MonoBehaviour
             StartCoroutine(LerpToPosY(camTar, 1.5f, 4));
             // The collider is shortened and lowered so its base stays on the floor. Crouched it is
             // 1.55 tall centred at 0.75; standing it is 2.35 tall centred at 1.15.
-            float c = 0.75f;
             CapsuleCollider capsule = (CapsuleCollider)collider;
             Vector3 center = capsule.center;
-            center.y = c;
+            center.y = 0.75f;
             capsule.center = center;
             capsule.height = 1.55f;
             _characterStance = CharacterStance.Crouched;
@@ -1392,10 +1386,9 @@ public class PlayerControl : MonoBehaviour
         else if (_characterStance == CharacterStance.Crouched)
         {
             StartCoroutine(LerpToPosY(camTar, 2.2f, 4));
-            float c = 1.15f;
             CapsuleCollider capsule = (CapsuleCollider)collider;
             Vector3 center = capsule.center;
-            center.y = c;
+            center.y = 1.15f;
             capsule.center = center;
             capsule.height = 2.35f;
             _characterStance = CharacterStance.Standing;
@@ -2446,12 +2439,11 @@ public class PlayerControl : MonoBehaviour
         scopeRight.enabled = false;
         scopeTop.enabled = false;
         scopeBottom.enabled = false;
-        float c = 1.15f;
 
         StartCoroutine(LerpToPosY(camTar, 2.2f, 4));
         CapsuleCollider capsule = (CapsuleCollider)collider;
         Vector3 center = capsule.center;
-        center.y = c;
+        center.y = 1.15f;
         capsule.center = center;
         capsule.height = 2.35f;
         yield return null;

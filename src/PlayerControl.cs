@@ -1519,7 +1519,7 @@ public class PlayerControl : MonoBehaviour
             else if (_characterStance == CharacterStance.Crouched)
             {
                 // Crouched movement runs at half speed. With speed 10, the target is 5.
-                targetVelocity *= (0.5f) * speed;
+                targetVelocity *= 0.5f * speed;
             }
             else
                 targetVelocity *= speed;
@@ -1576,7 +1576,7 @@ public class PlayerControl : MonoBehaviour
             airDir = airDir.normalized;
             // airDir is unit length or zero. 1/1000 clamps up to 0.15, so the push is 450 × 0.15 =
             // 67.5 in local space. No input gives no force.
-            myRigidbody.AddRelativeForce(airDir * (450 * Mathf.Clamp(airDir.magnitude / (1000), (0.15f), 1f)));
+            myRigidbody.AddRelativeForce(airDir * (450 * Mathf.Clamp(airDir.magnitude / 1000, 0.15f, 1f)));
         }
     }
 
@@ -2506,8 +2506,8 @@ public class PlayerControl : MonoBehaviour
         // when any masked collider overlaps a sphere slightly narrower than the capsule at the
         // feet, and 1000 otherwise. Callers comparing against 1.4 or 1.1 are in effect testing for
         // contact.
-        Collider[] localTarget = Physics.OverlapSphere(myTransform.position, ((CapsuleCollider)transform.collider).radius - 0.05f, layerMask);
-        if (localTarget.Length > 0)
+        Collider[] overlaps = Physics.OverlapSphere(myTransform.position, ((CapsuleCollider)transform.collider).radius - 0.05f, layerMask);
+        if (overlaps.Length > 0)
             return hitGround.distance;
         else
             return 1000f;

@@ -422,9 +422,8 @@ public class Health : MonoBehaviour
 		{
 			if (health == maxHealth)
 			{
-				int alpha = 0;
 				Color hitGradiantColor = hitGradiant.color;
-				hitGradiantColor.a = alpha;
+				hitGradiantColor.a = 0;
 				hitGradiant.color = hitGradiantColor;
 				
 				yield return new WaitForSeconds(1);

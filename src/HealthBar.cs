@@ -25,14 +25,12 @@ public class HealthBar : MonoBehaviour
 		{
 			StartCoroutine(LookAtMainCamera());
 		}
-		return;
 	}
 
 	public void Settings (float newHp)
 	{
 		hp = newHp;
 		maxHp = hp;
-		return;
 	}
 
 	public void UpdateHealthValues (float newHp)
@@ -49,7 +47,6 @@ public class HealthBar : MonoBehaviour
 		Vector3 downScale = healthBarDown.localScale;
 		downScale.x = 1f - percentGone;
 		healthBarDown.localScale = downScale;
-		return;
 	}
 
 	public IEnumerator LookAtMainCamera ()

@@ -16,7 +16,6 @@ public class HitIndicator : MonoBehaviour
 		myTransform = (Transform)GetComponent(typeof(Transform));
 		maxLife = life;
 		thisMat = ((MeshRenderer)GetComponentInChildren(typeof(MeshRenderer))).material;
-		return;
 	}
 
 	// The material copy made in Awake goes with the indicator.
@@ -29,7 +28,6 @@ public class HitIndicator : MonoBehaviour
 	{
 		target = p;
 		StartCoroutine(GetDirection());
-		return;
 	}
 
 	public IEnumerator GetDirection ()

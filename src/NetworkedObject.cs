@@ -21,7 +21,6 @@ public class NetworkedObject : UnityEngine.MonoBehaviour
         playerCamera = playerControl.playerCamera;
         myTransform = (Transform) GetComponent(typeof(Transform));
         photonView = PhotonView.Get(this);
-        return;
     }
 
     public virtual void Start()
@@ -33,7 +32,6 @@ public class NetworkedObject : UnityEngine.MonoBehaviour
             DisableScripts();
             StartCoroutine_Auto(Smooth());
         }
-        return;
     }
 
     public virtual void DisableScripts()
@@ -42,7 +40,6 @@ public class NetworkedObject : UnityEngine.MonoBehaviour
         {
             scripts[i].enabled = false;
         }
-        return;
     }
 
     /// <summary>
@@ -97,7 +94,7 @@ public class NetworkedObject : UnityEngine.MonoBehaviour
             myTransform.position = Vector3.Lerp(myTransform.position, destPlayerPos, Time.deltaTime * 10);
             myTransform.rotation = Quaternion.Lerp(myTransform.rotation, destPlayerRot, Time.deltaTime * 10);
             // A destroyed PlayerControl converts to false, which skips the look update.
-            if ((bool) playerControl)
+            if (playerControl)
             {
                 // Starts from the bone's current rotation and writes to smoothedLookBoneRot,
                 // leaving the bone itself untouched.
@@ -109,6 +106,5 @@ public class NetworkedObject : UnityEngine.MonoBehaviour
 
     public virtual void Main()
     {
-        return;
     }
 }

@@ -243,10 +243,10 @@ public class PlayerControl : MonoBehaviour
         cockShotgun.AddMixingTransform(mixBone);
         cockShotgun.speed = 0.65f;
 
-        AnimationState claymoreHold = (_animation["ClaymoreHold"]);
-        AnimationState supplyBoxHold = (_animation["SupplyBoxHold"]);
-        AnimationState claymoreToss = (_animation["ClaymoreToss"]);
-        AnimationState supplyBoxToss = (_animation["SupplyBoxToss"]);
+        AnimationState claymoreHold = _animation["ClaymoreHold"];
+        AnimationState supplyBoxHold = _animation["SupplyBoxHold"];
+        AnimationState claymoreToss = _animation["ClaymoreToss"];
+        AnimationState supplyBoxToss = _animation["SupplyBoxToss"];
 
         claymoreHold.layer = 2;
         supplyBoxHold.layer = 2;
@@ -258,18 +258,18 @@ public class PlayerControl : MonoBehaviour
         claymoreToss.AddMixingTransform(mixBone);
         supplyBoxToss.AddMixingTransform(mixBone);            
 
-        AnimationState JogForwardShield = (_animation["JogForwardAimShield"]);
+        AnimationState JogForwardShield = _animation["JogForwardAimShield"];
         JogForwardShield.layer = 2;
         JogForwardShield.AddMixingTransform(mixBone);
-        AnimationState CrouchForwardShield = (_animation["CrouchAimShield"]);
+        AnimationState CrouchForwardShield = _animation["CrouchAimShield"];
         CrouchForwardShield.layer = 2;
         CrouchForwardShield.AddMixingTransform(mixBone);
 
-        AnimationState standingShieldMix = (_animation["StandingShieldMix"]);
+        AnimationState standingShieldMix = _animation["StandingShieldMix"];
         standingShieldMix.layer = 2;
         standingShieldMix.AddMixingTransform(mixBone);
 
-        AnimationState crouchShieldMix = (_animation["CrouchShieldMix"]);
+        AnimationState crouchShieldMix = _animation["CrouchShieldMix"];
         crouchShieldMix.layer = 2;
         crouchShieldMix.AddMixingTransform(mixBone);
 

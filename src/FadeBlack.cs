@@ -29,14 +29,9 @@ public class FadeBlack : MonoBehaviour
 		{
 			// The step before the yield sets this frame's alpha and the one after skips a value.
 			i--;
-			float alpha;
-			float newAlpha = alpha = (float)i / 255;
-			Color oldColor;
-			Color color = oldColor = guiTex.color;
-			float assignedAlpha;
-			color.a = (assignedAlpha = newAlpha);
-			Color assignedColor;
-			guiTex.color = (assignedColor = color);
+			Color color = guiTex.color;
+			color.a = (float)i / 255;
+			guiTex.color = color;
 			yield return null;
 			i--;
 		}

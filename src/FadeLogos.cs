@@ -43,14 +43,9 @@ public class FadeLogos : MonoBehaviour
 			while (i < 128)
 			{
 				i++;
-				float alpha;
-				float newAlpha = alpha = (float)i / 255;
-				Color oldColor;
-				Color color = oldColor = guiTexs[index].color;
-				float assignedAlpha;
-				color.a = (assignedAlpha = newAlpha);
-				Color assignedColor;
-				guiTexs[index].color = (assignedColor = color);
+				Color color = guiTexs[index].color;
+				color.a = (float)i / 255;
+				guiTexs[index].color = color;
 				yield return null;
 				i++;
 			}
@@ -67,14 +62,9 @@ public class FadeLogos : MonoBehaviour
 		while (i >= 0)
 		{
 			i--;
-			float alpha;
-			float newAlpha = alpha = (float)i / 255;
-			Color oldColor;
-			Color color = oldColor = guiTexs[index].color;
-			float assignedAlpha;
-			color.a = (assignedAlpha = newAlpha);
-			Color assignedColor;
-			guiTexs[index].color = (assignedColor = color);
+			Color color = guiTexs[index].color;
+			color.a = (float)i / 255;
+			guiTexs[index].color = color;
 			yield return null;
 			i--;
 		}

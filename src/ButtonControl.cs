@@ -354,20 +354,20 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         }
         System.String bestRoomName = System.String.Empty;
         System.Int32 bestRoomPlayers = 0;
-        var num = 0;
-        object[] roomListArray = PhotonNetwork.GetRoomList();
-        var roomListLength = ((System.Array)roomListArray).Length;
-        while (num < roomListLength)
+        var roomIndex = 0;
+        RoomInfo[] roomListArray = PhotonNetwork.GetRoomList();
+        var roomListLength = roomListArray.Length;
+        while (roomIndex < roomListLength)
         {
-            if (((RoomInfo)(((RoomInfo)(roomListArray[num])))).playerCount > bestRoomPlayers && ((RoomInfo)(((RoomInfo)(roomListArray[num])))).playerCount != ((RoomInfo)(((RoomInfo)(roomListArray[num])))).maxPlayers)
+            if (roomListArray[roomIndex].playerCount > bestRoomPlayers && roomListArray[roomIndex].playerCount != roomListArray[roomIndex].maxPlayers)
             {
-                mapToPlay = ((((RoomInfo)(((RoomInfo)(roomListArray[num])))).customProperties["mapName"]).ToString());
+                mapToPlay = roomListArray[roomIndex].customProperties["mapName"].ToString();
                 gameRules.mapName = mapToPlay;
-                gameRules.GameTypeSet((((RoomInfo)(roomListArray[num])).customProperties["gameType"]).ToString());
-                bestRoomName = ((RoomInfo)(((RoomInfo)(roomListArray[num])))).name;
-                bestRoomPlayers = ((RoomInfo)(((RoomInfo)(roomListArray[num])))).playerCount;
+                gameRules.GameTypeSet(roomListArray[roomIndex].customProperties["gameType"].ToString());
+                bestRoomName = roomListArray[roomIndex].name;
+                bestRoomPlayers = roomListArray[roomIndex].playerCount;
             }
-            num++;
+            roomIndex++;
         }
         if (bestRoomName != System.String.Empty && bestRoomPlayers > 0 && mapToPlay != System.String.Empty)
         {
@@ -639,43 +639,41 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         }
         else
         {
-            var num = 0;
-            var num2 = 0;
-            object[] roomListArray = PhotonNetwork.GetRoomList();
-            var roomListLength = ((System.Array)roomListArray).Length;
-            while (num2 < roomListLength)
+            var rowIndex = 0;
+            var roomIndex = 0;
+            RoomInfo[] roomListArray = PhotonNetwork.GetRoomList();
+            var roomListLength = roomListArray.Length;
+            while (roomIndex < roomListLength)
             {
-                if (((RoomInfo)(roomListArray[num2])).customProperties.ContainsKey("gameType") && ((RoomInfo)(roomListArray[num2])).customProperties.ContainsKey("mapName"))
+                if (roomListArray[roomIndex].customProperties.ContainsKey("gameType") && roomListArray[roomIndex].customProperties.ContainsKey("mapName"))
                 {
-                    if (!CheckFilters(((((RoomInfo)(roomListArray[num2])).customProperties["gameType"]).ToString()), ((RoomInfo)(roomListArray[num2])).playerCount, ((RoomInfo)(roomListArray[num2])).maxPlayers))
+                    if (!CheckFilters(roomListArray[roomIndex].customProperties["gameType"].ToString(), roomListArray[roomIndex].playerCount, roomListArray[roomIndex].maxPlayers))
                     {
-                        num2++;
+                        roomIndex++;
                         continue;
                     }
                 }
                 else
                 {
-                    num2++;
+                    roomIndex++;
                     continue;
                 }
-                var r = new UnityEngine.Rect(((float)0), ((float)(1 + num * 20)), ((float)630), ((float)20));
-                if (((RoomInfo)(roomListArray[num2])).name == selectedServer)
+                var r = new UnityEngine.Rect(0, 1 + rowIndex * 20, 630, 20);
+                if (roomListArray[roomIndex].name == selectedServer)
                 {
-                    mapToPlay = ((((RoomInfo)(roomListArray[num2])).customProperties["mapName"]).ToString());
+                    mapToPlay = roomListArray[roomIndex].customProperties["mapName"].ToString();
                     gameRules.mapName = mapToPlay;
-                    plyrCount = default(System.Int32);
-                    plyrMax = default(System.Int32);
-                    selectedServer = ((RoomInfo)(roomListArray[num2])).name;
-                    plyrCount = ((RoomInfo)(roomListArray[num2])).playerCount;
-                    plyrMax = ((RoomInfo)(roomListArray[num2])).maxPlayers;
-                    gameRules.GameTypeSet((((RoomInfo)(roomListArray[num2])).customProperties["gameType"]).ToString());
-                    if (((RoomInfo)(roomListArray[num2])).customProperties.ContainsKey("password"))
+                    selectedServer = roomListArray[roomIndex].name;
+                    plyrCount = roomListArray[roomIndex].playerCount;
+                    plyrMax = roomListArray[roomIndex].maxPlayers;
+                    gameRules.GameTypeSet(roomListArray[roomIndex].customProperties["gameType"].ToString());
+                    if (roomListArray[roomIndex].customProperties.ContainsKey("password"))
                     {
-                        selectedServerPassword = (((((RoomInfo)(roomListArray[num2])).customProperties["password"]).ToString()));
+                        selectedServerPassword = roomListArray[roomIndex].customProperties["password"].ToString();
                     }
-                    if (((RoomInfo)(roomListArray[num2])).customProperties.ContainsKey("autoBalance"))
+                    if (roomListArray[roomIndex].customProperties.ContainsKey("autoBalance"))
                     {
-                        selectedServerAutoBalance = ((((RoomInfo)(roomListArray[num2])).customProperties["autoBalance"]).ToString());
+                        selectedServerAutoBalance = roomListArray[roomIndex].customProperties["autoBalance"].ToString();
                     }
                     if (UnityEngine.GUI.Button(r, System.String.Empty, guiSkin.customStyles[7]) && !disableClicks)
                     {
@@ -697,29 +695,29 @@ public class ButtonControl : UnityEngine.MonoBehaviour
                         }
                     }
                 }
-                else if ((num % 2) != 0)
+                else if ((rowIndex % 2) != 0)
                 {
                     if (UnityEngine.GUI.Button(r, System.String.Empty, guiSkin.customStyles[5]))
                     {
                         lastServerClickTime = UnityEngine.Time.time;
-                        selectedServer = ((RoomInfo)(roomListArray[num2])).name;
+                        selectedServer = roomListArray[roomIndex].name;
                     }
                 }
                 else if (UnityEngine.GUI.Button(r, System.String.Empty, guiSkin.customStyles[6]))
                 {
                     lastServerClickTime = UnityEngine.Time.time;
-                    selectedServer = ((RoomInfo)(roomListArray[num2])).name;
+                    selectedServer = roomListArray[roomIndex].name;
                 }
                 UnityEngine.GUILayout.BeginHorizontal();
-                UnityEngine.GUILayout.Label(((RoomInfo)(roomListArray[num2])).name, guiSkin.customStyles[48], new UnityEngine.GUILayoutOption[] {(UnityEngine.GUILayout.Width(225))});
+                UnityEngine.GUILayout.Label(roomListArray[roomIndex].name, guiSkin.customStyles[48], new UnityEngine.GUILayoutOption[] {(UnityEngine.GUILayout.Width(225))});
                 UnityEngine.GUILayout.FlexibleSpace();
-                UnityEngine.GUILayout.Label(((((RoomInfo)(roomListArray[num2])).customProperties["mapName"]).ToString()), new UnityEngine.GUILayoutOption[] {(UnityEngine.GUILayout.Width(125))});
+                UnityEngine.GUILayout.Label(roomListArray[roomIndex].customProperties["mapName"].ToString(), new UnityEngine.GUILayoutOption[] {(UnityEngine.GUILayout.Width(125))});
                 UnityEngine.GUILayout.FlexibleSpace();
-                UnityEngine.GUILayout.Label(((((RoomInfo)(roomListArray[num2])).customProperties["gameType"]).ToString()), new UnityEngine.GUILayoutOption[] {(UnityEngine.GUILayout.Width(125))});
+                UnityEngine.GUILayout.Label(roomListArray[roomIndex].customProperties["gameType"].ToString(), new UnityEngine.GUILayoutOption[] {(UnityEngine.GUILayout.Width(125))});
                 UnityEngine.GUILayout.FlexibleSpace();
-                UnityEngine.GUILayout.Label((("") + (((RoomInfo)(roomListArray[num2])).playerCount) + ("/") + (((RoomInfo)(roomListArray[num2])).maxPlayers)), new UnityEngine.GUILayoutOption[] {(UnityEngine.GUILayout.Width(75))});
+                UnityEngine.GUILayout.Label((("") + (roomListArray[roomIndex].playerCount) + ("/") + (roomListArray[roomIndex].maxPlayers)), new UnityEngine.GUILayoutOption[] {(UnityEngine.GUILayout.Width(75))});
                 UnityEngine.GUILayout.FlexibleSpace();
-                if (!System.Object.Equals(((RoomInfo)(roomListArray[num2])).customProperties["password"], System.String.Empty) && ((RoomInfo)(roomListArray[num2])).customProperties.ContainsKey("password"))
+                if (!System.Object.Equals(roomListArray[roomIndex].customProperties["password"], System.String.Empty) && roomListArray[roomIndex].customProperties.ContainsKey("password"))
                 {
                     UnityEngine.GUILayout.Label("X", new UnityEngine.GUILayoutOption[] {(UnityEngine.GUILayout.Width(50))});
                 }
@@ -729,8 +727,8 @@ public class ButtonControl : UnityEngine.MonoBehaviour
                 }
                 UnityEngine.GUILayout.FlexibleSpace();
                 UnityEngine.GUILayout.EndHorizontal();
-                num++;
-                num2++;
+                rowIndex++;
+                roomIndex++;
                 continue;
             }
         }
@@ -749,8 +747,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         var cntRect = default(UnityEngine.Rect);
         UnityEngine.Color defaultColor = UnityEngine.GUI.color;
         UnityEngine.GUI.color = UnityEngine.Color.black;
-        var pingStyle = new UnityEngine.GUIStyle();
-        pingStyle = guiSkin.GetStyle("Label");
+        var pingStyle = guiSkin.GetStyle("Label");
         UnityEngine.Vector2 pingOffset = pingStyle.contentOffset;
         pingOffset.y = 6;
         pingStyle.contentOffset = pingOffset;
@@ -759,17 +756,17 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         if (gameRules.myPing <= 199)
         {
             UnityEngine.GUI.color = UnityEngine.Color.green;
-            UnityEngine.GUI.Label(new UnityEngine.Rect(((float)(cntRect.x - 1)), ((float)(cntRect.y - 1)), ((float)(cntRect.width)), ((float)(cntRect.height))), ((("Latency: ") + (GetMyPhotonPing())) + ("ms")), pingStyle);
+            UnityEngine.GUI.Label(new UnityEngine.Rect(cntRect.x - 1, cntRect.y - 1, cntRect.width, cntRect.height), ((("Latency: ") + (GetMyPhotonPing())) + ("ms")), pingStyle);
         }
         else if (gameRules.myPing <= 399)
         {
             UnityEngine.GUI.color = UnityEngine.Color.yellow;
-            UnityEngine.GUI.Label(new UnityEngine.Rect(((float)(cntRect.x - 1)), ((float)(cntRect.y - 1)), ((float)(cntRect.width)), ((float)(cntRect.height))), ((("Latency: ") + (GetMyPhotonPing())) + ("ms")), pingStyle);
+            UnityEngine.GUI.Label(new UnityEngine.Rect(cntRect.x - 1, cntRect.y - 1, cntRect.width, cntRect.height), ((("Latency: ") + (GetMyPhotonPing())) + ("ms")), pingStyle);
         }
         else
         {
             UnityEngine.GUI.color = UnityEngine.Color.red;
-            UnityEngine.GUI.Label(new UnityEngine.Rect(((float)(cntRect.x - 1)), ((float)(cntRect.y - 1)), ((float)(cntRect.width)), ((float)(cntRect.height))), ((("Latency: ") + (GetMyPhotonPing())) + ("ms")), pingStyle);
+            UnityEngine.GUI.Label(new UnityEngine.Rect(cntRect.x - 1, cntRect.y - 1, cntRect.width, cntRect.height), ((("Latency: ") + (GetMyPhotonPing())) + ("ms")), pingStyle);
         }
         UnityEngine.GUI.color = defaultColor;
         pingOffset = pingStyle.contentOffset;

@@ -228,20 +228,20 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         }
         StartCoroutine_Auto(CheckGameVersion());
         object[] objectArray = UnityEngine.Resources.LoadAll("Loading", typeof(UnityEngine.Texture2D));
-        loading = ((UnityEngine.Texture2D[])(new UnityEngine.Texture2D[UnityScript.Lang.Extensions.get_length(((System.Array)(objectArray)))]));
-        var num = 0;
-        while (num < UnityScript.Lang.Extensions.get_length(((System.Array)(loading))))
+        loading = new UnityEngine.Texture2D[objectArray.Length];
+        var textureIndex = 0;
+        while (textureIndex < loading.Length)
         {
-            object loadedObject = objectArray[num];
+            object loadedObject = objectArray[textureIndex];
             if (!(loadedObject is UnityEngine.Texture2D)) loadedObject = Boo.Lang.Runtime.RuntimeServices.Coerce(loadedObject, typeof(UnityEngine.Texture2D));
-            loading[num] = ((UnityEngine.Texture2D)(loadedObject));
-            num++;
+            loading[textureIndex] = ((UnityEngine.Texture2D)(loadedObject));
+            textureIndex++;
         }
         qRect = (new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2 - 75)), ((float)(UnityEngine.Screen.height / 2)), 200f, 0f));
         sRect = (new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2)), ((float)(UnityEngine.Screen.height / 2)), 0f, 0f));
         cRect = (new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2)), ((float)(UnityEngine.Screen.height / 2)), 0f, 0f));
         oRect = (new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2)), ((float)(UnityEngine.Screen.height / 2)), 658f, 0f));
-        fRect = (new UnityEngine.Rect(((float)0), ((float)0), ((float)UnityEngine.Screen.width), ((float)UnityEngine.Screen.height)));
+        fRect = (new UnityEngine.Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height));
         lRect = (new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2 - 75)), ((float)(UnityEngine.Screen.height / 2)), 200f, 0f));
         uRect = (new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2)), ((float)(UnityEngine.Screen.height / 2)), 658f, 0f));
         LoadOptions();
@@ -399,7 +399,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         UnityEngine.GUI.skin = guiSkin;
         if (needName)
         {
-            UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(((float)0), ((float)0), ((float)UnityEngine.Screen.width), ((float)UnityEngine.Screen.height)), blackBG, UnityEngine.ScaleMode.StretchToFill, true);
+            UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), blackBG, UnityEngine.ScaleMode.StretchToFill, true);
             UnityEngine.GUILayout.BeginArea(new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2 - 200)), ((float)(UnityEngine.Screen.height / 2 - 50)), 400f, 400f));
             UnityEngine.GUILayout.BeginVertical();
             UnityEngine.GUILayout.Label("New player detected, please provide a name.", new UnityEngine.GUILayoutOption[] {});
@@ -421,12 +421,12 @@ public class ButtonControl : UnityEngine.MonoBehaviour
             {
                 ButtonControl.displayName = "Unknown Soldier";
             }
-            if (UnityEngine.GUI.changed && UnityScript.Lang.Extensions.get_length(ButtonControl.displayName) > 0)
+            if (UnityEngine.GUI.changed && ButtonControl.displayName.Length > 0)
             {
                 PhotonNetwork.playerName = ButtonControl.displayName;
             }
             UnityEngine.GUILayout.EndHorizontal();
-            if (UnityScript.Lang.Extensions.get_length(ButtonControl.displayName) < 5 || ButtonControl.displayName == "Unknown Soldier")
+            if (ButtonControl.displayName.Length < 5 || ButtonControl.displayName == "Unknown Soldier")
             {
                 UnityEngine.GUILayout.Space(5);
                 UnityEngine.GUILayout.Label("* Player name must be 5 or more characters long.", new UnityEngine.GUILayoutOption[] {});
@@ -450,7 +450,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         }
         else
         {
-            UnityEngine.GUILayout.BeginArea(new UnityEngine.Rect(((float)0), ((float)0), ((float)UnityEngine.Screen.width), ((float)UnityEngine.Screen.height)));
+            UnityEngine.GUILayout.BeginArea(new UnityEngine.Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height));
             UnityEngine.GUILayout.FlexibleSpace();
             UnityEngine.GUILayout.BeginHorizontal();
             GUILayout.FlexibleSpace();
@@ -496,8 +496,8 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         }
         if (warningBanner == true)
         {
-            UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(((float)0), ((float)0), ((float)UnityEngine.Screen.width), 75f), red, UnityEngine.ScaleMode.StretchToFill, true);
-            UnityEngine.GUI.Label(new UnityEngine.Rect(((float)0), 15f, ((float)UnityEngine.Screen.width), 60f), errorBannerText, guiSkin.customStyles[45]);
+            UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(0, 0, UnityEngine.Screen.width, 75f), red, UnityEngine.ScaleMode.StretchToFill, true);
+            UnityEngine.GUI.Label(new UnityEngine.Rect(0, 15f, UnityEngine.Screen.width, 60f), errorBannerText, guiSkin.customStyles[45]);
             if (UnityEngine.GUI.Button(new UnityEngine.Rect((UnityEngine.Screen.width / 2) - 100, 48f, 200f, 25f), "Dismiss") == true)
             {
                 warningBanner = false;
@@ -505,7 +505,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         }
         if (enterServerPassword == true)
         {
-            UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(((float)0), ((float)0), ((float)UnityEngine.Screen.width), ((float)UnityEngine.Screen.height)), blackBG, UnityEngine.ScaleMode.StretchToFill, true);
+            UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), blackBG, UnityEngine.ScaleMode.StretchToFill, true);
             UnityEngine.GUILayout.BeginArea(new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2 - 175)), ((float)(UnityEngine.Screen.height / 2 - 50)), 350f, 250f));
             UnityEngine.Color storedColor = UnityEngine.GUI.color;
             UnityEngine.GUI.color = UnityEngine.Color.red;
@@ -586,7 +586,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         UnityEngine.GUILayout.Label(loading[loadingIndex], new UnityEngine.GUILayoutOption[] {(UnityEngine.GUILayout.Width(175))});
         if (quickPlayAttempts <= 0)
         {
-            if (((System.Array)PhotonNetwork.GetRoomList()).Length == 0)
+            if (PhotonNetwork.GetRoomList().Length == 0)
             {
                 UnityEngine.GUILayout.Label("No games currently hosted.", new UnityEngine.GUILayoutOption[] {});
             }
@@ -632,7 +632,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         scrollPos = UnityEngine.GUILayout.BeginScrollView(scrollPos, false, false, guiSkin.GetStyle("horizontalscrollbar"), guiSkin.GetStyle("verticalscrollbar"), guiSkin.GetStyle("Box"), new UnityEngine.GUILayoutOption[] {(UnityEngine.GUILayout.Width(630)), (UnityEngine.GUILayout.MaxHeight(390)), (UnityEngine.GUILayout.MinHeight(350))});
         System.Int32 plyrCount = 0;
         System.Int32 plyrMax = 0;
-        if (((System.Array)PhotonNetwork.GetRoomList()).Length == 0)
+        if (PhotonNetwork.GetRoomList().Length == 0)
         {
             UnityEngine.GUILayout.Space(5);
             UnityEngine.GUILayout.Label("No games hosted...", new UnityEngine.GUILayoutOption[] {});
@@ -874,12 +874,12 @@ public class ButtonControl : UnityEngine.MonoBehaviour
             gameRules.roundMinutes = UnityEngine.Mathf.Clamp(gameRules.roundMinutes, 1, 25);
             UnityEngine.GUI.SetNextControlName("round time");
             displayMinutes = UnityEngine.GUILayout.TextField(StripNonNumerics(displayMinutes), new UnityEngine.GUILayoutOption[] {(UnityEngine.GUILayout.MaxWidth(40))});
-            if (UnityScript.Lang.Extensions.get_length(displayMinutes) > 0 && UnityEngine.GUI.GetNameOfFocusedControl() == "round time")
+            if (displayMinutes.Length > 0 && UnityEngine.GUI.GetNameOfFocusedControl() == "round time")
             {
                 gameRules.roundMinutes = UnityEngine.Mathf.Clamp(UnityScript.Lang.UnityBuiltins.parseInt(displayMinutes), 1, 25);
                 displayMinutes = ((UnityEngine.Mathf.Clamp(UnityScript.Lang.UnityBuiltins.parseInt(displayMinutes), 1, 25))).ToString();
             }
-            else if (UnityScript.Lang.Extensions.get_length(displayMinutes) == 0 && UnityEngine.GUI.GetNameOfFocusedControl() != "round time")
+            else if (displayMinutes.Length == 0 && UnityEngine.GUI.GetNameOfFocusedControl() != "round time")
             {
                 gameRules.roundMinutes = 3;
                 displayMinutes = ((("") + (3)));
@@ -897,7 +897,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         }
         UnityEngine.GUI.SetNextControlName("player limit");
         displayLimit = UnityEngine.GUILayout.TextField(StripNonNumerics(displayLimit), new UnityEngine.GUILayoutOption[] {(UnityEngine.GUILayout.MaxWidth(40))});
-        if (UnityScript.Lang.Extensions.get_length(displayLimit) > 0 && UnityEngine.GUI.GetNameOfFocusedControl() == "player limit")
+        if (displayLimit.Length > 0 && UnityEngine.GUI.GetNameOfFocusedControl() == "player limit")
         {
             gameRules.playerLimit = UnityEngine.Mathf.Clamp(UnityScript.Lang.UnityBuiltins.parseInt(displayLimit), 1, 14);
             displayLimit = ((UnityEngine.Mathf.Clamp(UnityScript.Lang.UnityBuiltins.parseInt(displayLimit), 1, 14))).ToString();
@@ -907,7 +907,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
                 gameRules.playerLimit = UnityEngine.Mathf.Clamp(gameRules.playerLimit, 1, 4);
             }
         }
-        else if (UnityScript.Lang.Extensions.get_length(displayLimit) == 0 && UnityEngine.GUI.GetNameOfFocusedControl() != "player limit")
+        else if (displayLimit.Length == 0 && UnityEngine.GUI.GetNameOfFocusedControl() != "player limit")
         {
             gameRules.playerLimit = 1;
             displayLimit = ((("") + (1)));
@@ -961,7 +961,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         UnityEngine.GUILayout.EndHorizontal();
         UnityEngine.GUILayout.Space(10);
         selGridInt = UnityEngine.GUILayout.SelectionGrid(selGridInt, selStrings, 2, new UnityEngine.GUILayoutOption[] {});
-        if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator((int)gameRules._gameType, selGridInt) == false)
+        if ((int)gameRules._gameType != selGridInt)
         {
             gameRules.GameTypeSet(selGridInt);
             if (gameRules._gameType == GameType.Zombies)
@@ -1158,7 +1158,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
             {
                 ButtonControl.displayName = "Unknown Soldier";
             }
-            if (UnityScript.Lang.Extensions.get_length(ButtonControl.displayName) < 5 || ButtonControl.displayName == "Unknown Soldier")
+            if (ButtonControl.displayName.Length < 5 || ButtonControl.displayName == "Unknown Soldier")
             {
                 UnityEngine.GUILayout.Space(5);
                 UnityEngine.GUILayout.Label("* Player name must be 5 or more characters long.", new UnityEngine.GUILayoutOption[] {});
@@ -1219,18 +1219,18 @@ public class ButtonControl : UnityEngine.MonoBehaviour
             GUILayout.FlexibleSpace();
             UnityEngine.GUILayout.Label("Fullscreen Resolution", new UnityEngine.GUILayoutOption[] {});
             fullScreenScroll = UnityEngine.GUILayout.BeginScrollView(fullScreenScroll, false, false, guiSkin.GetStyle("horizontalscrollbar"), guiSkin.GetStyle("verticalscrollbar"), guiSkin.GetStyle("Box"), new UnityEngine.GUILayoutOption[] {(UnityEngine.GUILayout.Width(150)), (UnityEngine.GUILayout.MaxHeight(85))});
-            var num = 0;
-            var num2 = 0;
+            var resolutionIndex = 0;
+            var buttonIndex = 0;
             var resolutionsArray = resolutions;
-            var resolutionsLength = ((System.Array)resolutionsArray).Length;
-            while (num2 < resolutionsLength)
+            var resolutionsLength = resolutionsArray.Length;
+            while (buttonIndex < resolutionsLength)
             {
-                if (UnityEngine.GUILayout.Button((("") + (resolutionsArray[num2].width) + ("x") + (resolutionsArray[num2].height)), new UnityEngine.GUILayoutOption[] {}))
+                if (UnityEngine.GUILayout.Button((("") + (resolutionsArray[buttonIndex].width) + ("x") + (resolutionsArray[buttonIndex].height)), new UnityEngine.GUILayoutOption[] {}))
                 {
-                    UnityEngine.Screen.SetResolution(resolutions[num].width, resolutions[num].height, true);
+                    UnityEngine.Screen.SetResolution(resolutions[resolutionIndex].width, resolutions[resolutionIndex].height, true);
                 }
-                num++;
-                num2++;
+                resolutionIndex++;
+                buttonIndex++;
             }
             UnityEngine.GUILayout.EndScrollView();
             GUILayout.FlexibleSpace();
@@ -1590,8 +1590,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
     }
     public virtual System.Boolean CheckGameTypes(System.String g)
     {
-        var truthy = true;
-        return (string.Equals(g, ("Deathmatch")) ? dmFilter == truthy : string.Equals(g, ("TeamDeathmatch")) ? tdmFilter == truthy : string.Equals(g, ("CaptureTheFlag")) ? ctfFilter == truthy : string.Equals(g, ("SearchAndDestroy")) ? sdFilter == truthy : string.Equals(g, ("LastManStanding")) ? lmsFilter == truthy : string.Equals(g, ("Zombies")) ? zombiesFilter == truthy : false);
+        return (string.Equals(g, ("Deathmatch")) ? dmFilter : string.Equals(g, ("TeamDeathmatch")) ? tdmFilter : string.Equals(g, ("CaptureTheFlag")) ? ctfFilter : string.Equals(g, ("SearchAndDestroy")) ? sdFilter : string.Equals(g, ("LastManStanding")) ? lmsFilter : string.Equals(g, ("Zombies")) ? zombiesFilter : false);
     }
     public virtual void  OnJoinedRoom()
     {
@@ -1621,16 +1620,16 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         searching = false;
         connecting = false;
         postProcessControl.Model(false);
-        var num = 0;
-        object[] roomListArray = PhotonNetwork.GetRoomList();
-        var roomListLength = ((System.Array)roomListArray).Length;
-        while (num < roomListLength)
+        var roomIndex = 0;
+        RoomInfo[] roomListArray = PhotonNetwork.GetRoomList();
+        var roomListLength = roomListArray.Length;
+        while (roomIndex < roomListLength)
         {
-            if (((RoomInfo)(roomListArray[num])).name == selectedServer)
+            if (roomListArray[roomIndex].name == selectedServer)
             {
                 serverStillHosted = true;
             }
-            num++;
+            roomIndex++;
         }
         if (serverStillHosted)
         {
@@ -1705,7 +1704,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         while (searching == true || connecting == true)
         {
             loadingIndex = (loadingIndex + 1);
-            if (loadingIndex > UnityScript.Lang.Extensions.get_length(((System.Array)(loading))) - 1)
+            if (loadingIndex > loading.Length - 1)
             {
                 loadingIndex = 0;
             }
@@ -1733,11 +1732,11 @@ public class ButtonControl : UnityEngine.MonoBehaviour
     {
         System.String returnStr = System.String.Empty;
         var index = 0;
-        while (index < UnityScript.Lang.Extensions.get_length(inputString))
+        while (index < inputString.Length)
         {
             var subStr = inputString.Substring(index, 1);
-            var num = default(System.Int32);
-            if (System.Int32.TryParse(subStr, out num))
+            var digit = default(System.Int32);
+            if (System.Int32.TryParse(subStr, out digit))
             {
                 returnStr = (returnStr) + (subStr);
             }

@@ -1471,9 +1471,9 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         lRect.x = UnityEngine.Screen.width / 2 - lRect.width / 2;
         lRect.y = UnityEngine.Screen.height / 2 - lRect.height / 2;
     }
-    public virtual System.Boolean CheckFilters(System.String g, System.Int32 p, System.Int32 m)
+    public virtual System.Boolean CheckFilters(System.String gameType, System.Int32 playerCount, System.Int32 maxPlayers)
     {
-        if (emptyFilter && fullFilter && CheckGameTypes(g))
+        if (emptyFilter && fullFilter && CheckGameTypes(gameType))
         {
             return true;
         }
@@ -1481,9 +1481,9 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         {
             if (emptyFilter)
             {
-                if (p == 0)
+                if (playerCount == 0)
                 {
-                    if (CheckGameTypes(g))
+                    if (CheckGameTypes(gameType))
                     {
                         return true;
                     }
@@ -1495,16 +1495,16 @@ public class ButtonControl : UnityEngine.MonoBehaviour
             }
             else
             {
-                if (p == 0)
+                if (playerCount == 0)
                 {
                     return false;
                 }
             }
             if (fullFilter)
             {
-                if (p == m)
+                if (playerCount == maxPlayers)
                 {
-                    if (CheckGameTypes(g))
+                    if (CheckGameTypes(gameType))
                     {
                         return true;
                     }
@@ -1516,12 +1516,12 @@ public class ButtonControl : UnityEngine.MonoBehaviour
             }
             else
             {
-                if (p == m)
+                if (playerCount == maxPlayers)
                 {
                     return false;
                 }
             }
-            return CheckGameTypes(g);
+            return CheckGameTypes(gameType);
         }
     }
     public virtual System.Collections.IEnumerator StreamAndJoinRoom(System.String room)
@@ -1588,9 +1588,9 @@ public class ButtonControl : UnityEngine.MonoBehaviour
             "autoBalance"};
         PhotonNetwork.CreateRoom(room, true, true, gameRules.playerLimit, createServerStuff, toArray);
     }
-    public virtual System.Boolean CheckGameTypes(System.String g)
+    public virtual System.Boolean CheckGameTypes(System.String gameType)
     {
-        return (string.Equals(g, ("Deathmatch")) ? dmFilter : string.Equals(g, ("TeamDeathmatch")) ? tdmFilter : string.Equals(g, ("CaptureTheFlag")) ? ctfFilter : string.Equals(g, ("SearchAndDestroy")) ? sdFilter : string.Equals(g, ("LastManStanding")) ? lmsFilter : string.Equals(g, ("Zombies")) ? zombiesFilter : false);
+        return (string.Equals(gameType, ("Deathmatch")) ? dmFilter : string.Equals(gameType, ("TeamDeathmatch")) ? tdmFilter : string.Equals(gameType, ("CaptureTheFlag")) ? ctfFilter : string.Equals(gameType, ("SearchAndDestroy")) ? sdFilter : string.Equals(gameType, ("LastManStanding")) ? lmsFilter : string.Equals(gameType, ("Zombies")) ? zombiesFilter : false);
     }
     public virtual void  OnJoinedRoom()
     {

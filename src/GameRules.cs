@@ -40,7 +40,7 @@ public class GameRules : MonoBehaviour
     {
         photonView = PhotonView.Get(this);
         photonView.viewID = new PhotonViewID(200, null);
-        UnityEngine.Object.DontDestroyOnLoad(((Component)(this)).gameObject);
+        UnityEngine.Object.DontDestroyOnLoad(gameObject);
         gameStarted = false;
     }
 
@@ -66,7 +66,7 @@ public class GameRules : MonoBehaviour
         playerCamera = ((PlayerCamera)(Camera.main.GetComponent(typeof(PlayerCamera))));
         playerHud = ((PlayerHUD)(playerCamera.GetComponent(typeof(PlayerHUD))));
         endGameCamera = ((EndGameCamera)(playerCamera.GetComponent(typeof(EndGameCamera))));
-        ((Behaviour)(endGameCamera)).enabled = false;
+        endGameCamera.enabled = false;
         roundStartCountdown = 10;
         gameStarted = false;
     }
@@ -127,10 +127,10 @@ public class GameRules : MonoBehaviour
 
         // The room's players, not the player list: each round-start spawn empties that for a recount.
         int j = 0;
-        PhotonPlayer[] list2 = PhotonNetwork.playerList;
-        while (j < list2.Length)
+        PhotonPlayer[] roomPlayers = PhotonNetwork.playerList;
+        while (j < roomPlayers.Length)
         {
-            if ((int)list2[j].customProperties["team"] != -1) numberOfPeopleAlive++;
+            if ((int)roomPlayers[j].customProperties["team"] != -1) numberOfPeopleAlive++;
             yield return null;
             j++;
         }
@@ -313,11 +313,11 @@ public class GameRules : MonoBehaviour
         {
             if(gameSetup.playerList.Length > 0)
             {
-                Transform player2 = this.GetBestPlayer();
-                if (player2 != endGameCamera.spectate)
+                Transform bestPlayer = this.GetBestPlayer();
+                if (bestPlayer != endGameCamera.spectate)
                 {
-                    if (player2)
-                        PlayerGUI.winner = player2.name + " Wins";
+                    if (bestPlayer)
+                        PlayerGUI.winner = bestPlayer.name + " Wins";
                     else
                         PlayerGUI.winner = "Game Over";
                 }
@@ -325,60 +325,60 @@ public class GameRules : MonoBehaviour
                 {
                     PlayerGUI.winner = "Tie Game";
                 }
-                if (player2 && player2.name == PhotonNetwork.playerName) won = true;
+                if (bestPlayer && bestPlayer.name == PhotonNetwork.playerName) won = true;
             }
             else
                 PlayerGUI.winner = "Game Over";
         }
         else if (_gameType == GameType.SearchAndDestroy)
         {
-            int winningTeam2 = this.GetWinningTeam();
-            if (winningTeam2 == 0)
+            int winningTeam = this.GetWinningTeam();
+            if (winningTeam == 0)
             {
-                Transform player4 = this.GetBestPlayer();
-                this.SetEndTarget(player4);
-                if (player4)
+                Transform bestPlayer = this.GetBestPlayer();
+                this.SetEndTarget(bestPlayer);
+                if (bestPlayer)
                     PlayerGUI.winner = "Tie Game";
             }
-            else if (winningTeam2 == 1)
+            else if (winningTeam == 1)
             {
                 PlayerGUI.winner = "Marines Win";
                 if (gameSetup.playerList.Length > 0)
                     this.SetEndTarget(gameSetup.insurgentCom.transform);
-                Debug.Log("WinningTeamSD = " + winningTeam2 + " | " + "gameSetup.team = " + GameSetup.team);
-                if (winningTeam2 == GameSetup.team) won = true;
+                Debug.Log("WinningTeamSD = " + winningTeam + " | " + "gameSetup.team = " + GameSetup.team);
+                if (winningTeam == GameSetup.team) won = true;
             }
-            else if (winningTeam2 == 2)
+            else if (winningTeam == 2)
             {
                 PlayerGUI.winner = "Insurgents Win";
                 if (gameSetup.playerList.Length > 0)
                     this.SetEndTarget(gameSetup.marineCom.transform);
-                Debug.Log("WinningTeamSD = " + winningTeam2 + " | " + "gameSetup.team = " + GameSetup.team);
-                if (winningTeam2 == GameSetup.team) won = true;
+                Debug.Log("WinningTeamSD = " + winningTeam + " | " + "gameSetup.team = " + GameSetup.team);
+                if (winningTeam == GameSetup.team) won = true;
             }
 
         }
         else if (_gameType == GameType.TeamDeathmatch || _gameType == GameType.CaptureTheFlag)
         {
-            int winningTeam3 = this.GetWinningTeam();
-            if (winningTeam3 == 0)
+            int winningTeam = this.GetWinningTeam();
+            if (winningTeam == 0)
             {
                 PlayerGUI.winner = "Tie Game";
             }
-            else if (winningTeam3 == 1)
+            else if (winningTeam == 1)
             {
                 PlayerGUI.winner = "Marines Win";
-                Debug.Log("WinningTeam = " + winningTeam3 + " | " + "gameSetup.team = " + GameSetup.team);
-                if (winningTeam3 == GameSetup.team) won = true;
+                Debug.Log("WinningTeam = " + winningTeam + " | " + "gameSetup.team = " + GameSetup.team);
+                if (winningTeam == GameSetup.team) won = true;
             }
-            else if (winningTeam3 == 2)
+            else if (winningTeam == 2)
             {
                 PlayerGUI.winner = "Insurgents Win";
-                Debug.Log("WinningTeam = " + winningTeam3 + " | " + "gameSetup.team = " + GameSetup.team);
-                if (winningTeam3 == GameSetup.team) won = true;
+                Debug.Log("WinningTeam = " + winningTeam + " | " + "gameSetup.team = " + GameSetup.team);
+                if (winningTeam == GameSetup.team) won = true;
             }
             if (gameSetup.playerList.Length > 0)
-                this.SetEndTarget(this.GetBestPlayer(winningTeam3));
+                this.SetEndTarget(this.GetBestPlayer(winningTeam));
         }
         else if (_gameType == GameType.LastManStanding)
         {
@@ -386,16 +386,16 @@ public class GameRules : MonoBehaviour
 
             if (gameSetup.playerList.Length > 0)
             {
-                Transform player3 = this.GetBestLMSPlayer();
-                if (player3 != endGameCamera.spectate)
-                    if (player3)
-                        PlayerGUI.winner = player3.name + " Wins";
+                Transform bestPlayer = this.GetBestLMSPlayer();
+                if (bestPlayer != endGameCamera.spectate)
+                    if (bestPlayer)
+                        PlayerGUI.winner = bestPlayer.name + " Wins";
                     else
                         PlayerGUI.winner = "Game Over";
                 else
                     PlayerGUI.winner = "Tie Game";
 
-                if (player3 && player3.name == PhotonNetwork.playerName)
+                if (bestPlayer && bestPlayer.name == PhotonNetwork.playerName)
                     won = true;
             }
             else
@@ -414,7 +414,7 @@ public class GameRules : MonoBehaviour
     {
         PlayerNode player = null;
         int kills = 0;
-        int num = 0;
+        int previousBest = 0;
         PlayerNode[] array = gameSetup.playerList;
         for (int i = 0, length = array.Length; i < length; ++i)
         {
@@ -423,19 +423,19 @@ public class GameRules : MonoBehaviour
             {
                 if (node.kills >= kills)
                 {
-                    num = kills;
+                    previousBest = kills;
                     player = node;
                     kills = node.kills;
                 }
             }
             else if (node.objectivePoints >= kills)
             {
-                num = kills;
+                previousBest = kills;
                 player = node;
                 kills = node.objectivePoints;
             }
         }
-        if (kills == num)
+        if (kills == previousBest)
         {
             PlayerGUI.winner = "Tie Game";
             return endGameCamera.spectate;
@@ -499,7 +499,7 @@ public class GameRules : MonoBehaviour
         else
         {
             PlayerNode player = null;
-            int num = 0;
+            int bestScore = 0;
             PlayerNode[] array = gameSetup.playerList;
             for (int i = 0, length = array.Length; i < length; ++i)
             {
@@ -510,19 +510,19 @@ public class GameRules : MonoBehaviour
                 }
                 if (_gameType == GameType.Deathmatch || _gameType == GameType.TeamDeathmatch)
                 {
-                    if (element.kills >= num)
+                    if (element.kills >= bestScore)
                     {
                         player = element;
-                        num = element.kills;
+                        bestScore = element.kills;
                     }
                 }
-                else if (element.objectivePoints >= num)
+                else if (element.objectivePoints >= bestScore)
                 {
                     player = element;
-                    num = element.objectivePoints;
+                    bestScore = element.objectivePoints;
                 }
             }
-            if (RuntimeServices.EqualityOperator(player, null) || GameObject.Find(player.name) == null)
+            if (player == null || GameObject.Find(player.name) == null)
             {
                 endGameCamera.shouldSpectate = true;
                 return endGameCamera.spectate;

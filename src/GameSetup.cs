@@ -308,8 +308,8 @@ public class GameSetup : MonoBehaviour {
     {
         int spawnNumber = 0;
         int classNumber;
-        int X;
-        PlayerControl[] player;
+        int randomTeam;
+        PlayerControl[] players;
         if (gameRules)
         {
             if (localRef)
@@ -336,7 +336,7 @@ public class GameSetup : MonoBehaviour {
             {
                 if (t == 1)
                 {
-                    localRef = PhotonNetwork.Instantiate(((UnityEngine.Object)PlayerManager.marinePrefab[classNumber]).name, ((Component)gameRules.spawnPoints[spawnNumber]).transform.position, ((Component)gameRules.spawnPoints[spawnNumber]).transform.rotation, 0);
+                    localRef = PhotonNetwork.Instantiate(PlayerManager.marinePrefab[classNumber].name, gameRules.spawnPoints[spawnNumber].transform.position, gameRules.spawnPoints[spawnNumber].transform.rotation, 0);
                     playerGUI.StartCoroutine(playerGUI.WeaponSelect(localRef.transform, classNumber));
                     team = 1;
                     playerStats["team"] = 0;
@@ -344,7 +344,7 @@ public class GameSetup : MonoBehaviour {
                 }
                 else if (t == 2)
                 {
-                    localRef = PhotonNetwork.Instantiate(((UnityEngine.Object)PlayerManager.insurgentPrefab[classNumber]).name, ((Component)gameRules.spawnPoints[spawnNumber]).transform.position, ((Component)gameRules.spawnPoints[spawnNumber]).transform.rotation, 0);
+                    localRef = PhotonNetwork.Instantiate(PlayerManager.insurgentPrefab[classNumber].name, gameRules.spawnPoints[spawnNumber].transform.position, gameRules.spawnPoints[spawnNumber].transform.rotation, 0);
                     playerGUI.StartCoroutine(playerGUI.WeaponSelect(localRef.transform, classNumber));
                     team = 2;
                     playerStats["team"] = 0;
@@ -367,16 +367,16 @@ public class GameSetup : MonoBehaviour {
                         }
                         else
                         {
-                            X = UnityEngine.Random.Range(1, 3);
-                            if (X == 3)
+                            randomTeam = UnityEngine.Random.Range(1, 3);
+                            if (randomTeam == 3)
                             {
                                 StartCoroutine(Spawn(3));
                                 yield break;
                             }
                             else
                             {
-                                Debug.Log(string.Empty + "Random team: " + X);
-                                StartCoroutine(Spawn(X));
+                                Debug.Log(string.Empty + "Random team: " + randomTeam);
+                                StartCoroutine(Spawn(randomTeam));
                             }
                         }
                     }
@@ -386,7 +386,7 @@ public class GameSetup : MonoBehaviour {
             {
                 if (t == 1)
                 {
-                    localRef = PhotonNetwork.Instantiate(((UnityEngine.Object)PlayerManager.marinePrefab[classNumber]).name, ((Component)gameRules.spawnPoints[spawnNumber]).transform.position, ((Component)gameRules.spawnPoints[spawnNumber]).transform.rotation, 0);
+                    localRef = PhotonNetwork.Instantiate(PlayerManager.marinePrefab[classNumber].name, gameRules.spawnPoints[spawnNumber].transform.position, gameRules.spawnPoints[spawnNumber].transform.rotation, 0);
                     playerGUI.StartCoroutine(playerGUI.WeaponSelect(localRef.transform, classNumber));
                     team = 1;
                     playerStats["team"] = 1;
@@ -394,7 +394,7 @@ public class GameSetup : MonoBehaviour {
                 }
                 else if (t == 2)
                 {
-                    localRef = PhotonNetwork.Instantiate(((UnityEngine.Object)PlayerManager.insurgentPrefab[classNumber]).name, ((Component)gameRules.spawnPoints[spawnNumber]).transform.position, ((Component)gameRules.spawnPoints[spawnNumber]).transform.rotation, 0);
+                    localRef = PhotonNetwork.Instantiate(PlayerManager.insurgentPrefab[classNumber].name, gameRules.spawnPoints[spawnNumber].transform.position, gameRules.spawnPoints[spawnNumber].transform.rotation, 0);
                     playerGUI.StartCoroutine(playerGUI.WeaponSelect(localRef.transform, classNumber));
                     team = 2;
                     playerStats["team"] = 2;
@@ -426,7 +426,7 @@ public class GameSetup : MonoBehaviour {
             else if (gameRules._gameType == GameType.Zombies)
                 if (t == 1)
                 {
-                    localRef = PhotonNetwork.Instantiate(((UnityEngine.Object)PlayerManager.marinePrefab[classNumber]).name, ((Component)gameRules.spawnPoints[spawnNumber]).transform.position, ((Component)gameRules.spawnPoints[spawnNumber]).transform.rotation, 0);
+                    localRef = PhotonNetwork.Instantiate(PlayerManager.marinePrefab[classNumber].name, gameRules.spawnPoints[spawnNumber].transform.position, gameRules.spawnPoints[spawnNumber].transform.rotation, 0);
                     playerGUI.StartCoroutine(playerGUI.WeaponSelect(localRef.transform, classNumber));
                     team = 1;
                     playerStats["team"] = 1;
@@ -434,7 +434,7 @@ public class GameSetup : MonoBehaviour {
                 }
                 else if (t == 2)
                 {
-                    localRef = PhotonNetwork.Instantiate(((UnityEngine.Object)PlayerManager.insurgentPrefab[classNumber]).name, ((Component)gameRules.spawnPoints[spawnNumber]).transform.position, ((Component)gameRules.spawnPoints[spawnNumber]).transform.rotation, 0);
+                    localRef = PhotonNetwork.Instantiate(PlayerManager.insurgentPrefab[classNumber].name, gameRules.spawnPoints[spawnNumber].transform.position, gameRules.spawnPoints[spawnNumber].transform.rotation, 0);
                     playerGUI.StartCoroutine(playerGUI.WeaponSelect(localRef.transform, classNumber));
                     team = 1;
                     playerStats["team"] = 1;
@@ -463,8 +463,8 @@ public class GameSetup : MonoBehaviour {
                     }
                 }
             PhotonNetwork.player.SetCustomProperties(playerStats);
-            player = (PlayerControl[])UnityEngine.Object.FindObjectsOfType(typeof(PlayerControl));
-            foreach (PlayerControl control in player)
+            players = (PlayerControl[])UnityEngine.Object.FindObjectsOfType(typeof(PlayerControl));
+            foreach (PlayerControl control in players)
             {
                 control.SetPlayerInfo(control.gameObject.name, control.team);
             }

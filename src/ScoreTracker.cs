@@ -210,19 +210,19 @@ public class ScoreTracker : MonoBehaviour{
 	}
 	
 	public static int TranslateXP(int totalXP){
-				int _tempXP = 1250;
-					int _tempC = 1;				
+				int nextLevelXP = 1250;
+					int level = 1;				
 					while(true){
-									if(totalXP >= _tempXP && _tempC != 27){
-										_tempXP = (int)(_tempXP + (_tempXP * 1.5f));
-										_tempC++;
+									if(totalXP >= nextLevelXP && level != 27){
+										nextLevelXP = (int)(nextLevelXP + (nextLevelXP * 1.5f));
+										level++;
 									}
 									else{
-										AchievementManager.experienceToLevel = _tempXP;
+										AchievementManager.experienceToLevel = nextLevelXP;
 										break;
 									}
 					}		
-			return _tempC;
+			return level;
 	}
 	
 	public virtual void Main (){}

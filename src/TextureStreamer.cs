@@ -27,7 +27,7 @@ public class TextureStreamer : MonoBehaviour
 
 	public virtual IEnumerator Start()
 	{
-		if (Extensions.get_length(texturesToStream) > 0)
+		if (texturesToStream.Length > 0)
 		{
 			yield return null;
 		}
@@ -36,45 +36,45 @@ public class TextureStreamer : MonoBehaviour
 	public virtual IEnumerator UpdateTextureQuality()
 	{
 		QualitySettings.masterTextureLimit = _QualityControl.texQuality;
-		if (Extensions.get_length(texturesToStream) > 0 && !Application.isEditor)
+		if (texturesToStream.Length > 0 && !Application.isEditor)
 		{
 			yield return null;
 			if (Application.isEditor)
 			{
 				Debug.Log("Ignoring Texture Download Because We're In The Editor!");
 			}
-			StartCoroutine_Auto(StreamMapBundle(RuntimeServices.op_Addition(gameRules.mapName, "Textures")));
+			StartCoroutine_Auto(StreamMapBundle(gameRules.mapName + "Textures"));
 		}
 	}
 
 	public virtual IEnumerator StreamMapBundle(string map)
 	{
-		if (Extensions.get_length(texturesToStream) <= 0)
+		if (texturesToStream.Length <= 0)
 		{
 			yield break;
 		}
 		if (bundle == null)
 		{
-			WWW wWW = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("http://www.game-host.example/v1/", map), "_"), _QualityControl.texQuality), ".unity3d"));
-			yield return wWW;
-			if (wWW.error != null)
+			WWW download = new WWW("http://www.game-host.example/v1/" + map + "_" + _QualityControl.texQuality + ".unity3d");
+			yield return download;
+			if (download.error != null)
 			{
-				Debug.LogError(wWW.error);
+				Debug.LogError(download.error);
 				yield break;
 			}
-			bundle = wWW.assetBundle;
-			wWW.Dispose();
+			bundle = download.assetBundle;
+			download.Dispose();
 		}
 		StartCoroutine_Auto(LoadAssetBundleTextures());
 	}
 
 	public virtual IEnumerator LoadAssetBundleTextures()
 	{
-		if (Extensions.get_length(texturesToStream) <= 0)
+		if (texturesToStream.Length <= 0)
 		{
 			yield break;
 		}
-		for (int i = 0; i < Extensions.get_length(texturesToStream); i++)
+		for (int i = 0; i < texturesToStream.Length; i++)
 		{
 			StartCoroutine_Auto(ApplyTexture(i));
 			yield return new WaitForSeconds(0.25f * UnityEngine.Random.value);
@@ -85,7 +85,7 @@ public class TextureStreamer : MonoBehaviour
 
 	public virtual IEnumerator ApplyTexture(int i)
 	{
-		if (Extensions.get_length(texturesToStream) > 0 && !(texturesToStream[i] == null))
+		if (texturesToStream.Length > 0 && !(texturesToStream[i] == null))
 		{
 			Texture2D texture = (Texture2D)bundle.Load(texturesToStream[i].sharedMaterial.mainTexture.name, typeof(Texture2D));
 			yield return null;

@@ -1,7 +1,7 @@
 using System;
 using Boo.Lang.Runtime;
 using UnityEngine;
-using Types = System.Collections;
+using System.Collections;
 
 [Serializable]
 public class ZombieManager : MonoBehaviour
@@ -13,7 +13,7 @@ public class ZombieManager : MonoBehaviour
     public virtual void HostChanged()
     {
         allZombies = new System.Collections.Generic.List<BaseAI>();
-        foreach (BaseAI zombie in (BaseAI[])((object)UnityEngine.Object.FindObjectsOfType(typeof(BaseAI))))
+        foreach (BaseAI zombie in (BaseAI[])UnityEngine.Object.FindObjectsOfType(typeof(BaseAI)))
         {
             zombie.RefreshControl();
             zombie.zombieManager.Request(new ActionRequest(zombie, AIAction.PathfindingUpdate));
@@ -32,7 +32,7 @@ public class ZombieManager : MonoBehaviour
     {
         // HostChanged fills the list before calling here, so the list is created only when absent
         // and adopted zombies are kept.
-        if (RuntimeServices.EqualityOperator(allZombies, null))
+        if (allZombies == null)
         {
             allZombies = new System.Collections.Generic.List<BaseAI>();
         }
@@ -120,8 +120,8 @@ public class ZombieManager : MonoBehaviour
         // while queued are skipped.
         if (request.sender == null)
             return;
-        AIAction req = request.action;
-        if (req == AIAction.PathfindingUpdate)
+        AIAction action = request.action;
+        if (action == AIAction.PathfindingUpdate)
         {
             request.sender.SetPathfindingTarget(GetPathfindingTarget(request.sender));
             if (request.sender.attackTarget != null)
@@ -140,12 +140,12 @@ public class ZombieManager : MonoBehaviour
                 }
             }
         }
-        else if (req == AIAction.CheckForAttackTarget)
+        else if (action == AIAction.CheckForAttackTarget)
         {
-            GameObject newAttackTarget2 = FindTargetsInRangeOf((request.sender.transform).position, request.sender.visionRange);
+            GameObject newAttackTarget = FindTargetsInRangeOf(request.sender.transform.position, request.sender.visionRange);
             // The target is set only when one is found, so a null result keeps the current target.
-            if (newAttackTarget2 != null)
-                request.sender.SetAttackTarget(newAttackTarget2);
+            if (newAttackTarget != null)
+                request.sender.SetAttackTarget(newAttackTarget);
         }
         else
             Debug.LogError("Unknown AIAction was attempted processing!");
@@ -168,7 +168,7 @@ public class ZombieManager : MonoBehaviour
         // Without a living target, the zombie heads for a random waypoint. Once passedCheckpoints
         // exceeds the waypoint count, it heads for the last one. Example: 4 waypoints and
         // passedCheckpoints 5 give index 3.
-        if (!(sender.attackTarget != null) || sender.attackTargetHealth.dead)
+        if (sender.attackTarget == null || sender.attackTargetHealth.dead)
         {
             if (sender.passedCheckpoints <= (pathfindingWaypoints).Length)
                 return (pathfindingWaypoints[UnityEngine.Random.Range(0, (pathfindingWaypoints).Length)].transform).position;
@@ -178,7 +178,7 @@ public class ZombieManager : MonoBehaviour
             return sender.attackTarget.position;
     }
 
-    public virtual Types.IEnumerator WaveManager()
+    public virtual IEnumerator WaveManager()
     {
         while (true)
         {
@@ -198,7 +198,7 @@ public class ZombieManager : MonoBehaviour
         }
     }
 
-    public virtual Types.IEnumerator ActionManager()
+    public virtual IEnumerator ActionManager()
     {
         while (true)
         {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Types = System.Collections;
 
 [Serializable]
 public class ZombiePathfindingWaypoint : MonoBehaviour

@@ -35,7 +35,7 @@ public class _QualityControl : MonoBehaviour
     /// </summary>
     public virtual void Awake()
     {
-        UnityEngine.Object.DontDestroyOnLoad(((Component)this).gameObject);
+        UnityEngine.Object.DontDestroyOnLoad(gameObject);
         // Keeps the engine's texture limit at startup so texture quality can be read later without
         // querying QualitySettings.
         texQuality = QualitySettings.masterTextureLimit;
@@ -67,11 +67,11 @@ public class _QualityControl : MonoBehaviour
         // Clearing first avoids keeping entries for cameras destroyed with the previous scene.
         cameras.Clear();
         Camera[] cams = Camera.allCameras;
-        for (int i = 0; i < UnityScript.Lang.Extensions.get_length((Array)cams); i++)
+        for (int i = 0; i < cams.Length; i++)
         {
             // Preview and first-person cameras get no entry, so the effect toggles never touch
             // them.
-            if (((UnityEngine.Object)((Component)cams[i]).gameObject).name == "PreviewCamera" || ((UnityEngine.Object)((Component)cams[i]).gameObject).name == "FPSCamera")
+            if (cams[i].gameObject.name == "PreviewCamera" || cams[i].gameObject.name == "FPSCamera")
             {
                 continue;
             }
@@ -90,11 +90,11 @@ public class _QualityControl : MonoBehaviour
     /// </summary>
     public virtual void GatherEffects(int i, Camera c)
     {
-        Boo.Lang.Runtime.RuntimeServices.SetProperty(cameras[i], "cam", (object)c);
-        Boo.Lang.Runtime.RuntimeServices.SetProperty(cameras[i], "ccc", (object)(ColorCorrectionCurves)(object)((Component)c).GetComponent(typeof(ColorCorrectionCurves)));
-        Boo.Lang.Runtime.RuntimeServices.SetProperty(cameras[i], "fxaa", (object)(AntialiasingAsPostEffect)(object)((Component)c).GetComponent(typeof(AntialiasingAsPostEffect)));
-        Boo.Lang.Runtime.RuntimeServices.SetProperty(cameras[i], "vignetting", (object)(Vignetting)(object)((Component)c).GetComponent(typeof(Vignetting)));
-        Boo.Lang.Runtime.RuntimeServices.SetProperty(cameras[i], "ssao", (object)(SSAOEffect)(object)((Component)c).GetComponent(typeof(SSAOEffect)));
+        Boo.Lang.Runtime.RuntimeServices.SetProperty(cameras[i], "cam", c);
+        Boo.Lang.Runtime.RuntimeServices.SetProperty(cameras[i], "ccc", (ColorCorrectionCurves)c.GetComponent(typeof(ColorCorrectionCurves)));
+        Boo.Lang.Runtime.RuntimeServices.SetProperty(cameras[i], "fxaa", (AntialiasingAsPostEffect)c.GetComponent(typeof(AntialiasingAsPostEffect)));
+        Boo.Lang.Runtime.RuntimeServices.SetProperty(cameras[i], "vignetting", (Vignetting)c.GetComponent(typeof(Vignetting)));
+        Boo.Lang.Runtime.RuntimeServices.SetProperty(cameras[i], "ssao", (SSAOEffect)c.GetComponent(typeof(SSAOEffect)));
     }
 
     /// <summary>
@@ -224,13 +224,12 @@ public class _QualityControl : MonoBehaviour
         PlayerPrefs.SetInt("ccc", saveCCC);
         for (int i = 0; i < cameras.length; i++)
         {
-            bool newValue = c;
             object target = cameras[i];
             // The effect is fetched through a late-bound property on the list entry and its
             // enabled flag set the same way.
             object effect = UnityScript.Lang.UnityRuntimeServices.GetProperty(target, "ccc");
             if (effect != null)
-                Boo.Lang.Runtime.RuntimeServices.SetProperty(effect, "enabled", (object)newValue);
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(effect, "enabled", c);
             // Writes the fetched value back into the entry in case it was copied as a value type;
             // the same step follows each toggle below.
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(target, "ccc", effect) });
@@ -245,11 +244,10 @@ public class _QualityControl : MonoBehaviour
         PlayerPrefs.SetInt("fxaa", saveFXAA);
         for (int i = 0; i < cameras.length; i++)
         {
-            bool newValue = f;
             object target = cameras[i];
             object effect = UnityScript.Lang.UnityRuntimeServices.GetProperty(target, "fxaa");
             if (effect != null)
-                Boo.Lang.Runtime.RuntimeServices.SetProperty(effect, "enabled", (object)newValue);
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(effect, "enabled", f);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(target, "fxaa", effect) });
         }
     }
@@ -262,11 +260,10 @@ public class _QualityControl : MonoBehaviour
         PlayerPrefs.SetInt("vignetting", saveVignette);
         for (int i = 0; i < cameras.length; i++)
         {
-            bool newValue = v;
             object target = cameras[i];
             object effect = UnityScript.Lang.UnityRuntimeServices.GetProperty(target, "vignetting");
             if (effect != null)
-                Boo.Lang.Runtime.RuntimeServices.SetProperty(effect, "enabled", (object)newValue);
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(effect, "enabled", v);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(target, "vignetting", effect) });
         }
     }
@@ -279,11 +276,10 @@ public class _QualityControl : MonoBehaviour
         PlayerPrefs.SetInt("ssao", saveSSAO);
         for (int i = 0; i < cameras.length; i++)
         {
-            bool newValue = s;
             object target = cameras[i];
             object effect = UnityScript.Lang.UnityRuntimeServices.GetProperty(target, "ssao");
             if (effect != null)
-                Boo.Lang.Runtime.RuntimeServices.SetProperty(effect, "enabled", (object)newValue);
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(effect, "enabled", s);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(target, "ssao", effect) });
         }
     }
@@ -296,29 +292,25 @@ public class _QualityControl : MonoBehaviour
     {
         for (int i = 0; i < cameras.length; i++)
         {
-            bool cccValue = true;
             object cccTarget = cameras[i];
             object cccEffect = UnityScript.Lang.UnityRuntimeServices.GetProperty(cccTarget, "ccc");
             if (cccEffect != null)
-                Boo.Lang.Runtime.RuntimeServices.SetProperty(cccEffect, "enabled", (object)cccValue);
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(cccEffect, "enabled", true);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(cccTarget, "ccc", cccEffect) });
-            bool fxaaValue = true;
             object fxaaTarget = cameras[i];
             object fxaaEffect = UnityScript.Lang.UnityRuntimeServices.GetProperty(fxaaTarget, "fxaa");
             if (fxaaEffect != null)
-                Boo.Lang.Runtime.RuntimeServices.SetProperty(fxaaEffect, "enabled", (object)fxaaValue);
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(fxaaEffect, "enabled", true);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(fxaaTarget, "fxaa", fxaaEffect) });
-            bool vignettingValue = true;
             object vignettingTarget = cameras[i];
             object vignettingEffect = UnityScript.Lang.UnityRuntimeServices.GetProperty(vignettingTarget, "vignetting");
             if (vignettingEffect != null)
-                Boo.Lang.Runtime.RuntimeServices.SetProperty(vignettingEffect, "enabled", (object)vignettingValue);
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(vignettingEffect, "enabled", true);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(vignettingTarget, "vignetting", vignettingEffect) });
-            bool ssaoValue = true;
             object ssaoTarget = cameras[i];
             object ssaoEffect = UnityScript.Lang.UnityRuntimeServices.GetProperty(ssaoTarget, "ssao");
             if (ssaoEffect != null)
-                Boo.Lang.Runtime.RuntimeServices.SetProperty(ssaoEffect, "enabled", (object)ssaoValue);
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(ssaoEffect, "enabled", true);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(ssaoTarget, "ssao", ssaoEffect) });
         }
     }
@@ -331,29 +323,25 @@ public class _QualityControl : MonoBehaviour
     {
         for (int i = 0; i < cameras.length; i++)
         {
-            bool cccValue = false;
             object cccTarget = cameras[i];
             object cccEffect = UnityScript.Lang.UnityRuntimeServices.GetProperty(cccTarget, "ccc");
             if (cccEffect != null)
-                Boo.Lang.Runtime.RuntimeServices.SetProperty(cccEffect, "enabled", (object)cccValue);
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(cccEffect, "enabled", false);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(cccTarget, "ccc", cccEffect) });
-            bool fxaaValue = false;
             object fxaaTarget = cameras[i];
             object fxaaEffect = UnityScript.Lang.UnityRuntimeServices.GetProperty(fxaaTarget, "fxaa");
             if (fxaaEffect != null)
-                Boo.Lang.Runtime.RuntimeServices.SetProperty(fxaaEffect, "enabled", (object)fxaaValue);
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(fxaaEffect, "enabled", false);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(fxaaTarget, "fxaa", fxaaEffect) });
-            bool vignettingValue = false;
             object vignettingTarget = cameras[i];
             object vignettingEffect = UnityScript.Lang.UnityRuntimeServices.GetProperty(vignettingTarget, "vignetting");
             if (vignettingEffect != null)
-                Boo.Lang.Runtime.RuntimeServices.SetProperty(vignettingEffect, "enabled", (object)vignettingValue);
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(vignettingEffect, "enabled", false);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(vignettingTarget, "vignetting", vignettingEffect) });
-            bool ssaoValue = false;
             object ssaoTarget = cameras[i];
             object ssaoEffect = UnityScript.Lang.UnityRuntimeServices.GetProperty(ssaoTarget, "ssao");
             if (ssaoEffect != null)
-                Boo.Lang.Runtime.RuntimeServices.SetProperty(ssaoEffect, "enabled", (object)ssaoValue);
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(ssaoEffect, "enabled", false);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(ssaoTarget, "ssao", ssaoEffect) });
         }
     }

@@ -25,16 +25,16 @@ public class Preview : MonoBehaviour{
 		myTransform = (Transform)GetComponent(typeof(Transform));
 	}
 	
-	public virtual void  Settings ( int t ,   int v  ){
+	public virtual void  Settings ( int t ,   int version  ){
 		team = t;	
 		if(team == 1){
-			if(v == 0){
+			if(version == 0){
 			marine.SetActiveRecursively(true);
 			activePreview = marine.transform;
 			_animation = (Animation)marine.GetComponent(typeof(Animation));
 			parentToUse = marinePreview;
 			}
-			else if(v == 1){
+			else if(version == 1){
 			marine2.SetActiveRecursively(true);
 			activePreview = marine2.transform;
 			_animation = (Animation)marine2.GetComponent(typeof(Animation));
@@ -42,13 +42,13 @@ public class Preview : MonoBehaviour{
 			}
 		}
 		else if(team == 2){
-			if(v == 0){
+			if(version == 0){
 			insurgent.SetActiveRecursively(true);
 			activePreview = insurgent.transform;
 			_animation = (Animation)insurgent.GetComponent(typeof(Animation));
 			parentToUse = insurgentPreview;
 			}
-			else if(v == 1){		
+			else if(version == 1){		
 			insurgent2.SetActiveRecursively(true);
 			activePreview = insurgent2.transform;
 			_animation = (Animation)insurgent2.GetComponent(typeof(Animation));
@@ -110,9 +110,8 @@ public class Preview : MonoBehaviour{
 	}
 	
 	public virtual void  SpinMe ( float dir  ){
-		float n = (dir * -1);		
 		var _angles = activePreview.localEulerAngles;
-		_angles.y = activePreview.localEulerAngles.y + (n * 5);
+		_angles.y = activePreview.localEulerAngles.y + (dir * -1 * 5);
 		activePreview.localEulerAngles = _angles;
 	}
 	
@@ -123,22 +122,20 @@ public class Preview : MonoBehaviour{
 		lerping = true;
 		while(true){
 			previewCam.fieldOfView = Mathf.Lerp(previewCam.fieldOfView, newFOV, Time.deltaTime * 5);
-			var _y_ = Mathf.Lerp(previewCam.transform.localPosition.y, newY, Time.deltaTime * 15);
-			var _ = previewCam.transform.localPosition;			
-			_.y = _y_;
-			previewCam.transform.localPosition = _;		
-			var _x_ = Mathf.Lerp(previewCam.transform.localEulerAngles.x, newX, Time.deltaTime * 15);
-			var _2 = previewCam.transform.localEulerAngles;			
-			_2.x = _x_;
-			previewCam.transform.localEulerAngles = _2;
+			var camPosition = previewCam.transform.localPosition;			
+			camPosition.y = Mathf.Lerp(previewCam.transform.localPosition.y, newY, Time.deltaTime * 15);
+			previewCam.transform.localPosition = camPosition;		
+			var camAngles = previewCam.transform.localEulerAngles;			
+			camAngles.x = Mathf.Lerp(previewCam.transform.localEulerAngles.x, newX, Time.deltaTime * 15);
+			previewCam.transform.localEulerAngles = camAngles;
 			if(Mathf.Abs(previewCam.fieldOfView - newFOV) < 0.015f && Mathf.Abs(previewCam.transform.localEulerAngles.x - newX) < 0.015f && Mathf.Abs(previewCam.transform.localPosition.y - newY) < 0.015f){
 				previewCam.fieldOfView = newFOV;
-				var _5 = previewCam.transform.localPosition;
-				_5.y = newY;
-				previewCam.transform.localPosition = _5;
-				var _25 = previewCam.transform.localEulerAngles;
-				_25.x = newX;
-				previewCam.transform.localEulerAngles = _25;
+				var finalPosition = previewCam.transform.localPosition;
+				finalPosition.y = newY;
+				previewCam.transform.localPosition = finalPosition;
+				var finalAngles = previewCam.transform.localEulerAngles;
+				finalAngles.x = newX;
+				previewCam.transform.localEulerAngles = finalAngles;
 				break;
 			}
 			yield return null;

@@ -28,13 +28,13 @@ public class Button : MonoBehaviour
     /// </summary>
     public virtual void Awake()
     {
-        myLight = (Light)((Component)this).GetComponentInChildren(typeof(Light));
-        textMesh = (MeshRenderer)((Component)this).GetComponentInChildren(typeof(MeshRenderer));
+        myLight = (Light)GetComponentInChildren(typeof(Light));
+        textMesh = (MeshRenderer)GetComponentInChildren(typeof(MeshRenderer));
         // The shared material is kept so the normal look can be restored after hover swaps in
         // another material.
-        myMaterial = ((Renderer)textMesh).sharedMaterial;
-        myTransform = (Transform)((Component)this).GetComponent(typeof(Transform));
-        buttonControl = (ButtonControl)((Component)myTransform.parent).GetComponent(typeof(ButtonControl));
+        myMaterial = textMesh.sharedMaterial;
+        myTransform = (Transform)GetComponent(typeof(Transform));
+        buttonControl = (ButtonControl)myTransform.parent.GetComponent(typeof(ButtonControl));
     }
 
     public virtual void OnMouseOver()
@@ -43,7 +43,7 @@ public class Button : MonoBehaviour
         // behind it do not react.
         if (buttonControl.enterServerPassword || buttonControl.screenType != ScreenType.None || buttonControl.createGame || buttonControl.searching || buttonControl.needName || buttonControl.connecting)
             return;
-        ((Renderer)textMesh).sharedMaterial = hoverMaterial;
+        textMesh.sharedMaterial = hoverMaterial;
         // The wider light range marks the hovered button; 2 is the resting range.
         myLight.range = 5;
     }
@@ -52,7 +52,7 @@ public class Button : MonoBehaviour
     {
         if (buttonControl.enterServerPassword || buttonControl.screenType != ScreenType.None || buttonControl.createGame || buttonControl.searching || buttonControl.needName || buttonControl.connecting)
             return;
-        ((Renderer)textMesh).sharedMaterial = myMaterial;
+        textMesh.sharedMaterial = myMaterial;
         // Changes the shared material, so every renderer using it takes the first state color.
         myMaterial.color = stateColors[0];
         buttonControl.ClickedButton(myTransform);
@@ -65,7 +65,7 @@ public class Button : MonoBehaviour
     /// </summary>
     public virtual void OnMouseExit()
     {
-        ((Renderer)textMesh).sharedMaterial = myMaterial;
+        textMesh.sharedMaterial = myMaterial;
         myMaterial.color = stateColors[0];
         myLight.range = 2;
     }

@@ -30,14 +30,13 @@ public class EndGameCamera : MonoBehaviour
 	public virtual void Awake()
 	{
 		spectate = (Transform)GameObject.Find("SpectateEnd").GetComponent(typeof(Transform));
-		myTransform = (Transform)((Component)this).GetComponent(typeof(Transform));
-		playerCamera = (PlayerCamera)((Component)this).GetComponent(typeof(PlayerCamera));
+		myTransform = (Transform)GetComponent(typeof(Transform));
+		playerCamera = (PlayerCamera)GetComponent(typeof(PlayerCamera));
 	}
 
 	public virtual void SetCameraType()
 	{
-		CameraType type = cameraType;
-		if (type == CameraType.FixedFront)
+		if (cameraType == CameraType.FixedFront)
 		{
 			StartCoroutine_Auto(FixedFrontCamera());
 		}
@@ -46,19 +45,19 @@ public class EndGameCamera : MonoBehaviour
 	public virtual IEnumerator FixedFrontCamera()
 	{
 		bool isDead = default(bool);
-		if (target && ((Component)target).GetComponent(typeof(Health)) != null)
+		if (target && target.GetComponent(typeof(Health)) != null)
 		{
-			isDead = ((Health)((Component)target).GetComponent(typeof(Health))).dead;
+			isDead = ((Health)target.GetComponent(typeof(Health))).dead;
 		}
-		if (isDead || shouldSpectate || target == null || ((Component)target).GetComponent(typeof(Health)) == null)
+		if (isDead || shouldSpectate || target == null || target.GetComponent(typeof(Health)) == null)
 		{
 			target = spectate;
 		}
 		while (true)
 		{
-			endTargetOffset = ((Component)target).transform.position;
+			endTargetOffset = target.transform.position;
 			endTargetOffset.y += 2.4f;
-			endTargetOffset += ((Component)target).transform.forward * 3.5f;
+			endTargetOffset += target.transform.forward * 3.5f;
 			myTransform.position = endTargetOffset;
 			myTransform.rotation = Quaternion.LookRotation(target.position + Vector3.up * 2.4f - myTransform.position);
 			yield return null;

@@ -16,7 +16,6 @@ public class PostProcessControl : UnityEngine.MonoBehaviour
     public virtual void Model(bool a)
     {
         float intensity;
-        intensity = default(float);
         if (a)
             intensity = 35;
         else

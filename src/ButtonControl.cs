@@ -237,13 +237,13 @@ public class ButtonControl : UnityEngine.MonoBehaviour
             loading[textureIndex] = ((UnityEngine.Texture2D)(loadedObject));
             textureIndex++;
         }
-        qRect = (new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2 - 75)), ((float)(UnityEngine.Screen.height / 2)), 200f, 0f));
-        sRect = (new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2)), ((float)(UnityEngine.Screen.height / 2)), 0f, 0f));
-        cRect = (new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2)), ((float)(UnityEngine.Screen.height / 2)), 0f, 0f));
-        oRect = (new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2)), ((float)(UnityEngine.Screen.height / 2)), 658f, 0f));
+        qRect = new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 75, UnityEngine.Screen.height / 2, 200f, 0f);
+        sRect = new UnityEngine.Rect(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2, 0f, 0f);
+        cRect = new UnityEngine.Rect(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2, 0f, 0f);
+        oRect = new UnityEngine.Rect(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2, 658f, 0f);
         fRect = (new UnityEngine.Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height));
-        lRect = (new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2 - 75)), ((float)(UnityEngine.Screen.height / 2)), 200f, 0f));
-        uRect = (new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2)), ((float)(UnityEngine.Screen.height / 2)), 658f, 0f));
+        lRect = new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 75, UnityEngine.Screen.height / 2, 200f, 0f);
+        uRect = new UnityEngine.Rect(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2, 658f, 0f);
         LoadOptions();
         resolutions = UnityEngine.Screen.resolutions;
     }
@@ -320,7 +320,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
     }
     public virtual void  Quickplay()
     {
-        qRect = (new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2 - 100)), ((float)(UnityEngine.Screen.height / 2 - 50)), 150f, 0f));
+        qRect = new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 100, UnityEngine.Screen.height / 2 - 50, 150f, 0f);
         searching = true;
         quickPlayAttempts = 5;
         postProcessControl.Model(true);
@@ -400,7 +400,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         if (needName)
         {
             UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), blackBG, UnityEngine.ScaleMode.StretchToFill, true);
-            UnityEngine.GUILayout.BeginArea(new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2 - 200)), ((float)(UnityEngine.Screen.height / 2 - 50)), 400f, 400f));
+            UnityEngine.GUILayout.BeginArea(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 200, UnityEngine.Screen.height / 2 - 50, 400f, 400f));
             UnityEngine.GUILayout.BeginVertical();
             UnityEngine.GUILayout.Label("New player detected, please provide a name.", new UnityEngine.GUILayoutOption[] {});
             UnityEngine.GUILayout.Space(10);
@@ -491,7 +491,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         }
         if (showError == true)
         {
-            var errorRect = new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2 - 150)), ((float)(UnityEngine.Screen.height / 2)), 300f, 150f);
+            var errorRect = new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 150, UnityEngine.Screen.height / 2, 300f, 150f);
             errorRect = UnityEngine.GUILayout.Window(8, errorRect, ErrorWindow, "Error", new UnityEngine.GUILayoutOption[] {});
         }
         if (warningBanner == true)
@@ -506,7 +506,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         if (enterServerPassword == true)
         {
             UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), blackBG, UnityEngine.ScaleMode.StretchToFill, true);
-            UnityEngine.GUILayout.BeginArea(new UnityEngine.Rect(((float)(UnityEngine.Screen.width / 2 - 175)), ((float)(UnityEngine.Screen.height / 2 - 50)), 350f, 250f));
+            UnityEngine.GUILayout.BeginArea(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 175, UnityEngine.Screen.height / 2 - 50, 350f, 250f));
             UnityEngine.Color storedColor = UnityEngine.GUI.color;
             UnityEngine.GUI.color = UnityEngine.Color.red;
             if (wrongPassword == true)
@@ -1011,7 +1011,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         UnityEngine.GUILayout.BeginHorizontal();
         UnityEngine.GUILayout.Space(50);
         GUILayout.FlexibleSpace();
-        if ((UnityEngine.Object)previewThumb)
+        if (previewThumb)
         {
             UnityEngine.GUILayout.Label(previewThumb, guiSkin.GetStyle("Box"), new UnityEngine.GUILayoutOption[] {(UnityEngine.GUILayout.Width(previewThumb.width + 15)), (UnityEngine.GUILayout.Height(previewThumb.height + 15))});
         }
@@ -1186,7 +1186,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
             UnityEngine.QualitySettings.shadowDistance = UnityEngine.GUILayout.HorizontalSlider(UnityEngine.QualitySettings.shadowDistance, 20, 150, new UnityEngine.GUILayoutOption[] {});
             GUILayout.FlexibleSpace();
             UnityEngine.GUILayout.Label("Shadow Cascades", new UnityEngine.GUILayoutOption[] {});
-            UnityEngine.QualitySettings.shadowCascades = ((System.Int32)(UnityEngine.GUILayout.HorizontalSlider(((System.Single)(UnityEngine.QualitySettings.shadowCascades)), 1, 4, new UnityEngine.GUILayoutOption[] {})));
+            UnityEngine.QualitySettings.shadowCascades = ((System.Int32)(UnityEngine.GUILayout.HorizontalSlider(UnityEngine.QualitySettings.shadowCascades, 1, 4, new UnityEngine.GUILayoutOption[] {})));
             GUILayout.FlexibleSpace();
             UnityEngine.GUILayout.EndVertical();
             GUILayout.FlexibleSpace();
@@ -1454,7 +1454,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
     public virtual void  PlayerUpgradeWindow(System.Int32 windowID)
     {
         playerUpgrades.PsudoOnGUI();
-        uRect.height = ((float)(UnityEngine.Screen.height - 10));
+        uRect.height = UnityEngine.Screen.height - 10;
         uRect.x = UnityEngine.Screen.width / 2 - uRect.width / 2;
         uRect.y = UnityEngine.Screen.height / 2 - uRect.height / 2;
     }

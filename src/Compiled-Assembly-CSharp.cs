@@ -378,7 +378,7 @@ public class BaseAI : MonoBehaviour {
 		navMeshAgent.SetDestination(targetPosition);
 	}
 	public virtual void  SetAttackTarget ( GameObject  newTarget  ){
-		attackTarget = (Transform)newTarget.transform;
+		attackTarget = newTarget.transform;
 		attackTargetHealth = (Health)attackTarget.GetComponent(typeof(Health));
 	}
 	

@@ -48,9 +48,9 @@ public class _QualityControl : MonoBehaviour
     /// </summary>
     public virtual void LoadedLevel()
     {
-        if ((bool)GameObject.Find("TextureStreamer"))
+        if (GameObject.Find("TextureStreamer"))
             textureStreamer = (TextureStreamer)GameObject.Find("TextureStreamer").GetComponent(typeof(TextureStreamer));
-        if ((bool)GameObject.Find("Global"))
+        if (GameObject.Find("Global"))
             playerGUI = (PlayerGUI)GameObject.Find("Global").GetComponent(typeof(PlayerGUI));
         // Cameras are gathered only in scenes that contain a "Rules" object; other scenes leave
         // the list as it was.
@@ -76,7 +76,7 @@ public class _QualityControl : MonoBehaviour
                 continue;
             }
             CameraComponents c = new CameraComponents();
-            cameras.Push((object)c);
+            cameras.Push(c);
             GatherEffects(cameras.length - 1, cams[i]);
         }
         // Must run after the list is filled; the Enable methods only affect cameras already in the
@@ -156,15 +156,15 @@ public class _QualityControl : MonoBehaviour
         ApplyQualitySettings(shadows, dist, cascades, af);
         // The texture update runs as a coroutine on the streamer, so it finishes over later frames
         // rather than within this call.
-        if ((bool)textureStreamer)
+        if (textureStreamer)
             textureStreamer.StartCoroutine_Auto(textureStreamer.UpdateTextureQuality());
         // Pass false when the caller is itself one of these menus, to skip reloading its own
         // options.
         if (updateGUI)
         {
-            if ((bool)playerGUI)
+            if (playerGUI)
                 playerGUI.LoadOptions();
-            if ((bool)buttonControl)
+            if (buttonControl)
                 buttonControl.LoadOptions();
         }
     }

@@ -182,9 +182,9 @@ public class GameRules : MonoBehaviour
     }
 
     [RPC]
-    public void UpdateAlivePeople(int nopa)
+    public void UpdateAlivePeople(int peopleAlive)
     {
-        numberOfPeopleAlive = nopa;
+        numberOfPeopleAlive = peopleAlive;
     }
 
     public void CheckForAlivePlayers()

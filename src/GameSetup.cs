@@ -33,8 +33,8 @@ public class GameSetup : MonoBehaviour {
     private bool waitingForHostToLoadNewMap = true;
     public virtual void KillsDesc ()
     {
-        ScoreboardKillsDesc compareWPoints = new ScoreboardKillsDesc();
-        System.Array.Sort(playerList, compareWPoints);
+        ScoreboardKillsDesc compareKills = new ScoreboardKillsDesc();
+        System.Array.Sort(playerList, compareKills);
     }
 
     public virtual void Awake ()

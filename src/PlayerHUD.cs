@@ -65,16 +65,16 @@ public class PlayerHUD : MonoBehaviour
 	/// </summary>
 	public virtual void Awake()
 	{
-		skin = ((GUISkin)(Resources.Load("Skin", typeof(GUISkin))));
-		myTransform = ((Transform)(GetComponent(typeof(Transform))));
-		hitIndicator = ((GameObject)(Resources.Load("HitIndicator", typeof(GameObject))));
-        GameObject aGORULES = GameObject.Find("Rules");
-        if (aGORULES != null)
+		skin = (GUISkin)Resources.Load("Skin", typeof(GUISkin));
+		myTransform = (Transform)GetComponent(typeof(Transform));
+		hitIndicator = (GameObject)Resources.Load("HitIndicator", typeof(GameObject));
+        GameObject rules = GameObject.Find("Rules");
+        if (rules != null)
         {
-            gameRules = ((GameRules)(aGORULES.GetComponent(typeof(GameRules))));
-            scoreTracker = ((ScoreTracker)(GameObject.Find("Global").GetComponent(typeof(ScoreTracker))));
-            interactionBar = ((GUITexture)(GameObject.Find("InteractionBar").GetComponent(typeof(GUITexture))));
-            interactionBarBG = ((GUITexture)(GameObject.Find("InteractionBarBG").GetComponent(typeof(GUITexture))));
+            gameRules = (GameRules)rules.GetComponent(typeof(GameRules));
+            scoreTracker = (ScoreTracker)GameObject.Find("Global").GetComponent(typeof(ScoreTracker));
+            interactionBar = (GUITexture)GameObject.Find("InteractionBar").GetComponent(typeof(GUITexture));
+            interactionBarBG = (GUITexture)GameObject.Find("InteractionBarBG").GetComponent(typeof(GUITexture));
             ScoreTracker.localXP = 0;
             ScoreTracker.localMoney = 0;
         }
@@ -120,11 +120,9 @@ public class PlayerHUD : MonoBehaviour
         HitIndicator hitIndct = (HitIndicator)((GameObject)Instantiate(hitIndicator, myTransform.position, myTransform.rotation)).GetComponent(typeof(HitIndicator));
         hitIndct.transform.parent = myTransform;
         hitIndct.transform.localPosition = hitIndct.transform.localEulerAngles = Vector3.zero;
-		float localZ;
-		Vector3 localVector3 = hitIndct.transform.localPosition;
-		float newPosZ = localZ = localVector3.z + 1;
-		localVector3.z = localZ = newPosZ;
-		Vector3 localNewVector = hitIndct.transform.localPosition = localVector3;
+		Vector3 localPosition = hitIndct.transform.localPosition;
+		localPosition.z = localPosition.z + 1;
+		hitIndct.transform.localPosition = localPosition;
 		hitIndct.Startup(p);
     }
 
@@ -174,7 +172,6 @@ public class PlayerHUD : MonoBehaviour
         bool ammoLerp = true;
         float timeLeft = 1.0F;
         float fadeDuration = 1.0F;
-        float alpha;
         this.effectOffset = 0;
         this.effectAlpha = 1.0F;
         this.ammoTextSnapshot = String.Concat(this.playerWeapons.weapons[ this.playerWeapons.selectedWeapon ].clipSize, "/", ( this.playerWeapons.weapons[ this.playerWeapons.selectedWeapon ] ) . clips);
@@ -183,8 +180,7 @@ public class PlayerHUD : MonoBehaviour
             timeLeft -= Time.deltaTime;
             // Alpha falls linearly while the offset grows 15 px per second. After 0.5 s, alpha is
             // 0.5 and the text has risen 7.5 px.
-            alpha = timeLeft / fadeDuration;
-            this.effectAlpha = alpha;
+            this.effectAlpha = timeLeft / fadeDuration;
             this.effectOffset += ( Time.deltaTime * 15 );
             yield return null;
         }
@@ -292,16 +288,13 @@ public class PlayerHUD : MonoBehaviour
                 {
 					// Only the floating snapshot is drawn with the fading alpha. Alpha is restored
 					// to 1 afterwards, so later GUI calls draw opaque.
-					float localAlpha;
-					Color localColor = GUI.color;
-					float colorAlpha = localAlpha = effectAlpha;
-					localColor.a = localAlpha = colorAlpha;
-					GUI.color = localColor;
+					Color fadedColor = GUI.color;
+					fadedColor.a = effectAlpha;
+					GUI.color = fadedColor;
 					GUI.Label(new Rect(ammoRect.x, ammoRect.y - effectOffset, ammoRect.width, ammoRect.height), ammoTextSnapshot, skin.customStyles[ 39 ]);
-					localAlpha = 1.0F;
-					Color localColor2 = GUI.color;
-					localColor2.a = localAlpha;
-					GUI.color = localColor2;
+					Color opaqueColor = GUI.color;
+					opaqueColor.a = 1.0F;
+					GUI.color = opaqueColor;
                 }
                 GUILayout.EndArea();
                 if (helperText != string.Empty)

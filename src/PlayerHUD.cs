@@ -174,7 +174,7 @@ public class PlayerHUD : MonoBehaviour
         float fadeDuration = 1.0F;
         this.effectOffset = 0;
         this.effectAlpha = 1.0F;
-        this.ammoTextSnapshot = String.Concat(this.playerWeapons.weapons[ this.playerWeapons.selectedWeapon ].clipSize, "/", ( this.playerWeapons.weapons[ this.playerWeapons.selectedWeapon ] ) . clips);
+        this.ammoTextSnapshot = String.Concat(this.playerWeapons.weapons[ this.playerWeapons.selectedWeapon ].clipSize, "/", this.playerWeapons.weapons[ this.playerWeapons.selectedWeapon ].clips);
         while (timeLeft > 0)
         {
             timeLeft -= Time.deltaTime;
@@ -281,7 +281,7 @@ public class PlayerHUD : MonoBehaviour
                 ammoRect = GUILayoutUtility.GetLastRect();
                 // If the selected slot is empty, ammoText keeps the last weapon's value.
                 if (this.playerWeapons.weapons[ this.playerWeapons.selectedWeapon ] != null)
-                    ammoText = String.Concat(( this.playerWeapons.weapons[ this.playerWeapons.selectedWeapon ] ) . clipSize, "/", ( this.playerWeapons.weapons[ this.playerWeapons.selectedWeapon ] ) . clips);
+                    ammoText = String.Concat(this.playerWeapons.weapons[ this.playerWeapons.selectedWeapon ].clipSize, "/", this.playerWeapons.weapons[ this.playerWeapons.selectedWeapon ].clips);
                 GUI.Label(ammoRect, ammoText, skin.customStyles[ 11 ]);
                 GUI.Label(ammoRect, ammoText, skin.customStyles[ 10 ]);
                 if (effectAlpha > 0)
@@ -301,21 +301,21 @@ public class PlayerHUD : MonoBehaviour
                     GUI.Label(new Rect(Screen.width - 355, Screen.height - 45.5f, 200, 20), helperText);
                 // One icon of weapon slot 2 is drawn for each unit of clips plus clipSize. Each
                 // icon sits 8 px further left than the one before.
-                if (( this.playerWeapons.weapons[ 2 ] ) != null)
-                    for (int i = 0; i < ( ( this.playerWeapons.weapons[ 2 ] ) . clips + ( this.playerWeapons.weapons[ 2 ] ) . clipSize ); i++)
-                        GUI.DrawTexture(new Rect(Screen.width - 145 - i * 8, Screen.height - ((Texture)( this.playerWeapons.weapons[ 2 ] ) . icon).height - 22.5f, ((Texture)( this.playerWeapons.weapons[ 2 ] ) . icon).width, ((Texture)( this.playerWeapons.weapons[ 2 ] ) . icon).height), ((Texture)( this.playerWeapons.weapons[ 2 ] ) . icon), ScaleMode.ScaleToFit, true);
+                if (this.playerWeapons.weapons[ 2 ] != null)
+                    for (int i = 0; i < this.playerWeapons.weapons[ 2 ].clips + this.playerWeapons.weapons[ 2 ].clipSize; i++)
+                        GUI.DrawTexture(new Rect(Screen.width - 145 - i * 8, Screen.height - this.playerWeapons.weapons[ 2 ].icon.height - 22.5f, this.playerWeapons.weapons[ 2 ].icon.width, this.playerWeapons.weapons[ 2 ].icon.height), this.playerWeapons.weapons[ 2 ].icon, ScaleMode.ScaleToFit, true);
             }
             if (drawTeamScore)
             {
                 if (killType)
                 {
                     marineScore = String.Concat(string.Empty, scoreTracker.totalMarineKills);
-                    insurgentScore = (String.Concat(string.Empty, (scoreTracker.totalInsurgentKills)));
+                    insurgentScore = String.Concat(string.Empty, scoreTracker.totalInsurgentKills);
                 }
                 else
                 {
-                    marineScore = (String.Concat(string.Empty, (scoreTracker.totalMarineObjectivePoints)));
-                    insurgentScore = (String.Concat(string.Empty, (scoreTracker.totalInsurgentObjectivePoints)));
+                    marineScore = String.Concat(string.Empty, scoreTracker.totalMarineObjectivePoints);
+                    insurgentScore = String.Concat(string.Empty, scoreTracker.totalInsurgentObjectivePoints);
                 }
                 // The local player's team score is always drawn on the left and the opponent's on
                 // the right.
@@ -342,8 +342,8 @@ public class PlayerHUD : MonoBehaviour
             if (drawTime)
             {
                 // The timer is in seconds. For example, 125 displays as "02:05".
-                displaySeconds = ((int)(timer % 60));
-                displayMinutes = ((int)(timer / 60));
+                displaySeconds = (int)(timer % 60);
+                displayMinutes = (int)(timer / 60);
                 formatTime = string.Format("{0:00}:{1:00}", displayMinutes, displaySeconds);
                 GUI.Label(new Rect(Screen.width / 2, Screen.height - 30, 150, 25), formatTime, skin.customStyles[ 17 ]);
                 // At 10 seconds or less, style 22 replaces the normal style 16.

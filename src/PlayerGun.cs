@@ -98,7 +98,7 @@ public class PlayerGun : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		this.photonView = PhotonView.Get(this as Component);
+		this.photonView = PhotonView.Get(this);
 		Component[] components = this.GetComponentsInChildren(typeof(MeshRenderer));
 		this.myRenderers = new MeshRenderer[components.Length];
 		for (int i = 0; i < components.Length; i++)
@@ -164,11 +164,11 @@ public class PlayerGun : MonoBehaviour
 
 	public virtual void Settings()
 	{
-		if ((bool) (((PlayerControl) this.myTransform.root.GetComponent(typeof(PlayerControl))) as PlayerControl))
+		if (this.myTransform.root.GetComponent(typeof(PlayerControl)))
 		{
 			this.playerControl = (PlayerControl) this.myTransform.root.GetComponent(typeof(PlayerControl));
 		}
-		if ((bool) (((PlayerWeapons) this.myTransform.root.GetComponent(typeof(PlayerWeapons))) as PlayerWeapons))
+		if (this.myTransform.root.GetComponent(typeof(PlayerWeapons)))
 		{
 			this.playerWeapons = (PlayerWeapons) this.myTransform.root.GetComponent(typeof(PlayerWeapons));
 		}
@@ -191,7 +191,7 @@ public class PlayerGun : MonoBehaviour
 			this.totalAmmo = this.clipSize * this.clips;
 		}
 		this.fullAmmo = true;
-		if ((bool) ((Object) this.accuracyMod))
+		if (this.accuracyMod)
 		{
 			float z = 0.001f + this.accuracy;
 			Vector3 vector = this.accuracyMod.localPosition;
@@ -202,11 +202,11 @@ public class PlayerGun : MonoBehaviour
 		{
 			this.photonView.RPC("SetParent", PhotonTargets.All, this.playerControl.photonView.viewID.ID);
 		}
-		if ((bool) ((Object) this.crosshair))
+		if (this.crosshair)
 		{
 			this.crosshair.Activate();
 		}
-		if ((bool) ((Object) this.playerWeapons))
+		if (this.playerWeapons)
 		{
 			this.playerWeapons.equipmentAmmo = this.totalAmmo;
 		}
@@ -315,7 +315,7 @@ public class PlayerGun : MonoBehaviour
 		if (startCookTime == 0 && this.clipSize == 0)
 		{
 			this.firing = true;
-			if ((bool) ((Object) this.mySoundControl))
+			if (this.mySoundControl)
 			{
 				this.mySoundControl.PlayThis(this.dryFireSound);
 			}
@@ -540,7 +540,7 @@ public class PlayerGun : MonoBehaviour
 	{
 		yield return new WaitForSeconds(0.08f);
 		// Only one supply box per player: throwing another destroys the previous one.
-		if ((bool) ((Object) this.activeSupplyBox))
+		if (this.activeSupplyBox)
 		{
 			PhotonNetwork.Destroy(this.activeSupplyBox);
 		}
@@ -607,7 +607,7 @@ public class PlayerGun : MonoBehaviour
 				}
 				yield break;
 			}
-			if ((bool) ((Object) this.reloadSound))
+			if (this.reloadSound)
 			{
 				this.mySoundControl.PlayThis(this.reloadSound);
 			}
@@ -734,7 +734,7 @@ public class PlayerGun : MonoBehaviour
 		{
 			this.emitter.rotation = Quaternion.LookRotation(targetPosition - this.emitter.position);
 			Vector3 divergence = Vector3.zero;
-			if ((bool) ((Object) this.playerControl))
+			if (this.playerControl)
 			{
 				if (this.playerControl.m2 || this.playerControl.scopeToggle)
 				{
@@ -754,7 +754,7 @@ public class PlayerGun : MonoBehaviour
 			// Barrel shots divide by 20 because the offset moves accuracyMod in local units rather
 			// than rotating by degrees.
 			scopeC = 20f;
-			if ((bool) ((Object) this.accuracyMod))
+			if (this.accuracyMod)
 			{
 				float offsetX = (1 - 2 * Random.value) * (this.accuracy / scopeC);
 				Vector3 movementPos = this.accuracyMod.localPosition;
@@ -804,15 +804,15 @@ public class PlayerGun : MonoBehaviour
 			{
 				Health health = (Health) hit.collider.transform.root.GetComponentInChildren(typeof(Health));
 				// Without a PlayerControl the weapon damages any Health, with no team check.
-				if (this.playerControl == null && ((bool) ((Object) health)))
+				if (this.playerControl == null && health)
 				{
 					health.ApplyDamage(this.damage,this.transform.root,this.myTransform.root.gameObject.name,hit,10,false);
 				}
-				else if ((bool) ((Object) health) && this.playerControl.team != health.team)
+				else if (health && this.playerControl.team != health.team)
 				{
 					health.ApplyDamage(this.damage,this.transform.root,this.playerControl.playerName,hit,10,false);
 				}
-				else if ((bool) ((Object) health) && !health.ignoreFriendlyFire)
+				else if (health && !health.ignoreFriendlyFire)
 				{
 					health.ApplyDamage(this.damage,this.transform.root,this.playerControl.playerName,hit,10,false);
 				}
@@ -820,7 +820,7 @@ public class PlayerGun : MonoBehaviour
 			else
 			{
 				Health shieldHealth = (Health) hit.collider.GetComponent(typeof(Health));
-				if ((bool) ((Object) shieldHealth))
+				if (shieldHealth)
 				{
 					shieldHealth.ApplyDamage(this.damage,this.transform.root,nameToUse,hit,10,false);
 				}
@@ -834,7 +834,7 @@ public class PlayerGun : MonoBehaviour
 			}
 			// The push on the hit rigidbody waits one frame after the damage call.
 			yield return null;
-			if ((bool) ((Object) hit.rigidbody))
+			if (hit.rigidbody)
 			{
 				hit.rigidbody.AddForce((hitPoint - this.emitter.position).normalized * 2,ForceMode.VelocityChange);
 			}
@@ -877,7 +877,7 @@ public class PlayerGun : MonoBehaviour
 	public virtual void DeathReset()
 	{
 		Debug.Log("Death Weapon");
-		if ((bool) ((Object) this.activeSupplyBox))
+		if (this.activeSupplyBox)
 		{
 			PhotonNetwork.Destroy(this.activeSupplyBox);
 		}
@@ -885,7 +885,7 @@ public class PlayerGun : MonoBehaviour
 		this.clipSize = this.maxClipSize;
 		this.clips = this.maxClips;
 		this.firing = false;
-		if ((bool) ((Object) this.pickUpVersion))
+		if (this.pickUpVersion)
 		{
 			this.DropWeapon();
 		}
@@ -939,7 +939,7 @@ public class PlayerGun : MonoBehaviour
 			this.playerWeapons.weaponType = this.wType;
 			this.playerWeapons.scopedWeapon = this.goesToScope;
 			this.playerWeapons.scopePower = this.scopePower;
-			if ((bool) ((Object) this.crosshair))
+			if (this.crosshair)
 			{
 				this.playerWeapons.playerGUI.drawCrosshair = true;
 			}

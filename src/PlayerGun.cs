@@ -193,10 +193,9 @@ public class PlayerGun : MonoBehaviour
 		this.fullAmmo = true;
 		if (this.accuracyMod)
 		{
-			float z = 0.001f + this.accuracy;
-			Vector3 vector = this.accuracyMod.localPosition;
-			vector.z = z;
-			this.accuracyMod.localPosition = vector;
+			Vector3 modPosition = this.accuracyMod.localPosition;
+			modPosition.z = 0.001f + this.accuracy;
+			this.accuracyMod.localPosition = modPosition;
 		}
 		if (this.playerControl != null)
 		{
@@ -219,20 +218,20 @@ public class PlayerGun : MonoBehaviour
 
 	public virtual int CurrentTotalAmmo()
 	{
-		int num;
+		int total;
 		if (this.reloadMode == ReloadMode.Shell)
 		{
 			this.totalCurrentAmmo = this.clipSize + this.clips;
-			num = this.totalCurrentAmmo;
+			total = this.totalCurrentAmmo;
 		}
 		else
 		{
 			// Clip mode counts the rounds in the current magazine plus every spare magazine at
 			// full size, e.g. 12 + 4 * 32 = 140.
 			this.totalCurrentAmmo = this.clipSize + (this.clips * this.maxClipSize);
-			num = this.totalCurrentAmmo;
+			total = this.totalCurrentAmmo;
 		}
-		return num;
+		return total;
 	}
 
 	public virtual int MaxAmmo()
@@ -657,18 +656,18 @@ public class PlayerGun : MonoBehaviour
 	}
 
 	[RPC]
-	public virtual void SyncReload( bool bb )
+	public virtual void SyncReload( bool isReloading )
 	{
 		if (this.playerControl != null)
 		{
-			if (bb)
+			if (isReloading)
 			{
 				// Starting a reload clears startedReload on the player.
-				this.playerControl.startedReload = !bb;
+				this.playerControl.startedReload = !isReloading;
 			}
-			this.playerControl.reloading = bb;
+			this.playerControl.reloading = isReloading;
 		}
-		this.reloading = bb;
+		this.reloading = isReloading;
 	}
 
 	public virtual bool GiveAmmo( int clipsToGive )
@@ -793,11 +792,11 @@ public class PlayerGun : MonoBehaviour
 				BulletMarks decal = (BulletMarks) ((GameObject) Instantiate(this.bulletMark,hitPoint,Quaternion.FromToRotation(Vector3.forward,-hit.normal))).GetComponent(typeof(BulletMarks));
 				decal.GenerateDecal(decalToDraw,hit.collider.gameObject);
 			}
-			else if ((hitTag == "Flesh"))
+			else if (hitTag == "Flesh")
 			{
 				this.StartCoroutine(this.BloodCastOff(hitPoint,emitter.forward));
 			}
-			string nameToUse = !(this.playerControl != null) ? this.transform.root.gameObject.name : this.playerControl.playerName;
+			string nameToUse = this.playerControl == null ? this.transform.root.gameObject.name : this.playerControl.playerName;
 			// Layer 16 colliders take damage from their own Health only, not from the root
 			// object's Health.
 			if (hit.collider.gameObject.layer != 16)

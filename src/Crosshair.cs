@@ -1,7 +1,6 @@
 using System;
 using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class Crosshair : MonoBehaviour
@@ -24,14 +23,12 @@ public class Crosshair : MonoBehaviour
 		if (xHair)
 		{
 			returnedCrosshairGUI = Resources.LoadAll("Crosshair/X", typeof(Texture2D));
-			crosshair = new Texture2D[Extensions.get_length(returnedCrosshairGUI)];
+			crosshair = new Texture2D[returnedCrosshairGUI.Length];
 		}
-		for (int i = 0; returnedCrosshairGUI != null && i < Extensions.get_length(returnedCrosshairGUI); i++)
+		for (int i = 0; returnedCrosshairGUI != null && i < returnedCrosshairGUI.Length; i++)
 		{
-			Texture2D[] array = crosshair;
-			int index = i;
-			object obj = returnedCrosshairGUI[i];
-			array[index] = (Texture2D)(obj as Texture2D ?? RuntimeServices.Coerce(obj, typeof(Texture2D)));
+			object loaded = returnedCrosshairGUI[i];
+			crosshair[i] = (Texture2D)(loaded as Texture2D ?? RuntimeServices.Coerce(loaded, typeof(Texture2D)));
 		}
 	}
 

@@ -30,8 +30,8 @@ public class Objective : MonoBehaviour
 	{
 		cam = Camera.main;
 		photonView = PhotonView.Get(this);
-		playerGUI = (PlayerGUI) (GameObject.Find("Global").GetComponent(typeof(PlayerGUI)));
-		thisRenderer = (MeshRenderer) (GetComponentInChildren(typeof(MeshRenderer)));
+		playerGUI = (PlayerGUI) GameObject.Find("Global").GetComponent(typeof(PlayerGUI));
+		thisRenderer = (MeshRenderer) GetComponentInChildren(typeof(MeshRenderer));
 		myTransform = (Transform)GetComponent(typeof(Transform));
 		guiPosition = myTransform.Find("Center");
 		// Only Destroy objectives need sound, health, pickup, light and explosion; other types
@@ -41,7 +41,7 @@ public class Objective : MonoBehaviour
 			audioSource = (AudioSource)GetComponent(typeof(AudioSource));
 			GetHealthComponent();
 			GetPickupComponent();
-			myLight = (Light)(GetComponentInChildren(typeof(Light)));
+			myLight = (Light)GetComponentInChildren(typeof(Light));
 			explosion = (GameObject) Resources.Load("ComCenterExplosion");
 		}
 	}
@@ -70,7 +70,7 @@ public class Objective : MonoBehaviour
 	{
 		float thisBombTime = sdBombTime;
 		// Disarming clears isArmed, so the countdown stops at its next one-second check.
-		for (; isArmed;)
+		while (isArmed)
 		{
 			yield return new WaitForSeconds(1f);
 			thisBombTime = thisBombTime - 1f;
@@ -83,7 +83,6 @@ public class Objective : MonoBehaviour
 				yield break;
 			}
 		}
-		yield break;
 	}
 
 	[RPC]
@@ -91,7 +90,6 @@ public class Objective : MonoBehaviour
 	{
 		Instantiate(explosion, myLight.transform.position, Quaternion.identity);
 		ObjectiveDisarmed();
-		return;
 	}
 
 	[RPC]
@@ -99,14 +97,13 @@ public class Objective : MonoBehaviour
 	{
 		isArmed = false;
 		playerPickup.isArmed = false;
-		return;
 	}
 
 	public IEnumerator ArmedEffects ()
 	{
 		up = true;
 		audioSource.Play();
-		for (; isArmed;)
+		while (isArmed)
 		{
 			if (up)
 			{
@@ -133,7 +130,6 @@ public class Objective : MonoBehaviour
 		// Runs once disarmed or exploded, leaving the light off.
 		audioSource.Stop();
 		myLight.range = 0f;
-		yield break;
 	}
 
 	void OnBecameVisible ()
@@ -150,12 +146,11 @@ public class Objective : MonoBehaviour
 	{
 		// No icon before a team is picked, while off-screen, during menus, or once the camera is
 		// gone.
-		if (GameSetup.team != 0 && canSee && !playerGUI.weaponSelect && !playerGUI.pickTeam && (bool)cam)
+		if (GameSetup.team != 0 && canSee && !playerGUI.weaponSelect && !playerGUI.pickTeam && cam)
 		{
-			int num = 42;
-			Vector3 val = cam.WorldToScreenPoint(guiPosition.position);
+			Vector3 screenPos = cam.WorldToScreenPoint(guiPosition.position);
 			// GUI y runs down from the top, so the screen y is flipped against Screen.height.
-			Rect rect = new Rect((float)(val.x - 32f), (float)(Screen.height - (val.y - 15f)), (float)num, (float)num);
+			Rect rect = new Rect(screenPos.x - 32f, Screen.height - (screenPos.y - 15f), 42, 42);
 			if (team == GameSetup.team)
 			{
 				GUI.DrawTexture(rect, friendlyTex, ScaleMode.ScaleAndCrop, true, 0f);
@@ -165,7 +160,6 @@ public class Objective : MonoBehaviour
 				GUI.DrawTexture(rect, enemyTex, ScaleMode.ScaleAndCrop, true, 0f);
 			}
 		}
-		return;
 	}
 
 }

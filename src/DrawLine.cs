@@ -21,7 +21,6 @@ public class DrawLine : UnityEngine.MonoBehaviour
     public virtual void Awake()
     {
         playerExplosive = (PlayerExplosive) transform.root.GetComponent(typeof(PlayerExplosive));
-        return;
     }
 
     public virtual System.Collections.IEnumerator Start()
@@ -36,7 +35,6 @@ public class DrawLine : UnityEngine.MonoBehaviour
         // Recorded on the explosive so that cleanup can destroy every laser of this root.
         playerExplosive.laserArray.Push(line.vectorObject);
         Vector.DrawLine3DAuto(line);
-        yield break;
     }
 
     public virtual Vector3 DoRaycast()
@@ -132,6 +130,5 @@ public class DrawLine : UnityEngine.MonoBehaviour
     {
         // Flips the mask from layer 0 only to every layer except 0.
         layerMask = ~ (layerMask);
-        return;
     }
 }

@@ -12,7 +12,6 @@ public class ParticleImpact : UnityEngine.MonoBehaviour
     {
         photonView = PhotonView.Get((Component) this);
         particles = GetComponentsInChildren(typeof(ParticleEmitter));
-        return;
     }
 
     public virtual void Start()
@@ -28,7 +27,6 @@ public class ParticleImpact : UnityEngine.MonoBehaviour
         {
             StartCoroutine_Auto(Destroy());
         }
-        return;
     }
 
     public virtual System.Collections.IEnumerator Destroy()
@@ -36,11 +34,9 @@ public class ParticleImpact : UnityEngine.MonoBehaviour
         // Lifetime is 2 + manualDelayParticle seconds. For example, 3 gives 5 s.
         yield return new WaitForSeconds(2 + manualDelayParticle);
         PhotonNetwork.Destroy(gameObject);
-        yield break;
     }
 
     public virtual void Main()
     {
-        return;
     }
 }

@@ -21,7 +21,6 @@ public class PlaySound : UnityEngine.MonoBehaviour
     {
         myTransform = (Transform) GetComponent(typeof(Transform));
         defaultPitch = 1;
-        return;
     }
 
     public virtual IEnumerator Start()
@@ -32,7 +31,6 @@ public class PlaySound : UnityEngine.MonoBehaviour
         {
             PlayThis();
         }
-        yield break;
     }
 
     [RPC]
@@ -61,7 +59,6 @@ public class PlaySound : UnityEngine.MonoBehaviour
         source.Play();
         // Removed after the clip's length in seconds.
         GameObject.Destroy(audioObject, soundToPlay[index].length);
-        return;
     }
 
     [RPC]
@@ -85,7 +82,6 @@ public class PlaySound : UnityEngine.MonoBehaviour
         source.maxDistance = maxDist;
         source.Play();
         GameObject.Destroy(audioObject, aSound.length);
-        return;
     }
 
     public virtual int RandomI(int leng)
@@ -95,6 +91,5 @@ public class PlaySound : UnityEngine.MonoBehaviour
 
     public virtual void Main()
     {
-        return;
     }
 }

@@ -8,11 +8,9 @@ public class SpecularFlash : UnityEngine.MonoBehaviour
     public float flashSpeed;
     public virtual void Update()
     {
-        return;
     }
 
     public virtual void Main()
     {
-        return;
     }
 }

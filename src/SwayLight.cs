@@ -18,7 +18,6 @@ public class SwayLight : UnityEngine.MonoBehaviour
         myRigidbody = (Rigidbody) GetComponent(typeof(Rigidbody));
         myTransform = (Transform) GetComponent(typeof(Transform));
         startPos = myTransform.position;
-        return;
     }
 
     public virtual void Start()
@@ -30,7 +29,6 @@ public class SwayLight : UnityEngine.MonoBehaviour
         lightR.sleepVelocity = 0f;
         lightR.sleepAngularVelocity = 0f;
         StartCoroutine_Auto(RandomlyShake());
-        return;
     }
 
     public virtual IEnumerator RandomlyShake()
@@ -53,7 +51,6 @@ public class SwayLight : UnityEngine.MonoBehaviour
         // VelocityChange ignores mass, so each shake adds up to sway units per second of speed,
         // whatever the body weighs.
         lightR.AddForce(new Vector3(x, y, z).normalized * sway, ForceMode.VelocityChange);
-        return;
     }
 
     public virtual float RandomWait()
@@ -63,6 +60,5 @@ public class SwayLight : UnityEngine.MonoBehaviour
 
     public virtual void Main()
     {
-        return;
     }
 }

@@ -17,7 +17,6 @@ public class UVs : UnityEngine.MonoBehaviour
     {
         mR = (MeshRenderer) GetComponent(typeof(MeshRenderer));
         tex = (Texture2D) mR.sharedMaterial.mainTexture;
-        return;
     }
 
     public virtual void Start()
@@ -35,11 +34,9 @@ public class UVs : UnityEngine.MonoBehaviour
         cropped.Apply(true, false);
         material.mainTexture = cropped;
         mR.sharedMaterial = material;
-        return;
     }
 
     public virtual void Main()
     {
-        return;
     }
 }

@@ -83,7 +83,7 @@ public class DrawLine : UnityEngine.MonoBehaviour
             {
                 Debug.Log("Detected Self");
             }
-            else if ((bool) hit.collider.GetComponent<Health>())
+            else if (hit.collider.GetComponent<Health>())
             {
                 // Team 0 counts as no team, so anything with Health triggers, even a teammate.
                 if (playerExplosive.playerControl.team != hit.collider.GetComponent<Health>().team || playerExplosive.playerControl.team == 0)
@@ -129,6 +129,6 @@ public class DrawLine : UnityEngine.MonoBehaviour
     public virtual void Main()
     {
         // Flips the mask from layer 0 only to every layer except 0.
-        layerMask = ~ (layerMask);
+        layerMask = ~layerMask;
     }
 }

@@ -10,7 +10,7 @@ public class ParticleImpact : UnityEngine.MonoBehaviour
     private PhotonView photonView;
     public virtual void Awake()
     {
-        photonView = PhotonView.Get((Component) this);
+        photonView = PhotonView.Get(this);
         particles = GetComponentsInChildren(typeof(ParticleEmitter));
     }
 

@@ -45,9 +45,9 @@ public class SwayLight : UnityEngine.MonoBehaviour
 
     public virtual void Shake()
     {
-        float x = (float) Random.Range(-1f, 1f);
-        float y = (float) Random.Range(-1f, 1f);
-        float z = (float) Random.Range(-1f, 1f);
+        float x = Random.Range(-1f, 1f);
+        float y = Random.Range(-1f, 1f);
+        float z = Random.Range(-1f, 1f);
         // VelocityChange ignores mass, so each shake adds up to sway units per second of speed,
         // whatever the body weighs.
         lightR.AddForce(new Vector3(x, y, z).normalized * sway, ForceMode.VelocityChange);

@@ -86,7 +86,7 @@ public class PlayerSupplyBox : MonoBehaviour
 						 ((Health)playerArr[i]).beingHealed = false;
 					}
 					 playerArr.RemoveAt(i);
-					Debug.Log("Removed " + (( GameObject )player.gameObject).name + " from supply array.");
+					Debug.Log("Removed " + player.gameObject.name + " from supply array.");
 					break;
 				}
 				else
@@ -105,7 +105,7 @@ public class PlayerSupplyBox : MonoBehaviour
 				  	((Health)playerArr[index - 1]).beingHealed = true;
 				
 			}
-			Debug.Log("Added " + (( GameObject )player.gameObject).name + " to supply array.");
+			Debug.Log("Added " + player.gameObject.name + " to supply array.");
 		}
 	}
 

@@ -46,7 +46,7 @@ public class PlayerGUI : MonoBehaviour{
 	int lastTooltipSlot = -1,lastTooltipIndex = -1;
 	PlayerGun lastTooltipGun;
 	string lastTooltipName;
-	float damageSize,fireDelaySize,clipSize,accuracySize;
+	float damageSize,fireDelaySize,clipBarSize,accuracySize;
 	
 	//used for setting their loadout
 	public int selectedLoadout;
@@ -1246,28 +1246,28 @@ public class PlayerGUI : MonoBehaviour{
 	/// result of 0 means there is nothing to buy.
 	/// </summary>
 	public int CostToRestock (){
-		int i = 0;
+		int cost = 0;
 		// Restock price for ammo the player has used, per slot. Primary: price / (MaxAmmo * 3) per
 		// missing round. Example: price 300, MaxAmmo 90, 60 left gives 300 / 270 * 30 = 33.3,
 		// truncated to 33. The price is looked up through the index of the weapon currently held,
 		// not the one picked in the menu.
-		if(!playerWeapons.weapons[0].fullAmmo) i += (int)(GunManager.primaryWeapons[playerWeapons.weapons[0].positionInArray].price / (playerWeapons.weapons[0].MaxAmmo() * 3f) * (playerWeapons.weapons[0].MaxAmmo() - playerWeapons.weapons[0].CurrentTotalAmmo()));
+		if(!playerWeapons.weapons[0].fullAmmo) cost += (int)(GunManager.primaryWeapons[playerWeapons.weapons[0].positionInArray].price / (playerWeapons.weapons[0].MaxAmmo() * 3f) * (playerWeapons.weapons[0].MaxAmmo() - playerWeapons.weapons[0].CurrentTotalAmmo()));
 		// Swapping to a different primary adds a sixth of the held primary's price. Example: price
 		// 300 adds 50. The held weapon's name is compared with the chosen prefab's name, so two
 		// entries with the same name count as no change.
-		if(GunManager.primaryWeapons[playerWeapons.weapons[0].positionInArray].thisName != weapons[0].name) i += (int)(GunManager.primaryWeapons[playerWeapons.weapons[0].positionInArray].price / 6f);
+		if(GunManager.primaryWeapons[playerWeapons.weapons[0].positionInArray].thisName != weapons[0].name) cost += (int)(GunManager.primaryWeapons[playerWeapons.weapons[0].positionInArray].price / 6f);
 		// Secondary uses a divisor of 5 instead of 3. Example: price 100, MaxAmmo 20, 10 left
 		// gives 100 / 100 * 10 = 10.
-		if(!playerWeapons.weapons[1].fullAmmo) i += (int)(GunManager.secondaryWeapons[playerWeapons.weapons[1].positionInArray].price / (playerWeapons.weapons[1].MaxAmmo() * 5f) * (playerWeapons.weapons[1].MaxAmmo() - playerWeapons.weapons[1].CurrentTotalAmmo()));
+		if(!playerWeapons.weapons[1].fullAmmo) cost += (int)(GunManager.secondaryWeapons[playerWeapons.weapons[1].positionInArray].price / (playerWeapons.weapons[1].MaxAmmo() * 5f) * (playerWeapons.weapons[1].MaxAmmo() - playerWeapons.weapons[1].CurrentTotalAmmo()));
 		// Swapping secondaries adds a quarter of the held secondary's price.
-		if(GunManager.secondaryWeapons[playerWeapons.weapons[1].positionInArray].thisName != weapons[1].name) i += (int)(GunManager.secondaryWeapons[playerWeapons.weapons[1].positionInArray].price / 4f);
+		if(GunManager.secondaryWeapons[playerWeapons.weapons[1].positionInArray].thisName != weapons[1].name) cost += (int)(GunManager.secondaryWeapons[playerWeapons.weapons[1].positionInArray].price / 4f);
 		// Equipment also uses a divisor of 5. Example: price 100, MaxAmmo 2, 1 left gives
 		// 100 / 10 * 1 = 10.
-		if(!playerWeapons.weapons[2].fullAmmo) i += (int)(GunManager.equipment[playerWeapons.weapons[2].positionInArray].price / (playerWeapons.weapons[2].MaxAmmo() * 5f) * (playerWeapons.weapons[2].MaxAmmo() - playerWeapons.weapons[2].CurrentTotalAmmo()));
+		if(!playerWeapons.weapons[2].fullAmmo) cost += (int)(GunManager.equipment[playerWeapons.weapons[2].positionInArray].price / (playerWeapons.weapons[2].MaxAmmo() * 5f) * (playerWeapons.weapons[2].MaxAmmo() - playerWeapons.weapons[2].CurrentTotalAmmo()));
 		// Swapping equipment adds half of the held equipment's price. Each term is truncated to
 		// int on its own before it is summed.
-		if(GunManager.equipment[playerWeapons.weapons[2].positionInArray].thisName != weapons[2].name) i += (int)(GunManager.equipment[playerWeapons.weapons[2].positionInArray].price / 2f);
-		return i;
+		if(GunManager.equipment[playerWeapons.weapons[2].positionInArray].thisName != weapons[2].name) cost += (int)(GunManager.equipment[playerWeapons.weapons[2].positionInArray].price / 2f);
+		return cost;
 	}
 	
 	
@@ -1317,7 +1317,7 @@ public class PlayerGUI : MonoBehaviour{
 		if(wSlot!=lastTooltipSlot || wIndex!=lastTooltipIndex){
 			damageSize = 0;
 			fireDelaySize = 0;
-			clipSize = 0;
+			clipBarSize = 0;
 			accuracySize = 0;
 			lastTooltipSlot = wSlot;
 			lastTooltipIndex = wIndex;
@@ -1373,8 +1373,8 @@ public class PlayerGUI : MonoBehaviour{
 			// The clip bar is scaled so that 51 rounds fill 155 px. Example: 30 rounds gives about
 			// 91 px. The current width is passed in plus 2 px, which makes small targets snap
 			// rather than ease.
-			clipSize = SmoothBarSize(clipSize + 2, (((float)lastTooltipGun.clipSize / 51) * 155));
-			GUI.DrawTexture(new Rect(110, (startPosition + 5), clipSize, 5), whiteBar, ScaleMode.ScaleAndCrop, false, 0);
+			clipBarSize = SmoothBarSize(clipBarSize + 2, (((float)lastTooltipGun.clipSize / 51) * 155));
+			GUI.DrawTexture(new Rect(110, (startPosition + 5), clipBarSize, 5), whiteBar, ScaleMode.ScaleAndCrop, false, 0);
 			barNumber++;
 		}
 		if(lastTooltipGun.accuracy > 0){
@@ -1691,7 +1691,7 @@ public class PlayerGUI : MonoBehaviour{
 	
 	
 	public void DeathmatchScoreboard(int windowID){
-		PlayerNode[] tempMsgList = gameSetup.playerList;
+		PlayerNode[] players = gameSetup.playerList;
 		GUILayout.BeginHorizontal();
 		GUILayout.Label("Name", GUILayout.Width(200));
 		GUILayout.Space(10);
@@ -1702,20 +1702,20 @@ public class PlayerGUI : MonoBehaviour{
 		GUILayout.Label("K/D Ratio", GUILayout.Width(70));
 		GUILayout.EndHorizontal();
 		dmScroll = GUILayout.BeginScrollView(dmScroll, GUILayout.Height(300));
-		for(int i = 0; i < tempMsgList.Length; i++){
+		for(int i = 0; i < players.Length; i++){
 			// Outside Zombies, only players whose team is 0 are listed. In Zombies, every player
 			// is listed, including those with team -1.
-			if(gameRules._gameType != GameType.Zombies && (tempMsgList[i].team != 0 || tempMsgList[i].team == -1)){
+			if(gameRules._gameType != GameType.Zombies && (players[i].team != 0 || players[i].team == -1)){
 				continue;
 			}
 			GUILayout.BeginHorizontal();
-			GUILayout.Label("" + tempMsgList[i].name, GUILayout.Width(205));
-			GUILayout.Label("" + tempMsgList[i].kills, GUILayout.Width(145));
-			GUILayout.Label("" + tempMsgList[i].deaths, GUILayout.Width(145));
+			GUILayout.Label("" + players[i].name, GUILayout.Width(205));
+			GUILayout.Label("" + players[i].kills, GUILayout.Width(145));
+			GUILayout.Label("" + players[i].deaths, GUILayout.Width(145));
 			// Kills and deaths are turned into text and parsed back as float, then divided. Zero
 			// kills over zero deaths gives NaN, which is shown as "0". Any other count over zero
 			// deaths is not replaced by this check.
-			string KD = ((float.Parse(tempMsgList[i].kills.ToString()) / (float.Parse(tempMsgList[i].deaths.ToString())))).ToString("N2");
+			string KD = ((float.Parse(players[i].kills.ToString()) / (float.Parse(players[i].deaths.ToString())))).ToString("N2");
 			if(KD == "NaN")
 				KD = "0";
 			GUILayout.Label(KD, GUILayout.Width(70));
@@ -1730,7 +1730,7 @@ public class PlayerGUI : MonoBehaviour{
 	}
 	
 	public void MarineScoreBoard(int windowID){
-		PlayerNode[] tempMsgList = gameSetup.playerList;
+		PlayerNode[] players = gameSetup.playerList;
 		GUILayout.BeginHorizontal();
 		GUILayout.Label("Name", GUILayout.Width(200));
 		// The ctf and sd flags only become true after the matching scoreboard has been chosen once
@@ -1742,17 +1742,17 @@ public class PlayerGUI : MonoBehaviour{
 		GUILayout.Label("K/D Ratio", GUILayout.Width(70));
 		GUILayout.EndHorizontal();
 		mScroll = GUILayout.BeginScrollView(mScroll, GUILayout.Height(200));
-		for(int i = 0; i < tempMsgList.Length; i++){
+		for(int i = 0; i < players.Length; i++){
 			// The Marines board shows everyone except team 2 and unassigned players (-1).
-			if(tempMsgList[i].team == 2 || tempMsgList[i].team == -1){
+			if(players[i].team == 2 || players[i].team == -1){
 				continue;
 			}
 			GUILayout.BeginHorizontal();
-			GUILayout.Label("" + tempMsgList[i].name, GUILayout.Width(195));
-			if(ctf || sd)GUILayout.Label("" + tempMsgList[i].objectivePoints, GUILayout.Width(135));
-			GUILayout.Label("" + tempMsgList[i].kills, GUILayout.Width(145));
-			GUILayout.Label("" + tempMsgList[i].deaths, GUILayout.Width(135));
-			string KD = ((float.Parse(tempMsgList[i].kills.ToString()) / (float.Parse(tempMsgList[i].deaths.ToString())))).ToString("N2");
+			GUILayout.Label("" + players[i].name, GUILayout.Width(195));
+			if(ctf || sd)GUILayout.Label("" + players[i].objectivePoints, GUILayout.Width(135));
+			GUILayout.Label("" + players[i].kills, GUILayout.Width(145));
+			GUILayout.Label("" + players[i].deaths, GUILayout.Width(135));
+			string KD = ((float.Parse(players[i].kills.ToString()) / (float.Parse(players[i].deaths.ToString())))).ToString("N2");
 			if(KD == "NaN")
 				KD = "0";
 			GUILayout.Label(KD, GUILayout.Width(70));
@@ -1762,7 +1762,7 @@ public class PlayerGUI : MonoBehaviour{
 	}
 	
 	public void InsurgentScoreBoard(int windowID){
-		PlayerNode[] tempMsgList = gameSetup.playerList;
+		PlayerNode[] players = gameSetup.playerList;
 		GUILayout.BeginHorizontal();
 		GUILayout.Label("Name", GUILayout.Width(200));
 		if(ctf)GUILayout.Label("Captures", GUILayout.Width(135));
@@ -1772,17 +1772,17 @@ public class PlayerGUI : MonoBehaviour{
 		GUILayout.Label("K/D Ratio", GUILayout.Width(70));
 		GUILayout.EndHorizontal();
 		iScroll = GUILayout.BeginScrollView(iScroll, GUILayout.Height(200));
-		for(int i = 0; i < tempMsgList.Length; i++){
+		for(int i = 0; i < players.Length; i++){
 			// The Insurgents board shows everyone except team 1 and unassigned players (-1).
-			if(tempMsgList[i].team == 1 || tempMsgList[i].team == -1){
+			if(players[i].team == 1 || players[i].team == -1){
 				continue;
 			}
 			GUILayout.BeginHorizontal();
-			GUILayout.Label("" + tempMsgList[i].name, GUILayout.Width(195));
-			if(ctf || sd)GUILayout.Label("" + tempMsgList[i].objectivePoints, GUILayout.Width(135));
-			GUILayout.Label("" + tempMsgList[i].kills, GUILayout.Width(145));
-			GUILayout.Label("" + tempMsgList[i].deaths, GUILayout.Width(135));
-			string KD = ((float.Parse(tempMsgList[i].kills.ToString()) / (float.Parse(tempMsgList[i].deaths.ToString())))).ToString("N2");
+			GUILayout.Label("" + players[i].name, GUILayout.Width(195));
+			if(ctf || sd)GUILayout.Label("" + players[i].objectivePoints, GUILayout.Width(135));
+			GUILayout.Label("" + players[i].kills, GUILayout.Width(145));
+			GUILayout.Label("" + players[i].deaths, GUILayout.Width(135));
+			string KD = ((float.Parse(players[i].kills.ToString()) / (float.Parse(players[i].deaths.ToString())))).ToString("N2");
 			if(KD == "NaN")
 				KD = "0";
 			GUILayout.Label(KD, GUILayout.Width(70));

@@ -2292,7 +2292,7 @@ public class PlayerGUI : MonoBehaviour{
 			return new string[0]; 
 		} else { 
 			// Ceiling division done in integers: (length - 1) / n + 1.
-			int wordCount =(int) ( text.Length - 1) / charCount + 1; 
+			int wordCount = (text.Length - 1) / charCount + 1; 
 			var stringArray = new string[wordCount]; 
 			for (int i = 0; i < wordCount-1; i++) {       
 				stringArray[i] = text.Substring (i*charCount, charCount); 

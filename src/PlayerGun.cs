@@ -559,8 +559,7 @@ public class PlayerGun : MonoBehaviour
 		// Rays from the screen centre so throws land where the crosshair points, not where the
 		// weapon model points.
 		Ray ray = this.cam.ScreenPointToRay(new Vector3(Screen.width / 2,Screen.height / 2,1));
-		RaycastHit hit;
-		hit = default(RaycastHit);
+		RaycastHit hit = default(RaycastHit);
 		if (Physics.Raycast(ray, out hit, dist, this.layerMask))
 		{
 			return hit.point;
@@ -716,8 +715,7 @@ public class PlayerGun : MonoBehaviour
 		{
 			ray = this.cam.ScreenPointToRay(new Vector3(Screen.width / 2,Screen.height / 2,0));
 		}
-		RaycastHit hit;
-		hit = default(RaycastHit);
+		RaycastHit hit = default(RaycastHit);
 		if (Physics.Raycast(ray, out hit, 500, this.layerMask))
 		{
 			this.StartCoroutine(this.WeaponCast(hit.point));
@@ -766,8 +764,7 @@ public class PlayerGun : MonoBehaviour
 			}
 			ray = new Ray(emitter.position,this.accuracyMod.position - this.emitter.position);
 		}
-		RaycastHit hit;
-		hit = default(RaycastHit);
+		RaycastHit hit = default(RaycastHit);
 		// The real hit test waits for end of frame, after the emitter has been rotated, so the ray
 		// uses the spread direction.
 		yield return new WaitForEndOfFrame();
@@ -785,7 +782,7 @@ public class PlayerGun : MonoBehaviour
 			Quaternion hitNormal = Quaternion.FromToRotation(this.myTransform.up,hit.normal) * myTransform.rotation;
 			if (particleToSpawn != null)
 			{
-				GameObject particle = PhotonNetwork.Instantiate(particleToSpawn.name,hitPoint,hitNormal,0);
+				PhotonNetwork.Instantiate(particleToSpawn.name,hitPoint,hitNormal,0);
 			}
 			if (decalToDraw != null)
 			{

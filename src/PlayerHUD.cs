@@ -99,11 +99,11 @@ public class PlayerHUD : MonoBehaviour
             // The icon pair is chosen so the local player's team icon is the unflipped one.
             switch (team)
             {
-                case (1):
+                case 1:
                     marineIcon = marineIconDefault;
                     insurgentIcon = insurgentIconFlipped;
                     break;
-                case (2):	
+                case 2:	
                     marineIcon = marineIconFlipped;
                     insurgentIcon = insurgentIconDefault;
                     break;	
@@ -321,7 +321,7 @@ public class PlayerHUD : MonoBehaviour
                 // the right.
                 switch (team)
                 {
-                    case (1):
+                    case 1:
                         GUI.DrawTexture(new Rect(30, 5, marineIcon.width, marineIcon.height), marineIcon, ScaleMode.ScaleToFit, true);
                         GUI.DrawTexture(new Rect(30 + 64, 5, insurgentIcon.width, insurgentIcon.height), insurgentIcon, ScaleMode.ScaleToFit, true);
                         GUI.Label(new Rect(20 - 10, 35, 50, 25), marineScore, skin.customStyles[ 14 ]);
@@ -329,7 +329,7 @@ public class PlayerHUD : MonoBehaviour
                         GUI.Label(new Rect(120, 35, 50, 25), insurgentScore, skin.customStyles[ 15 ]);
                         GUI.Label(new Rect(120, 35, 50, 25), insurgentScore, skin.customStyles[ 13 ]);
                         break;
-                    case (2):	
+                    case 2:	
                         GUI.DrawTexture(new Rect(30, 5, insurgentIcon.width, insurgentIcon.height), insurgentIcon, ScaleMode.ScaleToFit, true);
                         GUI.DrawTexture(new Rect(30 + 64, 5, marineIcon.width, marineIcon.height), marineIcon, ScaleMode.ScaleToFit, true);
                         GUI.Label(new Rect(20 - 5, 35, 50, 25), insurgentScore, skin.customStyles[ 14 ]);

@@ -1715,7 +1715,7 @@ public class PlayerGUI : MonoBehaviour{
 			// Kills and deaths are turned into text and parsed back as float, then divided. Zero
 			// kills over zero deaths gives NaN, which is shown as "0". Any other count over zero
 			// deaths is not replaced by this check.
-			string KD = ((float.Parse(players[i].kills.ToString()) / (float.Parse(players[i].deaths.ToString())))).ToString("N2");
+			string KD = (float.Parse(players[i].kills.ToString()) / float.Parse(players[i].deaths.ToString())).ToString("N2");
 			if(KD == "NaN")
 				KD = "0";
 			GUILayout.Label(KD, GUILayout.Width(70));
@@ -1752,7 +1752,7 @@ public class PlayerGUI : MonoBehaviour{
 			if(ctf || sd)GUILayout.Label("" + players[i].objectivePoints, GUILayout.Width(135));
 			GUILayout.Label("" + players[i].kills, GUILayout.Width(145));
 			GUILayout.Label("" + players[i].deaths, GUILayout.Width(135));
-			string KD = ((float.Parse(players[i].kills.ToString()) / (float.Parse(players[i].deaths.ToString())))).ToString("N2");
+			string KD = (float.Parse(players[i].kills.ToString()) / float.Parse(players[i].deaths.ToString())).ToString("N2");
 			if(KD == "NaN")
 				KD = "0";
 			GUILayout.Label(KD, GUILayout.Width(70));
@@ -1782,7 +1782,7 @@ public class PlayerGUI : MonoBehaviour{
 			if(ctf || sd)GUILayout.Label("" + players[i].objectivePoints, GUILayout.Width(135));
 			GUILayout.Label("" + players[i].kills, GUILayout.Width(145));
 			GUILayout.Label("" + players[i].deaths, GUILayout.Width(135));
-			string KD = ((float.Parse(players[i].kills.ToString()) / (float.Parse(players[i].deaths.ToString())))).ToString("N2");
+			string KD = (float.Parse(players[i].kills.ToString()) / float.Parse(players[i].deaths.ToString())).ToString("N2");
 			if(KD == "NaN")
 				KD = "0";
 			GUILayout.Label(KD, GUILayout.Width(70));

@@ -236,7 +236,7 @@ public class PlayerHUD : MonoBehaviour
                     GUI.Label(new Rect(Screen.width / 2 - 200, Screen.height / 2 - 150, 400, 300), "Waiting for more players...",
                         skin.customStyles[ 11 ]);
                 if (!gameRules.playerGUI.pickTeam && !gameRules.playerGUI.weaponSelect)
-                    GUI.Label(new Rect(Screen.width / 2 - 198, Screen.height / 2 - 148, 400, 300), String.Concat("Waiting for more players... "),
+                    GUI.Label(new Rect(Screen.width / 2 - 198, Screen.height / 2 - 148, 400, 300), "Waiting for more players... ",
                         skin.customStyles[ 10 ]);
                 // While waiting for players, the Pause button reopens team selection, unless the
                 // options menu is open.

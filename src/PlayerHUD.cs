@@ -169,7 +169,6 @@ public class PlayerHUD : MonoBehaviour
     {
         // Waiting one frame lets the weapon state settle before the snapshot is taken.
         yield return null;
-        bool ammoLerp = true;
         float timeLeft = 1.0F;
         float fadeDuration = 1.0F;
         this.effectOffset = 0;

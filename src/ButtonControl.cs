@@ -241,7 +241,7 @@ public class ButtonControl : UnityEngine.MonoBehaviour
         sRect = new UnityEngine.Rect(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2, 0f, 0f);
         cRect = new UnityEngine.Rect(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2, 0f, 0f);
         oRect = new UnityEngine.Rect(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2, 658f, 0f);
-        fRect = (new UnityEngine.Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height));
+        fRect = new UnityEngine.Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height);
         lRect = new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 75, UnityEngine.Screen.height / 2, 200f, 0f);
         uRect = new UnityEngine.Rect(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2, 658f, 0f);
         LoadOptions();
